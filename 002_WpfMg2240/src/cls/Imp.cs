@@ -1,0 +1,17 @@
+namespace WpfMg2240.cls
+{
+    /// <summary>
+    /// Login steps against the device: getUserInfo checks a command reply, loginMaster sends a
+    /// password.
+    /// </summary>
+    public interface DraletroLogin
+    {
+        bool getUserInfo(string cmd);
+
+        void loginMaster(string pws);
+    }
+    public interface ImodyUserInfo
+    {
+        void backData(string str);
+    }
+}
