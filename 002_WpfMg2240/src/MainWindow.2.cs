@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 using System.Management;
-using Homni.Utils;
 using Microsoft.Win32;
 using System.Windows.Resources;
 using System.Windows.Markup;
 using DeviceList;
 using WpfMg2240.cls;
 using Microsoft.Practices.Prism.Commands;
-using MELBERO;
 using MisaNix;
 
 namespace WpfMg2240

@@ -158,8 +158,7 @@ namespace WpfMg2240
             switch (b)
             {
                 case WindowDialog.ButtonStyle.OK:
-                case WindowDialog.ButtonStyle.MANAGE
-                    : break;
+                    break;
 
                 case WindowDialog.ButtonStyle.CANCEL: { this.Close(); break; }
 

@@ -7,8 +7,6 @@ using System.Windows.Input;
 using MisaNix;
 using WpfMg2240.cls;
 using WpfMg2240.mode;
-using Microsoft.Practices.Prism.Logging;
-using DeviceListLib;
 using WpfMg2240.Controls;
 
 namespace WpfMg2240
@@ -135,7 +133,7 @@ namespace WpfMg2240
 
         private void OnAbout(object sender, RoutedEventArgs e)
         {
-            Version.Show();
+            Controls.Version.Show();
         }
 
         private void RestEqMicLine(object sender, RoutedEventArgs e)

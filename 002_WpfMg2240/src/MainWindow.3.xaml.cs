@@ -13,9 +13,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using WpfMg2240.cls;
 using WpfMg2240.Controls;
-using SerialComLib;
-using WpfMg2240.Controls.FileDialog;
-using WpfMg2240.Controls.FileDialog.Win32;
+using static WpfMg2240.Controls.FileDialog;
 using Point = System.Windows.Point;
 
 namespace WpfMg2240
@@ -604,7 +602,7 @@ namespace WpfMg2240
             {
                 case 0:
                     // "9700050055" is the same file-list request that SaveToDevice_Click sends.
-                    if (comPortName != null && state == DialogState.Load)
+                    if (comPortName != null && state == DialogState.windowOpen)
                     {
                         //通知第一个连接设备发起成功的应答
                         comPortName.sendData("9700050055", true);
@@ -617,7 +615,7 @@ namespace WpfMg2240
 
         private void saveSetToIniFile(string fileName)
         {
-            WritePrilatecFile.WriteFile(fileName);
+            WriteHomniFile.WriteFile(fileName);
             loadOrSaveIni(1, fileName);
         }
 

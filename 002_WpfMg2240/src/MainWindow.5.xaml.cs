@@ -2,8 +2,6 @@ namespace WpfMg2240{
   using System.IO;
   using System.Windows;
   using System.Windows.Controls;
-  using HidLibrary;
-  using UsbHid.USB.Classes;
   using DeviceList;
   using MisaNix;
   using WpfMg2240.cls;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
@@ -670,5 +671,455 @@ namespace WpfMg2240
 
         }
        
+
+        #region layout
+
+        internal TabControl tabSteps;
+        internal TabItem menu_Mixer, bs, setting, help_min_close;
+        internal Popup settingPopup, save_Device;
+
+        // mixer
+        internal CheckBox mix_data_led, schudlerA, schudlerB, mix_mic_line_led, mix_aux_led, mix_maskingA_green_led, mix_maskingA_Orange_led,
+            mix_maskingB_green_led, mix_maskingB_Orange_led, mix_masterA_led, mix_masterB_led, mix_output_green_led, mix_ByPassEQ;
+        internal CheckBox mute0, mute1, mute2, mute3, mute4, mute5, mute6, mute7, mute8, mute9, mute10,
+            mute11, mute12, mute13, mute14, mute15, mute16;
+        internal Button active_mix, mix_save;
+        internal Label software, firmware, mix_mic_ampa_textbox, mix_mic_ampb_textbox, mix_aux_ampa_textbox, mix_aux_ampb_textbox,
+            mix_masking_ampa_level_textbox, mix_masking_ampa_prvacy_textbox, mix_masking_ampb_level_box, mix_masking_ampb_prvacy_Text,
+            mix_master_ampa_textbox, mix_master_ampb_textbox, mix_line_level_output_textbox;
+        internal Slider mix_ampa_level_slider, mix_ampb_level_slider, mix_aux_ampa_slider, mix_aux_ampb_slider,
+            mix_masking_ampa_level_slider, mix_masking_ampa_Prvacy_slider, mix_masking_ampb_level_slider, mix_masking_ampb_prvacy_slider,
+            mix_master_ampa_slider, mix_master_ampb_slider, mix_line_level_output_slider;
+        internal RadioButton line_out_ampA, line_out_ampB;
+
+        // microphone
+        internal CheckBox mic_data_led, mic_input_signal_led, mic_HPF, mic_LPF, feed_filter, line_mic, aux_mute_recive, phantom,
+            mic_limiter_led, mic_ByPassEQ;
+        internal Button active_mic, mic_save, ad0, sb0, ad1, sb1, ad2, sb2, ad3, sb3, ad4, sb4, ad10, sb10, ad11, sb11;
+        internal Label software1, firmware1, mic_fc_textbox1, mic_fc_textbox2, mic_fc_textbox3, mic_fc_textbox4;
+        internal TextBox fq0, fq1, fq2, fq3, fq4, fq10, fq11;
+        internal Slider mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, mic_fc_slider2,
+            mic_vox_slider, mic_limiter_slider, mic_ampA_slider, mic_ampB_slider;
+
+        // aux
+        internal CheckBox Aux_data_led, aux_input_signal_led, aux_HPF, aux_LPF, aux_limiter_led, aux_ByPassEQ;
+        internal Button active_aux, aux_save, ad5, sb5, ad6, sb6, ad7, sb7, ad8, sb8, ad9, sb9, ad12, sb12, ad13, sb13;
+        internal Label software2, firmware2;
+        internal TextBox fq5, fq6, fq7, fq8, fq9, fq12, fq13;
+        internal Slider aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5,
+            aux_limiter_slider, aux_auxSenivity_slider, aux_ampA_slider, aux_ampB_slider;
+
+        // masking A
+        internal CheckBox maskingA_data_led, maskingA_scheduler_led, maskingA_masking_action_led, mskA_HPF, mskA_LPF,
+            maskingA_maskingA_Orange_led, mskA_ByPassEQ;
+        internal Button active_ampA, ampA_save, ad14, sb14, ad15, sb15;
+        internal RadioButton pink_a, white_a;
+        internal Label software3, firmware3;
+        internal TextBox fq14, fq15;
+        internal Slider masking_AmpA_slider1, masking_AmpA_slider2, masking_AmpA_slider3, masking_AmpA_slider4, masking_AmpA_slider5,
+            masking_AmpA_slider6, masking_AmpA_slider7, masking_AmpA_slider8, masking_AmpA_slider9, masking_AmpA_slider10,
+            masking_AmpA_slider11, masking_AmpA_slider12, masking_AmpA_slider13, masking_AmpA_slider14, masking_AmpA_slider15,
+            masking_AmpA_slider16, masking_AmpA_slider17, masking_AmpA_slider18, masking_AmpA_slider19, masking_AmpA_slider20,
+            masking_level_slider, masking_privacy_slider;
+
+        // masking B
+        internal CheckBox maskingB_data_led, maskingB_scheduler_led, maskingB_masking_action_led, mskB_HPF, mskB_LPF,
+            maskingB_maskingB_Orange_led, mskB_ByPassEQ;
+        internal Button active_ampB, ampB_save, ad16, sb16, ad17, sb17;
+        internal RadioButton pink_b, white_b;
+        internal Label software4, firmware4;
+        internal TextBox fq16, fq17;
+        internal Slider masking_AmpB_slider1, masking_AmpB_slider2, masking_AmpB_slider3, masking_AmpB_slider4, masking_AmpB_slider5,
+            masking_AmpB_slider6, masking_AmpB_slider7, masking_AmpB_slider8, masking_AmpB_slider9, masking_AmpB_slider10,
+            masking_AmpB_slider11, masking_AmpB_slider12, masking_AmpB_slider13, masking_AmpB_slider14, masking_AmpB_slider15,
+            masking_AmpB_slider16, masking_AmpB_slider17, masking_AmpB_slider18, masking_AmpB_slider19, masking_AmpB_slider20,
+            masking_ampab_level_slider, masking_ampab_Privacy_slider;
+
+        /// <summary>
+        /// Builds the UI in code. Unnamed buttons get an empty Name, so name-based switches in
+        /// their handlers match no case.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            MouseLeftButtonDown += window_move;
+            Loaded += Window_Loaded;
+
+            Grid root = new Grid();
+            tabSteps = new TabControl { Name = "tabSteps" };
+            root.Children.Add(tabSteps);
+
+            // mixer tab
+            menu_Mixer = new TabItem { Name = "menu_Mixer" };
+            StackPanel mixerPanel = addTab(menu_Mixer);
+            mix_data_led = addCheckBox(mixerPanel, "mix_data_led", null);
+            schudlerA = addCheckBox(mixerPanel, "schudlerA", null);
+            schudlerB = addCheckBox(mixerPanel, "schudlerB", null);
+            active_mix = addButton(mixerPanel, "active_mix", progject_file_name);
+            mix_save = addButton(mixerPanel, "mix_save", SavePopup_Click);
+            software = addLabel(mixerPanel, "software");
+            firmware = addLabel(mixerPanel, "firmware");
+            mix_mic_line_led = addCheckBox(mixerPanel, "mix_mic_line_led", null);
+            mix_ampa_level_slider = addSlider(mixerPanel, "mix_ampa_level_slider", true, true);
+            mix_ampb_level_slider = addSlider(mixerPanel, "mix_ampb_level_slider", true, true);
+            mute0 = addCheckBox(mixerPanel, "mute0", Mute_Click);
+            mute1 = addCheckBox(mixerPanel, "mute1", Mute_Click);
+            mix_mic_ampa_textbox = addLabel(mixerPanel, "mix_mic_ampa_textbox");
+            mix_mic_ampb_textbox = addLabel(mixerPanel, "mix_mic_ampb_textbox");
+            mix_aux_led = addCheckBox(mixerPanel, "mix_aux_led", null);
+            mix_aux_ampa_slider = addSlider(mixerPanel, "mix_aux_ampa_slider", true, true);
+            mix_aux_ampb_slider = addSlider(mixerPanel, "mix_aux_ampb_slider", true, true);
+            mute2 = addCheckBox(mixerPanel, "mute2", Mute_Click);
+            mute3 = addCheckBox(mixerPanel, "mute3", Mute_Click);
+            mix_aux_ampa_textbox = addLabel(mixerPanel, "mix_aux_ampa_textbox");
+            mix_aux_ampb_textbox = addLabel(mixerPanel, "mix_aux_ampb_textbox");
+            mix_maskingA_green_led = addCheckBox(mixerPanel, "mix_maskingA_green_led", null);
+            mix_maskingA_Orange_led = addCheckBox(mixerPanel, "mix_maskingA_Orange_led", null);
+            mix_masking_ampa_level_slider = addSlider(mixerPanel, "mix_masking_ampa_level_slider", true, true);
+            mix_masking_ampa_Prvacy_slider = addSlider(mixerPanel, "mix_masking_ampa_Prvacy_slider", true, true);
+            mute4 = addCheckBox(mixerPanel, "mute4", Mute_Click);
+            mute5 = addCheckBox(mixerPanel, "mute5", Mute_Click);
+            mix_masking_ampa_level_textbox = addLabel(mixerPanel, "mix_masking_ampa_level_textbox");
+            mix_masking_ampa_prvacy_textbox = addLabel(mixerPanel, "mix_masking_ampa_prvacy_textbox");
+            mix_maskingB_green_led = addCheckBox(mixerPanel, "mix_maskingB_green_led", null);
+            mix_maskingB_Orange_led = addCheckBox(mixerPanel, "mix_maskingB_Orange_led", null);
+            mix_masking_ampb_level_slider = addSlider(mixerPanel, "mix_masking_ampb_level_slider", true, true);
+            mix_masking_ampb_prvacy_slider = addSlider(mixerPanel, "mix_masking_ampb_prvacy_slider", true, true);
+            mute6 = addCheckBox(mixerPanel, "mute6", Mute_Click);
+            mute7 = addCheckBox(mixerPanel, "mute7", Mute_Click);
+            mix_masking_ampb_level_box = addLabel(mixerPanel, "mix_masking_ampb_level_box");
+            mix_masking_ampb_prvacy_Text = addLabel(mixerPanel, "mix_masking_ampb_prvacy_Text");
+            mix_masterA_led = addCheckBox(mixerPanel, "mix_masterA_led", null);
+            mix_masterB_led = addCheckBox(mixerPanel, "mix_masterB_led", null);
+            mix_master_ampa_slider = addSlider(mixerPanel, "mix_master_ampa_slider", true, true);
+            mix_master_ampb_slider = addSlider(mixerPanel, "mix_master_ampb_slider", true, true);
+            mute8 = addCheckBox(mixerPanel, "mute8", Mute_Click);
+            mute9 = addCheckBox(mixerPanel, "mute9", Mute_Click);
+            mix_master_ampa_textbox = addLabel(mixerPanel, "mix_master_ampa_textbox");
+            mix_master_ampb_textbox = addLabel(mixerPanel, "mix_master_ampb_textbox");
+            mix_output_green_led = addCheckBox(mixerPanel, "mix_output_green_led", null);
+            mix_line_level_output_slider = addSlider(mixerPanel, "mix_line_level_output_slider", true, true);
+            mute10 = addCheckBox(mixerPanel, "mute10", Mute_Click);
+            mix_line_level_output_textbox = addLabel(mixerPanel, "mix_line_level_output_textbox");
+            line_out_ampA = addRadioButton(mixerPanel, "line_out_ampA");
+            line_out_ampA.Checked += linout_AmpA;
+            line_out_ampB = addRadioButton(mixerPanel, "line_out_ampB");
+            line_out_ampB.Checked += linout_AmpA;
+            mix_ByPassEQ = addCheckBox(mixerPanel, "mix_ByPassEQ", byPassEQ);
+
+            // microphone tab
+            StackPanel micPanel = addTab(new TabItem());
+            mic_data_led = addCheckBox(micPanel, "mic_data_led", null);
+            active_mic = addButton(micPanel, "active_mic", progject_file_name);
+            mic_save = addButton(micPanel, "mic_save", SavePopup_Click);
+            mic_input_signal_led = addCheckBox(micPanel, "mic_input_signal_led", null);
+            software1 = addLabel(micPanel, "software1");
+            firmware1 = addLabel(micPanel, "firmware1");
+            ad0 = addButton(micPanel, "ad0", null);
+            fq0 = addFcTextBox(micPanel, "fq0", false);
+            sb0 = addButton(micPanel, "sb0", null);
+            mic_db_slider1 = addSlider(micPanel, "mic_db_slider1", false, true);
+            mic_fc_textbox1 = addLabel(micPanel, "mic_fc_textbox1");
+            ad1 = addButton(micPanel, "ad1", null);
+            fq1 = addFcTextBox(micPanel, "fq1", false);
+            sb1 = addButton(micPanel, "sb1", null);
+            mic_db_slider2 = addSlider(micPanel, "mic_db_slider2", true, true);
+            mic_fc_textbox2 = addLabel(micPanel, "mic_fc_textbox2");
+            ad2 = addButton(micPanel, "ad2", null);
+            fq2 = addFcTextBox(micPanel, "fq2", false);
+            sb2 = addButton(micPanel, "sb2", null);
+            mic_db_slider3 = addSlider(micPanel, "mic_db_slider3", true, true);
+            mic_fc_textbox3 = addLabel(micPanel, "mic_fc_textbox3");
+            ad3 = addButton(micPanel, "ad3", null);
+            fq3 = addFcTextBox(micPanel, "fq3", false);
+            sb3 = addButton(micPanel, "sb3", null);
+            mic_db_slider4 = addSlider(micPanel, "mic_db_slider4", true, true);
+            mic_fc_textbox4 = addLabel(micPanel, "mic_fc_textbox4");
+            ad4 = addButton(micPanel, "ad4", null);
+            fq4 = addFcTextBox(micPanel, "fq4", false);
+            sb4 = addButton(micPanel, "sb4", null);
+            mic_db_slider5 = addSlider(micPanel, "mic_db_slider5", true, true);
+            ad10 = addButton(micPanel, "ad10", null);
+            fq10 = addFcTextBox(micPanel, "fq10", true);
+            sb10 = addButton(micPanel, "sb10", null);
+            ad11 = addButton(micPanel, "ad11", null);
+            fq11 = addFcTextBox(micPanel, "fq11", true);
+            sb11 = addButton(micPanel, "sb11", null);
+            mic_HPF = addCheckBox(micPanel, "mic_HPF", hpf_checked);
+            mic_LPF = addCheckBox(micPanel, "mic_LPF", lpf_checked);
+            feed_filter = addCheckBox(micPanel, "feed_filter", byPassEQ);
+            mic_fc_slider2 = addSlider(micPanel, "mic_fc_slider2", true, false);
+            line_mic = addCheckBox(micPanel, "line_mic", byPassEQ);
+            aux_mute_recive = addCheckBox(micPanel, "aux_mute_recive", byPassEQ);
+            phantom = addCheckBox(micPanel, "phantom", byPassEQ);
+            mic_vox_slider = addSlider(micPanel, "mic_vox_slider", true, true);
+            mic_limiter_led = addCheckBox(micPanel, "mic_limiter_led", null);
+            mic_limiter_slider = addSlider(micPanel, "mic_limiter_slider", true, true);
+            mic_ampA_slider = addSlider(micPanel, "mic_ampA_slider", true, true);
+            mic_ampB_slider = addSlider(micPanel, "mic_ampB_slider", true, true);
+            mute11 = addCheckBox(micPanel, "mute11", Mute_Click);
+            mute12 = addCheckBox(micPanel, "mute12", Mute_Click);
+            mic_ByPassEQ = addCheckBox(micPanel, "mic_ByPassEQ", byPassEQ);
+            addButton(micPanel, null, RestEqMicLine);
+
+            // aux tab
+            StackPanel auxPanel = addTab(new TabItem());
+            Aux_data_led = addCheckBox(auxPanel, "Aux_data_led", null);
+            active_aux = addButton(auxPanel, "active_aux", progject_file_name);
+            aux_save = addButton(auxPanel, "aux_save", SavePopup_Click);
+            aux_input_signal_led = addCheckBox(auxPanel, "aux_input_signal_led", null);
+            software2 = addLabel(auxPanel, "software2");
+            firmware2 = addLabel(auxPanel, "firmware2");
+            ad5 = addButton(auxPanel, "ad5", null);
+            fq5 = addFcTextBox(auxPanel, "fq5", false);
+            sb5 = addButton(auxPanel, "sb5", null);
+            aux_db_slider1 = addSlider(auxPanel, "aux_db_slider1", true, true);
+            ad6 = addButton(auxPanel, "ad6", null);
+            fq6 = addFcTextBox(auxPanel, "fq6", false);
+            sb6 = addButton(auxPanel, "sb6", null);
+            aux_db_slider2 = addSlider(auxPanel, "aux_db_slider2", true, true);
+            ad7 = addButton(auxPanel, "ad7", null);
+            fq7 = addFcTextBox(auxPanel, "fq7", false);
+            sb7 = addButton(auxPanel, "sb7", null);
+            aux_db_slider3 = addSlider(auxPanel, "aux_db_slider3", true, true);
+            ad8 = addButton(auxPanel, "ad8", null);
+            fq8 = addFcTextBox(auxPanel, "fq8", false);
+            sb8 = addButton(auxPanel, "sb8", null);
+            aux_db_slider4 = addSlider(auxPanel, "aux_db_slider4", true, true);
+            ad9 = addButton(auxPanel, "ad9", null);
+            fq9 = addFcTextBox(auxPanel, "fq9", false);
+            sb9 = addButton(auxPanel, "sb9", null);
+            aux_db_slider5 = addSlider(auxPanel, "aux_db_slider5", true, true);
+            ad12 = addButton(auxPanel, "ad12", null);
+            fq12 = addFcTextBox(auxPanel, "fq12", true);
+            sb12 = addButton(auxPanel, "sb12", null);
+            ad13 = addButton(auxPanel, "ad13", null);
+            fq13 = addFcTextBox(auxPanel, "fq13", true);
+            sb13 = addButton(auxPanel, "sb13", null);
+            aux_HPF = addCheckBox(auxPanel, "aux_HPF", hpf_checked);
+            aux_LPF = addCheckBox(auxPanel, "aux_LPF", lpf_checked);
+            aux_limiter_led = addCheckBox(auxPanel, "aux_limiter_led", null);
+            aux_limiter_slider = addSlider(auxPanel, "aux_limiter_slider", true, true);
+            aux_auxSenivity_slider = addSlider(auxPanel, "aux_auxSenivity_slider", true, true);
+            aux_ampA_slider = addSlider(auxPanel, "aux_ampA_slider", true, true);
+            aux_ampB_slider = addSlider(auxPanel, "aux_ampB_slider", true, true);
+            mute13 = addCheckBox(auxPanel, "mute13", Mute_Click);
+            mute14 = addCheckBox(auxPanel, "mute14", Mute_Click);
+            aux_ByPassEQ = addCheckBox(auxPanel, "aux_ByPassEQ", byPassEQ);
+            addButton(auxPanel, null, RestAuxEq);
+
+            // masking A tab
+            StackPanel maskingAPanel = addTab(new TabItem());
+            maskingA_data_led = addCheckBox(maskingAPanel, "maskingA_data_led", null);
+            maskingA_scheduler_led = addCheckBox(maskingAPanel, "maskingA_scheduler_led", null);
+            active_ampA = addButton(maskingAPanel, "active_ampA", progject_file_name);
+            ampA_save = addButton(maskingAPanel, "ampA_save", SavePopup_Click);
+            maskingA_masking_action_led = addCheckBox(maskingAPanel, "maskingA_masking_action_led", null);
+            pink_a = addRadioButton(maskingAPanel, "pink_a");
+            pink_a.Click += pinkAndWhite;
+            white_a = addRadioButton(maskingAPanel, "white_a");
+            white_a.Click += pinkAndWhite;
+            software3 = addLabel(maskingAPanel, "software3");
+            firmware3 = addLabel(maskingAPanel, "firmware3");
+            masking_AmpA_slider1 = addSlider(maskingAPanel, "masking_AmpA_slider1", true, true);
+            masking_AmpA_slider20 = addSlider(maskingAPanel, "masking_AmpA_slider20", true, true);
+            masking_AmpA_slider2 = addSlider(maskingAPanel, "masking_AmpA_slider2", true, true);
+            masking_AmpA_slider3 = addSlider(maskingAPanel, "masking_AmpA_slider3", true, true);
+            masking_AmpA_slider4 = addSlider(maskingAPanel, "masking_AmpA_slider4", true, true);
+            masking_AmpA_slider5 = addSlider(maskingAPanel, "masking_AmpA_slider5", true, true);
+            masking_AmpA_slider6 = addSlider(maskingAPanel, "masking_AmpA_slider6", true, true);
+            masking_AmpA_slider7 = addSlider(maskingAPanel, "masking_AmpA_slider7", true, true);
+            masking_AmpA_slider8 = addSlider(maskingAPanel, "masking_AmpA_slider8", true, true);
+            masking_AmpA_slider9 = addSlider(maskingAPanel, "masking_AmpA_slider9", true, true);
+            masking_AmpA_slider10 = addSlider(maskingAPanel, "masking_AmpA_slider10", true, true);
+            masking_AmpA_slider11 = addSlider(maskingAPanel, "masking_AmpA_slider11", true, true);
+            masking_AmpA_slider12 = addSlider(maskingAPanel, "masking_AmpA_slider12", true, true);
+            masking_AmpA_slider13 = addSlider(maskingAPanel, "masking_AmpA_slider13", true, true);
+            masking_AmpA_slider14 = addSlider(maskingAPanel, "masking_AmpA_slider14", true, true);
+            masking_AmpA_slider15 = addSlider(maskingAPanel, "masking_AmpA_slider15", true, true);
+            masking_AmpA_slider16 = addSlider(maskingAPanel, "masking_AmpA_slider16", true, true);
+            masking_AmpA_slider17 = addSlider(maskingAPanel, "masking_AmpA_slider17", true, true);
+            masking_AmpA_slider18 = addSlider(maskingAPanel, "masking_AmpA_slider18", true, true);
+            masking_AmpA_slider19 = addSlider(maskingAPanel, "masking_AmpA_slider19", true, true);
+            ad14 = addButton(maskingAPanel, "ad14", null);
+            fq14 = addFcTextBox(maskingAPanel, "fq14", true);
+            sb14 = addButton(maskingAPanel, "sb14", null);
+            ad15 = addButton(maskingAPanel, "ad15", null);
+            fq15 = addFcTextBox(maskingAPanel, "fq15", true);
+            sb15 = addButton(maskingAPanel, "sb15", null);
+            mskA_HPF = addCheckBox(maskingAPanel, "mskA_HPF", hpf_checked);
+            mskA_LPF = addCheckBox(maskingAPanel, "mskA_LPF", lpf_checked);
+            masking_level_slider = addSlider(maskingAPanel, "masking_level_slider", true, true);
+            masking_privacy_slider = addSlider(maskingAPanel, "masking_privacy_slider", true, true);
+            maskingA_maskingA_Orange_led = addCheckBox(maskingAPanel, "maskingA_maskingA_Orange_led", null);
+            mute15 = addCheckBox(maskingAPanel, "mute15", Mute_Click);
+            mskA_ByPassEQ = addCheckBox(maskingAPanel, "mskA_ByPassEQ", byPassEQ);
+            addButton(maskingAPanel, null, show_Scheduler);
+            addButton(maskingAPanel, null, RestMaskingAEQ);
+
+            // masking B tab
+            bs = new TabItem { Name = "bs" };
+            StackPanel maskingBPanel = addTab(bs);
+            maskingB_data_led = addCheckBox(maskingBPanel, "maskingB_data_led", null);
+            maskingB_scheduler_led = addCheckBox(maskingBPanel, "maskingB_scheduler_led", null);
+            active_ampB = addButton(maskingBPanel, "active_ampB", null);
+            ampB_save = addButton(maskingBPanel, "ampB_save", SavePopup_Click);
+            maskingB_masking_action_led = addCheckBox(maskingBPanel, "maskingB_masking_action_led", null);
+            pink_b = addRadioButton(maskingBPanel, "pink_b");
+            pink_b.Click += pinkAndWhite;
+            white_b = addRadioButton(maskingBPanel, "white_b");
+            white_b.Click += pinkAndWhite;
+            software4 = addLabel(maskingBPanel, "software4");
+            firmware4 = addLabel(maskingBPanel, "firmware4");
+            masking_AmpB_slider1 = addSlider(maskingBPanel, "masking_AmpB_slider1", true, true);
+            masking_AmpB_slider20 = addSlider(maskingBPanel, "masking_AmpB_slider20", true, true);
+            masking_AmpB_slider2 = addSlider(maskingBPanel, "masking_AmpB_slider2", true, true);
+            masking_AmpB_slider3 = addSlider(maskingBPanel, "masking_AmpB_slider3", true, true);
+            masking_AmpB_slider4 = addSlider(maskingBPanel, "masking_AmpB_slider4", true, true);
+            masking_AmpB_slider5 = addSlider(maskingBPanel, "masking_AmpB_slider5", true, true);
+            masking_AmpB_slider6 = addSlider(maskingBPanel, "masking_AmpB_slider6", true, true);
+            masking_AmpB_slider7 = addSlider(maskingBPanel, "masking_AmpB_slider7", true, true);
+            masking_AmpB_slider8 = addSlider(maskingBPanel, "masking_AmpB_slider8", true, true);
+            masking_AmpB_slider9 = addSlider(maskingBPanel, "masking_AmpB_slider9", true, true);
+            masking_AmpB_slider10 = addSlider(maskingBPanel, "masking_AmpB_slider10", true, true);
+            masking_AmpB_slider11 = addSlider(maskingBPanel, "masking_AmpB_slider11", true, true);
+            masking_AmpB_slider12 = addSlider(maskingBPanel, "masking_AmpB_slider12", true, true);
+            masking_AmpB_slider13 = addSlider(maskingBPanel, "masking_AmpB_slider13", true, true);
+            masking_AmpB_slider14 = addSlider(maskingBPanel, "masking_AmpB_slider14", true, true);
+            masking_AmpB_slider15 = addSlider(maskingBPanel, "masking_AmpB_slider15", true, true);
+            masking_AmpB_slider16 = addSlider(maskingBPanel, "masking_AmpB_slider16", true, true);
+            masking_AmpB_slider17 = addSlider(maskingBPanel, "masking_AmpB_slider17", true, true);
+            masking_AmpB_slider18 = addSlider(maskingBPanel, "masking_AmpB_slider18", true, true);
+            masking_AmpB_slider19 = addSlider(maskingBPanel, "masking_AmpB_slider19", true, true);
+            ad16 = addButton(maskingBPanel, "ad16", null);
+            fq16 = addFcTextBox(maskingBPanel, "fq16", true);
+            sb16 = addButton(maskingBPanel, "sb16", null);
+            ad17 = addButton(maskingBPanel, "ad17", null);
+            fq17 = addFcTextBox(maskingBPanel, "fq17", true);
+            sb17 = addButton(maskingBPanel, "sb17", null);
+            mskB_HPF = addCheckBox(maskingBPanel, "mskB_HPF", hpf_checked);
+            mskB_LPF = addCheckBox(maskingBPanel, "mskB_LPF", lpf_checked);
+            masking_ampab_level_slider = addSlider(maskingBPanel, "masking_ampab_level_slider", true, true);
+            masking_ampab_Privacy_slider = addSlider(maskingBPanel, "masking_ampab_Privacy_slider", true, true);
+            maskingB_maskingB_Orange_led = addCheckBox(maskingBPanel, "maskingB_maskingB_Orange_led", null);
+            mute16 = addCheckBox(maskingBPanel, "mute16", Mute_Click);
+            mskB_ByPassEQ = addCheckBox(maskingBPanel, "mskB_ByPassEQ", byPassEQ);
+            addButton(maskingBPanel, null, show_Scheduler_ampB);
+            addButton(maskingBPanel, null, RestMaskingBEQ);
+
+            setting = new TabItem { Name = "setting" };
+            tabSteps.Items.Add(setting);
+            help_min_close = new TabItem { Name = "help_min_close" };
+            tabSteps.Items.Add(help_min_close);
+
+            // settings popup
+            settingPopup = new Popup { Name = "settingPopup" };
+            settingPopup.Closed += settingPopup_Closed;
+            StackPanel settingPanel = new StackPanel();
+            settingPopup.Child = settingPanel;
+            addButton(settingPanel, null, setting_menu);
+            addButton(settingPanel, null, setting_menu);
+            addButton(settingPanel, null, setting_menu);
+            addButton(settingPanel, null, setting_menu);
+            addButton(settingPanel, null, OnAbout);
+            root.Children.Add(settingPopup);
+
+            // save to device popup
+            save_Device = new Popup { Name = "save_Device" };
+            StackPanel savePanel = new StackPanel();
+            save_Device.Child = savePanel;
+            addButton(savePanel, null, setting_menu);
+            addButton(savePanel, null, setting_menu);
+            addButton(savePanel, null, progject_file_name);
+            addButton(savePanel, null, SaveToDevice_Click);
+            root.Children.Add(save_Device);
+
+            tabSteps.SelectionChanged += tabSteps_SelectionChanged;
+            Content = root;
+        }
+
+        private StackPanel addTab(TabItem tab)
+        {
+            StackPanel panel = new StackPanel();
+            tab.Content = panel;
+            tabSteps.Items.Add(tab);
+            return panel;
+        }
+
+        private CheckBox addCheckBox(StackPanel panel, string name, RoutedEventHandler click)
+        {
+            CheckBox checkBox = new CheckBox { Name = name };
+            if (click != null)
+                checkBox.Click += click;
+            panel.Children.Add(checkBox);
+            return checkBox;
+        }
+
+        /// <summary>
+        /// The name is left unset when null, so the control keeps WPF's empty Name.
+        /// </summary>
+        private Button addButton(StackPanel panel, string name, RoutedEventHandler click)
+        {
+            Button button = new Button();
+            if (name != null)
+                button.Name = name;
+            if (click != null)
+                button.Click += click;
+            panel.Children.Add(button);
+            return button;
+        }
+
+        private Label addLabel(StackPanel panel, string name)
+        {
+            Label label = new Label { Name = name };
+            panel.Children.Add(label);
+            return label;
+        }
+
+        private RadioButton addRadioButton(StackPanel panel, string name)
+        {
+            RadioButton radioButton = new RadioButton { Name = name };
+            panel.Children.Add(radioButton);
+            return radioButton;
+        }
+
+        /// <summary>
+        /// The HPF/LPF boxes get the filter key and focus handlers; the others get the
+        /// slider-linked handlers.
+        /// </summary>
+        private TextBox addFcTextBox(StackPanel panel, string name, bool hiLowPass)
+        {
+            TextBox textBox = new TextBox { Name = name };
+            if (hiLowPass)
+            {
+                textBox.KeyDown += Fc_KeyDown;
+                textBox.LostFocus += HiLowPassLostFocus;
+            }
+            else
+            {
+                textBox.KeyDown += Fc_slider_KeyDown;
+                textBox.LostFocus += Fc_sSlider_LostFocus;
+            }
+            panel.Children.Add(textBox);
+            return textBox;
+        }
+
+        /// <summary>
+        /// Every slider reports value changes. keyDown adds keyboard stepping, and redLine draws
+        /// the red line once the slider has loaded.
+        /// </summary>
+        private Slider addSlider(StackPanel panel, string name, bool keyDown, bool redLine)
+        {
+            Slider slider = new Slider { Name = name };
+            slider.ValueChanged += OnSliderChanged;
+            if (keyDown)
+                slider.PreviewKeyDown += SliderKeyDown;
+            slider.PreviewKeyUp += SliderKeyUp;
+            if (redLine)
+                slider.Loaded += loadRedLine;
+            panel.Children.Add(slider);
+            return slider;
+        }
+
+        #endregion
     }
 }

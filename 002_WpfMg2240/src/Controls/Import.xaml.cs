@@ -117,10 +117,10 @@ namespace WpfMg2240.Controls
 
             
             string str = Environment.CurrentDirectory + "\\files\\" + this.tempFileName[0] + ".ASPMG";
-            ReadIniData.getReadIniDataInstance().getHomniData(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getHomniSData(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getHomniSwich(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getShortHomniData(ref _filedata[fileIndex[0]], str);
+            ReadIniData.getReadIniDataInstance().getPrilatecData(ref _filedata[fileIndex[0]], str);
+            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref _filedata[fileIndex[0]], str);
+            ReadIniData.getReadIniDataInstance().getPrilatecSwich(ref _filedata[fileIndex[0]], str);
+            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref _filedata[fileIndex[0]], str);
             uploadFile(fileIndex[0] + startIndex, ref _filedata[fileIndex[0]], this.tempFileName[0]);
 
             fn[fileIndex[0]].FileName = tempFileName[0];

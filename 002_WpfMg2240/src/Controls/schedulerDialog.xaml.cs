@@ -885,7 +885,7 @@ namespace WpfMg2240.Controls
         private void save2DeviceData()
         {
             // Sends the store command and waits 3 s before showing the store dialog.
-            if (comName != null) comName.sendData("9700050055");
+            if (comName != null) comName.sendData("9700050055", true);
             WaitingBox.Show(() =>
             {
                 Thread.Sleep(3000);
@@ -935,7 +935,7 @@ namespace WpfMg2240.Controls
         private void sendScr(String str)
         {
             Console.WriteLine("Test发送数据======="+str);
-            if (comName != null && str!=null) comName.sendData(str);
+            if (comName != null && str!=null) comName.sendData(str, true);
         }
 
         private void clearText(object sender, RoutedEventArgs e)

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using WpfMg2240.cls;
+using Xunit;
+
+// SyncData is one static store shared by every job, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WpfMg2240.Tests
+{
+    public class SettingsFileTests : IDisposable
+    {
+        private readonly string folder = Directory.CreateTempSubdirectory().FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        internal static byte[,] table(int start)
+        {
+            byte[,] t = new byte[7, 8];
+            for (int i = 0; i < 7; i++)
+                for (int j = 0; j < 8; j++)
+                    t[i, j] = (byte)(start + i * 8 + j);
+            return t;
+        }
+
+        /// <summary>Fills SyncData with values that differ from entry to entry.</summary>
+        internal static void fillSyncData()
+        {
+            SyncData.Volume = new byte[] { 80, 60, 0x80, 2, 4, 6, 8, 10, 12, 0 };
+            SyncData.Prvacy = new byte[] { 24, 0x80 };
+            SyncData.MicAuxEqDb = new byte[] { 0, 6, 12, 18, 24, 30, 36, 42, 48, 24 };
+            SyncData.MicAuxEqFq = new ushort[] { 16, 46, 121, 226, 316, 0, 95, 195, 285, 366 };
+            SyncData.MaskingEqA = new byte[20];
+            SyncData.MaskingEqB = new byte[20];
+            for (int i = 0; i < 20; i++)
+            {
+                SyncData.MaskingEqA[i] = (byte)(i * 3);
+                SyncData.MaskingEqB[i] = (byte)(60 - i * 3);
+            }
+            SyncData.Hipass = new ushort[] { 10, 20, 30, 40 };
+            SyncData.HiaPssFlag = new byte[] { 0, 1, 0, 1 };
+            SyncData.Lowpass = new ushort[] { 300, 310, 320, 330 };
+            SyncData.LowPassFlag = new byte[] { 1, 0, 1, 0 };
+            SyncData.Control = new byte[] { 1, 0, 1, 0, 1, 0, 1, 0, 1, 0 };
+            SyncData.SensLimiter = new byte[] { 0, 20, 60, 120 };
+            SyncData.Notch = new ushort[] { 150 };
+            SyncData.NotchFlag = new byte[] { 0 };
+            SyncData.AmpaSwich = new byte[] { 1 };
+            SyncData.AmpbSwich = new byte[] { 0 };
+            SyncData.AmpaHours = table(0);
+            SyncData.AmpaMins = table(60);
+            SyncData.AmpaDb = table(120);
+            SyncData.AmpbHours = table(1);
+            SyncData.AmpbMins = table(61);
+            SyncData.AmpbDb = table(121);
+        }
+
+        /// <summary>Clears SyncData in place, so that the loaders, which fill the arrays they find, must refill it.</summary>
+        private static void clearSyncData()
+        {
+            foreach (Array a in new Array[] { SyncData.Volume, SyncData.Prvacy, SyncData.MicAuxEqDb, SyncData.MicAuxEqFq,
+                SyncData.MaskingEqA, SyncData.MaskingEqB, SyncData.Hipass, SyncData.HiaPssFlag, SyncData.Lowpass,
+                SyncData.LowPassFlag, SyncData.Control, SyncData.SensLimiter, SyncData.Notch, SyncData.NotchFlag,
+                SyncData.AmpaSwich, SyncData.AmpbSwich, SyncData.AmpaHours, SyncData.AmpaMins, SyncData.AmpaDb,
+                SyncData.AmpbHours, SyncData.AmpbMins, SyncData.AmpbDb })
+                Array.Clear(a);
+        }
+
+        [Fact]
+        public void SavedSettingsFileLoadsBackIntoSyncData()
+        {
+            string file = Path.Combine(folder, "saved.ASPMG");
+            fillSyncData();
+            WriteHomniFile.WriteFile(file);
+            clearSyncData();
+
+            ReadIniData.getReadIniDataInstance().getIniData(file);
+            ReadIniData.getReadIniDataInstance().getIniSData(file);
+            ReadIniData.getReadIniDataInstance().getSwich(file);
+            ReadIniData.getReadIniDataInstance().getShortIniData(file);
+
+            Assert.Equal(new byte[] { 80, 60, 0x80, 2, 4, 6, 8, 10, 12, 0 }, SyncData.Volume);
+            Assert.Equal(new byte[] { 24, 0x80 }, SyncData.Prvacy);
+            Assert.Equal(new byte[] { 0, 6, 12, 18, 24, 30, 36, 42, 48, 24 }, SyncData.MicAuxEqDb);
+            Assert.Equal(new ushort[] { 16, 46, 121, 226, 316, 0, 95, 195, 285, 366 }, SyncData.MicAuxEqFq);
+            Assert.Equal(57, SyncData.MaskingEqA[19]);
+            Assert.Equal(3, SyncData.MaskingEqB[19]);
+            Assert.Equal(new ushort[] { 10, 20, 30, 40 }, SyncData.Hipass);
+            Assert.Equal(new byte[] { 0, 1, 0, 1 }, SyncData.HiaPssFlag);
+            Assert.Equal(new ushort[] { 300, 310, 320, 330 }, SyncData.Lowpass);
+            Assert.Equal(new byte[] { 1, 0, 1, 0 }, SyncData.LowPassFlag);
+            Assert.Equal(new byte[] { 1, 0, 1, 0, 1, 0, 1, 0, 1, 0 }, SyncData.Control);
+            Assert.Equal(new byte[] { 0, 20, 60, 120 }, SyncData.SensLimiter);
+            Assert.Equal(new ushort[] { 150 }, SyncData.Notch);
+            Assert.Equal(1, SyncData.AmpaSwich[0]);
+            Assert.Equal(table(0), SyncData.AmpaHours);
+            Assert.Equal(table(60), SyncData.AmpaMins);
+            Assert.Equal(table(120), SyncData.AmpaDb);
+            Assert.Equal(table(1), SyncData.AmpbHours);
+            Assert.Equal(table(61), SyncData.AmpbMins);
+            Assert.Equal(table(121), SyncData.AmpbDb);
+        }
+
+        [Fact]
+        public void OfflineStartLoadsTheShippedDefaultFileAsNeutralSettings()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "files", "default_file_admin.ASPMG");
+            fillSyncData();
+
+            // What ScanPort.offlineLogin and "reset default" read.
+            ReadIniData.getReadIniDataInstance().getIniData(file);
+            ReadIniData.getReadIniDataInstance().getIniSData(file);
+            ReadIniData.getReadIniDataInstance().getShortIniData(file);
+            ReadIniData.getReadIniDataInstance().getSwich(file);
+
+            // The decoders of UiUpate: 0 dB for volume, privacy and every EQ, limiters at 0.
+            Assert.All(SyncData.Volume, v => Assert.Equal(0, ((v & 0x7f) >> 1) - 40));
+            Assert.All(SyncData.Prvacy, v => Assert.Equal(0, ((v & 0x7f) >> 1) - 12));
+            Assert.All(SyncData.MicAuxEqDb, v => Assert.Equal(24, v));
+            Assert.All(SyncData.MaskingEqA, v => Assert.Equal(30, v));
+            Assert.All(SyncData.MaskingEqB, v => Assert.Equal(30, v));
+            Assert.All(SyncData.SensLimiter, v => Assert.Equal(0, v / 2 - 30));
+            Assert.All(SyncData.HiaPssFlag, v => Assert.Equal(1, v));
+            Assert.All(SyncData.Control, v => Assert.Equal(0, v));
+            Assert.Equal(0, SyncData.AmpaSwich[0]);
+            Assert.Equal(80, SyncData.AmpbDb[6, 7]);
+            Assert.Equal(0, SyncData.AmpaHours[3, 3]);
+            Assert.All(SyncData.MicAuxEqFq, v => Assert.InRange(v, 0, 366));
+        }
+    }
+}
