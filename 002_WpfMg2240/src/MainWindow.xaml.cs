@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
@@ -749,288 +750,311 @@ namespace WpfMg2240
             root.Children.Add(tabSteps);
 
             // mixer tab
-            menu_Mixer = new TabItem { Name = "menu_Mixer" };
+            menu_Mixer = new TabItem { Name = "menu_Mixer", Header = "Mixer" };
             StackPanel mixerPanel = addTab(menu_Mixer);
-            mix_data_led = addCheckBox(mixerPanel, "mix_data_led", null);
-            schudlerA = addCheckBox(mixerPanel, "schudlerA", null);
-            schudlerB = addCheckBox(mixerPanel, "schudlerB", null);
-            active_mix = addButton(mixerPanel, "active_mix", progject_file_name);
-            mix_save = addButton(mixerPanel, "mix_save", SavePopup_Click);
+            mix_data_led = addCheckBox(mixerPanel, "mix_data_led", null, "Data");
+            schudlerA = addCheckBox(mixerPanel, "schudlerA", null, "Scheduler A");
+            schudlerB = addCheckBox(mixerPanel, "schudlerB", null, "Scheduler B");
+            active_mix = addButton(mixerPanel, "active_mix", progject_file_name, null, "2");
+            mix_save = addButton(mixerPanel, "mix_save", SavePopup_Click, "Save");
             software = addLabel(mixerPanel, "software");
             firmware = addLabel(mixerPanel, "firmware");
-            mix_mic_line_led = addCheckBox(mixerPanel, "mix_mic_line_led", null);
-            mix_ampa_level_slider = addSlider(mixerPanel, "mix_ampa_level_slider", true, true);
-            mix_ampb_level_slider = addSlider(mixerPanel, "mix_ampb_level_slider", true, true);
-            mute0 = addCheckBox(mixerPanel, "mute0", Mute_Click);
-            mute1 = addCheckBox(mixerPanel, "mute1", Mute_Click);
-            mix_mic_ampa_textbox = addLabel(mixerPanel, "mix_mic_ampa_textbox");
-            mix_mic_ampb_textbox = addLabel(mixerPanel, "mix_mic_ampb_textbox");
-            mix_aux_led = addCheckBox(mixerPanel, "mix_aux_led", null);
-            mix_aux_ampa_slider = addSlider(mixerPanel, "mix_aux_ampa_slider", true, true);
-            mix_aux_ampb_slider = addSlider(mixerPanel, "mix_aux_ampb_slider", true, true);
-            mute2 = addCheckBox(mixerPanel, "mute2", Mute_Click);
-            mute3 = addCheckBox(mixerPanel, "mute3", Mute_Click);
-            mix_aux_ampa_textbox = addLabel(mixerPanel, "mix_aux_ampa_textbox");
-            mix_aux_ampb_textbox = addLabel(mixerPanel, "mix_aux_ampb_textbox");
-            mix_maskingA_green_led = addCheckBox(mixerPanel, "mix_maskingA_green_led", null);
-            mix_maskingA_Orange_led = addCheckBox(mixerPanel, "mix_maskingA_Orange_led", null);
-            mix_masking_ampa_level_slider = addSlider(mixerPanel, "mix_masking_ampa_level_slider", true, true);
-            mix_masking_ampa_Prvacy_slider = addSlider(mixerPanel, "mix_masking_ampa_Prvacy_slider", true, true);
-            mute4 = addCheckBox(mixerPanel, "mute4", Mute_Click);
-            mute5 = addCheckBox(mixerPanel, "mute5", Mute_Click);
-            mix_masking_ampa_level_textbox = addLabel(mixerPanel, "mix_masking_ampa_level_textbox");
-            mix_masking_ampa_prvacy_textbox = addLabel(mixerPanel, "mix_masking_ampa_prvacy_textbox");
-            mix_maskingB_green_led = addCheckBox(mixerPanel, "mix_maskingB_green_led", null);
-            mix_maskingB_Orange_led = addCheckBox(mixerPanel, "mix_maskingB_Orange_led", null);
-            mix_masking_ampb_level_slider = addSlider(mixerPanel, "mix_masking_ampb_level_slider", true, true);
-            mix_masking_ampb_prvacy_slider = addSlider(mixerPanel, "mix_masking_ampb_prvacy_slider", true, true);
-            mute6 = addCheckBox(mixerPanel, "mute6", Mute_Click);
-            mute7 = addCheckBox(mixerPanel, "mute7", Mute_Click);
-            mix_masking_ampb_level_box = addLabel(mixerPanel, "mix_masking_ampb_level_box");
-            mix_masking_ampb_prvacy_Text = addLabel(mixerPanel, "mix_masking_ampb_prvacy_Text");
-            mix_masterA_led = addCheckBox(mixerPanel, "mix_masterA_led", null);
-            mix_masterB_led = addCheckBox(mixerPanel, "mix_masterB_led", null);
-            mix_master_ampa_slider = addSlider(mixerPanel, "mix_master_ampa_slider", true, true);
-            mix_master_ampb_slider = addSlider(mixerPanel, "mix_master_ampb_slider", true, true);
-            mute8 = addCheckBox(mixerPanel, "mute8", Mute_Click);
-            mute9 = addCheckBox(mixerPanel, "mute9", Mute_Click);
-            mix_master_ampa_textbox = addLabel(mixerPanel, "mix_master_ampa_textbox");
-            mix_master_ampb_textbox = addLabel(mixerPanel, "mix_master_ampb_textbox");
-            mix_output_green_led = addCheckBox(mixerPanel, "mix_output_green_led", null);
-            mix_line_level_output_slider = addSlider(mixerPanel, "mix_line_level_output_slider", true, true);
-            mute10 = addCheckBox(mixerPanel, "mute10", Mute_Click);
-            mix_line_level_output_textbox = addLabel(mixerPanel, "mix_line_level_output_textbox");
-            line_out_ampA = addRadioButton(mixerPanel, "line_out_ampA");
+            mix_mic_line_led = addCheckBox(mixerPanel, "mix_mic_line_led", null, "Mic/Line");
+            mix_ampa_level_slider = addSlider(mixerPanel, "mix_ampa_level_slider", true, true, 1, -40, 0);
+            mix_ampb_level_slider = addSlider(mixerPanel, "mix_ampb_level_slider", true, true, 2, -40, 0);
+            mute0 = addCheckBox(mixerPanel, "mute0", Mute_Click, "Mute", 0);
+            mute1 = addCheckBox(mixerPanel, "mute1", Mute_Click, "Mute", 1);
+            mix_mic_ampa_textbox = addLabel(mixerPanel, "mix_mic_ampa_textbox", mix_ampa_level_slider, new DbConverter());
+            mix_mic_ampb_textbox = addLabel(mixerPanel, "mix_mic_ampb_textbox", mix_ampb_level_slider, new DbConverter());
+            mix_aux_led = addCheckBox(mixerPanel, "mix_aux_led", null, "Aux");
+            mix_aux_ampa_slider = addSlider(mixerPanel, "mix_aux_ampa_slider", true, true, 3, -40, 0);
+            mix_aux_ampb_slider = addSlider(mixerPanel, "mix_aux_ampb_slider", true, true, 4, -40, 0);
+            mute2 = addCheckBox(mixerPanel, "mute2", Mute_Click, "Mute", 2);
+            mute3 = addCheckBox(mixerPanel, "mute3", Mute_Click, "Mute", 3);
+            mix_aux_ampa_textbox = addLabel(mixerPanel, "mix_aux_ampa_textbox", mix_aux_ampa_slider, new DbConverter());
+            mix_aux_ampb_textbox = addLabel(mixerPanel, "mix_aux_ampb_textbox", mix_aux_ampb_slider, new DbConverter());
+            mix_maskingA_green_led = addCheckBox(mixerPanel, "mix_maskingA_green_led", null, "Masking A");
+            mix_maskingA_Orange_led = addCheckBox(mixerPanel, "mix_maskingA_Orange_led", null, "Masking A (orange)");
+            mix_masking_ampa_level_slider = addSlider(mixerPanel, "mix_masking_ampa_level_slider", true, true, 5, -40, 0);
+            mix_masking_ampa_Prvacy_slider = addSlider(mixerPanel, "mix_masking_ampa_Prvacy_slider", true, true, 6, -12, 0);
+            mute4 = addCheckBox(mixerPanel, "mute4", Mute_Click, "Mute", 4);
+            mute5 = addCheckBox(mixerPanel, "mute5", Mute_Click, "Mute", 5);
+            mix_masking_ampa_level_textbox = addLabel(mixerPanel, "mix_masking_ampa_level_textbox", mix_masking_ampa_level_slider, new DbConverter());
+            mix_masking_ampa_prvacy_textbox = addLabel(mixerPanel, "mix_masking_ampa_prvacy_textbox", mix_masking_ampa_Prvacy_slider, new DbConverter());
+            mix_maskingB_green_led = addCheckBox(mixerPanel, "mix_maskingB_green_led", null, "Masking B");
+            mix_maskingB_Orange_led = addCheckBox(mixerPanel, "mix_maskingB_Orange_led", null, "Masking B (orange)");
+            mix_masking_ampb_level_slider = addSlider(mixerPanel, "mix_masking_ampb_level_slider", true, true, 7, -40, 0);
+            mix_masking_ampb_prvacy_slider = addSlider(mixerPanel, "mix_masking_ampb_prvacy_slider", true, true, 8, -12, 0);
+            mute6 = addCheckBox(mixerPanel, "mute6", Mute_Click, "Mute", 6);
+            mute7 = addCheckBox(mixerPanel, "mute7", Mute_Click, "Mute", 7);
+            mix_masking_ampb_level_box = addLabel(mixerPanel, "mix_masking_ampb_level_box", mix_masking_ampb_level_slider, new DbConverter());
+            mix_masking_ampb_prvacy_Text = addLabel(mixerPanel, "mix_masking_ampb_prvacy_Text", mix_masking_ampb_prvacy_slider, new DbConverter());
+            mix_masterA_led = addCheckBox(mixerPanel, "mix_masterA_led", null, "Master A");
+            mix_masterB_led = addCheckBox(mixerPanel, "mix_masterB_led", null, "Master B");
+            mix_master_ampa_slider = addSlider(mixerPanel, "mix_master_ampa_slider", true, true, 9, -40, 0);
+            mix_master_ampb_slider = addSlider(mixerPanel, "mix_master_ampb_slider", true, true, 10, -40, 0);
+            mute8 = addCheckBox(mixerPanel, "mute8", Mute_Click, "Mute", 8);
+            mute9 = addCheckBox(mixerPanel, "mute9", Mute_Click, "Mute", 9);
+            mix_master_ampa_textbox = addLabel(mixerPanel, "mix_master_ampa_textbox", mix_master_ampa_slider, new DbConverter());
+            mix_master_ampb_textbox = addLabel(mixerPanel, "mix_master_ampb_textbox", mix_master_ampb_slider, new DbConverter());
+            mix_output_green_led = addCheckBox(mixerPanel, "mix_output_green_led", null, "Line out");
+            mix_line_level_output_slider = addSlider(mixerPanel, "mix_line_level_output_slider", true, true, 11, -40, 0);
+            mute10 = addCheckBox(mixerPanel, "mute10", Mute_Click, "Mute", 10);
+            mix_line_level_output_textbox = addLabel(mixerPanel, "mix_line_level_output_textbox", mix_line_level_output_slider, new DbConverter());
+            line_out_ampA = addRadioButton(mixerPanel, "line_out_ampA", "Line out to amp A");
             line_out_ampA.Checked += linout_AmpA;
-            line_out_ampB = addRadioButton(mixerPanel, "line_out_ampB");
+            line_out_ampB = addRadioButton(mixerPanel, "line_out_ampB", "Line out to amp B");
             line_out_ampB.Checked += linout_AmpA;
-            mix_ByPassEQ = addCheckBox(mixerPanel, "mix_ByPassEQ", byPassEQ);
+            mix_ByPassEQ = addCheckBox(mixerPanel, "mix_ByPassEQ", byPassEQ, "Bypass EQ");
 
             // microphone tab
-            StackPanel micPanel = addTab(new TabItem());
-            mic_data_led = addCheckBox(micPanel, "mic_data_led", null);
-            active_mic = addButton(micPanel, "active_mic", progject_file_name);
-            mic_save = addButton(micPanel, "mic_save", SavePopup_Click);
-            mic_input_signal_led = addCheckBox(micPanel, "mic_input_signal_led", null);
+            StackPanel micPanel = addTab(new TabItem { Header = "Microphone" });
+            mic_data_led = addCheckBox(micPanel, "mic_data_led", null, "Data");
+            active_mic = addButton(micPanel, "active_mic", progject_file_name, null, "2");
+            mic_save = addButton(micPanel, "mic_save", SavePopup_Click, "Save");
+            mic_input_signal_led = addCheckBox(micPanel, "mic_input_signal_led", null, "Input signal");
             software1 = addLabel(micPanel, "software1");
             firmware1 = addLabel(micPanel, "firmware1");
-            ad0 = addButton(micPanel, "ad0", null);
+            ad0 = addButton(micPanel, "ad0", null, "+", 0);
             fq0 = addFcTextBox(micPanel, "fq0", false);
-            sb0 = addButton(micPanel, "sb0", null);
-            mic_db_slider1 = addSlider(micPanel, "mic_db_slider1", false, true);
-            mic_fc_textbox1 = addLabel(micPanel, "mic_fc_textbox1");
-            ad1 = addButton(micPanel, "ad1", null);
+            sb0 = addButton(micPanel, "sb0", null, "-", 0);
+            mic_db_slider1 = addSlider(micPanel, "mic_db_slider1", false, true, 12, -24, 24);
+            mic_fc_textbox1 = addLabel(micPanel, "mic_fc_textbox1", mic_db_slider1, new EQConverter());
+            ad1 = addButton(micPanel, "ad1", null, "+", 1);
             fq1 = addFcTextBox(micPanel, "fq1", false);
-            sb1 = addButton(micPanel, "sb1", null);
-            mic_db_slider2 = addSlider(micPanel, "mic_db_slider2", true, true);
-            mic_fc_textbox2 = addLabel(micPanel, "mic_fc_textbox2");
-            ad2 = addButton(micPanel, "ad2", null);
+            sb1 = addButton(micPanel, "sb1", null, "-", 1);
+            mic_db_slider2 = addSlider(micPanel, "mic_db_slider2", true, true, 13, -24, 24);
+            mic_fc_textbox2 = addLabel(micPanel, "mic_fc_textbox2", mic_db_slider2, new EQConverter());
+            ad2 = addButton(micPanel, "ad2", null, "+", 2);
             fq2 = addFcTextBox(micPanel, "fq2", false);
-            sb2 = addButton(micPanel, "sb2", null);
-            mic_db_slider3 = addSlider(micPanel, "mic_db_slider3", true, true);
-            mic_fc_textbox3 = addLabel(micPanel, "mic_fc_textbox3");
-            ad3 = addButton(micPanel, "ad3", null);
+            sb2 = addButton(micPanel, "sb2", null, "-", 2);
+            mic_db_slider3 = addSlider(micPanel, "mic_db_slider3", true, true, 14, -24, 24);
+            mic_fc_textbox3 = addLabel(micPanel, "mic_fc_textbox3", mic_db_slider3, new EQConverter());
+            ad3 = addButton(micPanel, "ad3", null, "+", 3);
             fq3 = addFcTextBox(micPanel, "fq3", false);
-            sb3 = addButton(micPanel, "sb3", null);
-            mic_db_slider4 = addSlider(micPanel, "mic_db_slider4", true, true);
-            mic_fc_textbox4 = addLabel(micPanel, "mic_fc_textbox4");
-            ad4 = addButton(micPanel, "ad4", null);
+            sb3 = addButton(micPanel, "sb3", null, "-", 3);
+            mic_db_slider4 = addSlider(micPanel, "mic_db_slider4", true, true, 15, -24, 24);
+            mic_fc_textbox4 = addLabel(micPanel, "mic_fc_textbox4", mic_db_slider4, new EQConverter());
+            ad4 = addButton(micPanel, "ad4", null, "+", 4);
             fq4 = addFcTextBox(micPanel, "fq4", false);
-            sb4 = addButton(micPanel, "sb4", null);
-            mic_db_slider5 = addSlider(micPanel, "mic_db_slider5", true, true);
-            ad10 = addButton(micPanel, "ad10", null);
+            sb4 = addButton(micPanel, "sb4", null, "-", 4);
+            mic_db_slider5 = addSlider(micPanel, "mic_db_slider5", true, true, 16, -24, 24);
+            ad10 = addButton(micPanel, "ad10", null, "+", 10);
             fq10 = addFcTextBox(micPanel, "fq10", true);
-            sb10 = addButton(micPanel, "sb10", null);
-            ad11 = addButton(micPanel, "ad11", null);
+            sb10 = addButton(micPanel, "sb10", null, "-", 10);
+            ad11 = addButton(micPanel, "ad11", null, "+", 11);
             fq11 = addFcTextBox(micPanel, "fq11", true);
-            sb11 = addButton(micPanel, "sb11", null);
-            mic_HPF = addCheckBox(micPanel, "mic_HPF", hpf_checked);
-            mic_LPF = addCheckBox(micPanel, "mic_LPF", lpf_checked);
-            feed_filter = addCheckBox(micPanel, "feed_filter", byPassEQ);
-            mic_fc_slider2 = addSlider(micPanel, "mic_fc_slider2", true, false);
-            line_mic = addCheckBox(micPanel, "line_mic", byPassEQ);
-            aux_mute_recive = addCheckBox(micPanel, "aux_mute_recive", byPassEQ);
-            phantom = addCheckBox(micPanel, "phantom", byPassEQ);
-            mic_vox_slider = addSlider(micPanel, "mic_vox_slider", true, true);
-            mic_limiter_led = addCheckBox(micPanel, "mic_limiter_led", null);
-            mic_limiter_slider = addSlider(micPanel, "mic_limiter_slider", true, true);
-            mic_ampA_slider = addSlider(micPanel, "mic_ampA_slider", true, true);
-            mic_ampB_slider = addSlider(micPanel, "mic_ampB_slider", true, true);
-            mute11 = addCheckBox(micPanel, "mute11", Mute_Click);
-            mute12 = addCheckBox(micPanel, "mute12", Mute_Click);
-            mic_ByPassEQ = addCheckBox(micPanel, "mic_ByPassEQ", byPassEQ);
-            addButton(micPanel, null, RestEqMicLine);
+            sb11 = addButton(micPanel, "sb11", null, "-", 11);
+            mic_HPF = addCheckBox(micPanel, "mic_HPF", hpf_checked, "HPF");
+            mic_LPF = addCheckBox(micPanel, "mic_LPF", lpf_checked, "LPF");
+            feed_filter = addCheckBox(micPanel, "feed_filter", byPassEQ, "Feedback filter");
+            mic_fc_slider2 = addSlider(micPanel, "mic_fc_slider2", true, false, 17, 0, 390);
+            line_mic = addCheckBox(micPanel, "line_mic", byPassEQ, "Line/Mic");
+            aux_mute_recive = addCheckBox(micPanel, "aux_mute_recive", byPassEQ, "Mute aux on receive");
+            phantom = addCheckBox(micPanel, "phantom", byPassEQ, "Phantom power");
+            mic_vox_slider = addSlider(micPanel, "mic_vox_slider", true, true, 18, -30, 0);
+            mic_limiter_led = addCheckBox(micPanel, "mic_limiter_led", null, "Limiter");
+            mic_limiter_slider = addSlider(micPanel, "mic_limiter_slider", true, true, 19, -30, 0);
+            mic_ampA_slider = addSlider(micPanel, "mic_ampA_slider", true, true, 20, -40, 0);
+            mic_ampB_slider = addSlider(micPanel, "mic_ampB_slider", true, true, 21, -40, 0);
+            mute11 = addCheckBox(micPanel, "mute11", Mute_Click, "Mute", 11);
+            mute12 = addCheckBox(micPanel, "mute12", Mute_Click, "Mute", 12);
+            mic_ByPassEQ = addCheckBox(micPanel, "mic_ByPassEQ", byPassEQ, "Bypass EQ");
+            addButton(micPanel, null, RestEqMicLine, "Reset EQ");
 
             // aux tab
-            StackPanel auxPanel = addTab(new TabItem());
-            Aux_data_led = addCheckBox(auxPanel, "Aux_data_led", null);
-            active_aux = addButton(auxPanel, "active_aux", progject_file_name);
-            aux_save = addButton(auxPanel, "aux_save", SavePopup_Click);
-            aux_input_signal_led = addCheckBox(auxPanel, "aux_input_signal_led", null);
+            StackPanel auxPanel = addTab(new TabItem { Header = "Aux" });
+            Aux_data_led = addCheckBox(auxPanel, "Aux_data_led", null, "Data");
+            active_aux = addButton(auxPanel, "active_aux", progject_file_name, null, "2");
+            aux_save = addButton(auxPanel, "aux_save", SavePopup_Click, "Save");
+            aux_input_signal_led = addCheckBox(auxPanel, "aux_input_signal_led", null, "Input signal");
             software2 = addLabel(auxPanel, "software2");
             firmware2 = addLabel(auxPanel, "firmware2");
-            ad5 = addButton(auxPanel, "ad5", null);
+            ad5 = addButton(auxPanel, "ad5", null, "+", 5);
             fq5 = addFcTextBox(auxPanel, "fq5", false);
-            sb5 = addButton(auxPanel, "sb5", null);
-            aux_db_slider1 = addSlider(auxPanel, "aux_db_slider1", true, true);
-            ad6 = addButton(auxPanel, "ad6", null);
+            sb5 = addButton(auxPanel, "sb5", null, "-", 5);
+            aux_db_slider1 = addSlider(auxPanel, "aux_db_slider1", true, true, 22, -24, 24);
+            ad6 = addButton(auxPanel, "ad6", null, "+", 6);
             fq6 = addFcTextBox(auxPanel, "fq6", false);
-            sb6 = addButton(auxPanel, "sb6", null);
-            aux_db_slider2 = addSlider(auxPanel, "aux_db_slider2", true, true);
-            ad7 = addButton(auxPanel, "ad7", null);
+            sb6 = addButton(auxPanel, "sb6", null, "-", 6);
+            aux_db_slider2 = addSlider(auxPanel, "aux_db_slider2", true, true, 23, -24, 24);
+            ad7 = addButton(auxPanel, "ad7", null, "+", 7);
             fq7 = addFcTextBox(auxPanel, "fq7", false);
-            sb7 = addButton(auxPanel, "sb7", null);
-            aux_db_slider3 = addSlider(auxPanel, "aux_db_slider3", true, true);
-            ad8 = addButton(auxPanel, "ad8", null);
+            sb7 = addButton(auxPanel, "sb7", null, "-", 7);
+            aux_db_slider3 = addSlider(auxPanel, "aux_db_slider3", true, true, 24, -24, 24);
+            ad8 = addButton(auxPanel, "ad8", null, "+", 8);
             fq8 = addFcTextBox(auxPanel, "fq8", false);
-            sb8 = addButton(auxPanel, "sb8", null);
-            aux_db_slider4 = addSlider(auxPanel, "aux_db_slider4", true, true);
-            ad9 = addButton(auxPanel, "ad9", null);
+            sb8 = addButton(auxPanel, "sb8", null, "-", 8);
+            aux_db_slider4 = addSlider(auxPanel, "aux_db_slider4", true, true, 25, -24, 24);
+            ad9 = addButton(auxPanel, "ad9", null, "+", 9);
             fq9 = addFcTextBox(auxPanel, "fq9", false);
-            sb9 = addButton(auxPanel, "sb9", null);
-            aux_db_slider5 = addSlider(auxPanel, "aux_db_slider5", true, true);
-            ad12 = addButton(auxPanel, "ad12", null);
+            sb9 = addButton(auxPanel, "sb9", null, "-", 9);
+            aux_db_slider5 = addSlider(auxPanel, "aux_db_slider5", true, true, 26, -24, 24);
+            ad12 = addButton(auxPanel, "ad12", null, "+", 12);
             fq12 = addFcTextBox(auxPanel, "fq12", true);
-            sb12 = addButton(auxPanel, "sb12", null);
-            ad13 = addButton(auxPanel, "ad13", null);
+            sb12 = addButton(auxPanel, "sb12", null, "-", 12);
+            ad13 = addButton(auxPanel, "ad13", null, "+", 13);
             fq13 = addFcTextBox(auxPanel, "fq13", true);
-            sb13 = addButton(auxPanel, "sb13", null);
-            aux_HPF = addCheckBox(auxPanel, "aux_HPF", hpf_checked);
-            aux_LPF = addCheckBox(auxPanel, "aux_LPF", lpf_checked);
-            aux_limiter_led = addCheckBox(auxPanel, "aux_limiter_led", null);
-            aux_limiter_slider = addSlider(auxPanel, "aux_limiter_slider", true, true);
-            aux_auxSenivity_slider = addSlider(auxPanel, "aux_auxSenivity_slider", true, true);
-            aux_ampA_slider = addSlider(auxPanel, "aux_ampA_slider", true, true);
-            aux_ampB_slider = addSlider(auxPanel, "aux_ampB_slider", true, true);
-            mute13 = addCheckBox(auxPanel, "mute13", Mute_Click);
-            mute14 = addCheckBox(auxPanel, "mute14", Mute_Click);
-            aux_ByPassEQ = addCheckBox(auxPanel, "aux_ByPassEQ", byPassEQ);
-            addButton(auxPanel, null, RestAuxEq);
+            sb13 = addButton(auxPanel, "sb13", null, "-", 13);
+            aux_HPF = addCheckBox(auxPanel, "aux_HPF", hpf_checked, "HPF");
+            aux_LPF = addCheckBox(auxPanel, "aux_LPF", lpf_checked, "LPF");
+            aux_limiter_led = addCheckBox(auxPanel, "aux_limiter_led", null, "Limiter");
+            aux_limiter_slider = addSlider(auxPanel, "aux_limiter_slider", true, true, 27, -30, 0);
+            aux_auxSenivity_slider = addSlider(auxPanel, "aux_auxSenivity_slider", true, true, 28, -30, 0);
+            aux_ampA_slider = addSlider(auxPanel, "aux_ampA_slider", true, true, 29, -40, 0);
+            aux_ampB_slider = addSlider(auxPanel, "aux_ampB_slider", true, true, 30, -40, 0);
+            mute13 = addCheckBox(auxPanel, "mute13", Mute_Click, "Mute", 13);
+            mute14 = addCheckBox(auxPanel, "mute14", Mute_Click, "Mute", 14);
+            aux_ByPassEQ = addCheckBox(auxPanel, "aux_ByPassEQ", byPassEQ, "Bypass EQ");
+            addButton(auxPanel, null, RestAuxEq, "Reset EQ");
 
             // masking A tab
-            StackPanel maskingAPanel = addTab(new TabItem());
-            maskingA_data_led = addCheckBox(maskingAPanel, "maskingA_data_led", null);
-            maskingA_scheduler_led = addCheckBox(maskingAPanel, "maskingA_scheduler_led", null);
-            active_ampA = addButton(maskingAPanel, "active_ampA", progject_file_name);
-            ampA_save = addButton(maskingAPanel, "ampA_save", SavePopup_Click);
-            maskingA_masking_action_led = addCheckBox(maskingAPanel, "maskingA_masking_action_led", null);
-            pink_a = addRadioButton(maskingAPanel, "pink_a");
+            StackPanel maskingAPanel = addTab(new TabItem { Header = "Masking A" });
+            maskingA_data_led = addCheckBox(maskingAPanel, "maskingA_data_led", null, "Data");
+            maskingA_scheduler_led = addCheckBox(maskingAPanel, "maskingA_scheduler_led", null, "Scheduler");
+            active_ampA = addButton(maskingAPanel, "active_ampA", progject_file_name, null, "2");
+            ampA_save = addButton(maskingAPanel, "ampA_save", SavePopup_Click, "Save");
+            maskingA_masking_action_led = addCheckBox(maskingAPanel, "maskingA_masking_action_led", null, "Masking");
+            pink_a = addRadioButton(maskingAPanel, "pink_a", "Pink noise");
             pink_a.Click += pinkAndWhite;
-            white_a = addRadioButton(maskingAPanel, "white_a");
+            white_a = addRadioButton(maskingAPanel, "white_a", "White noise");
             white_a.Click += pinkAndWhite;
             software3 = addLabel(maskingAPanel, "software3");
             firmware3 = addLabel(maskingAPanel, "firmware3");
-            masking_AmpA_slider1 = addSlider(maskingAPanel, "masking_AmpA_slider1", true, true);
-            masking_AmpA_slider20 = addSlider(maskingAPanel, "masking_AmpA_slider20", true, true);
-            masking_AmpA_slider2 = addSlider(maskingAPanel, "masking_AmpA_slider2", true, true);
-            masking_AmpA_slider3 = addSlider(maskingAPanel, "masking_AmpA_slider3", true, true);
-            masking_AmpA_slider4 = addSlider(maskingAPanel, "masking_AmpA_slider4", true, true);
-            masking_AmpA_slider5 = addSlider(maskingAPanel, "masking_AmpA_slider5", true, true);
-            masking_AmpA_slider6 = addSlider(maskingAPanel, "masking_AmpA_slider6", true, true);
-            masking_AmpA_slider7 = addSlider(maskingAPanel, "masking_AmpA_slider7", true, true);
-            masking_AmpA_slider8 = addSlider(maskingAPanel, "masking_AmpA_slider8", true, true);
-            masking_AmpA_slider9 = addSlider(maskingAPanel, "masking_AmpA_slider9", true, true);
-            masking_AmpA_slider10 = addSlider(maskingAPanel, "masking_AmpA_slider10", true, true);
-            masking_AmpA_slider11 = addSlider(maskingAPanel, "masking_AmpA_slider11", true, true);
-            masking_AmpA_slider12 = addSlider(maskingAPanel, "masking_AmpA_slider12", true, true);
-            masking_AmpA_slider13 = addSlider(maskingAPanel, "masking_AmpA_slider13", true, true);
-            masking_AmpA_slider14 = addSlider(maskingAPanel, "masking_AmpA_slider14", true, true);
-            masking_AmpA_slider15 = addSlider(maskingAPanel, "masking_AmpA_slider15", true, true);
-            masking_AmpA_slider16 = addSlider(maskingAPanel, "masking_AmpA_slider16", true, true);
-            masking_AmpA_slider17 = addSlider(maskingAPanel, "masking_AmpA_slider17", true, true);
-            masking_AmpA_slider18 = addSlider(maskingAPanel, "masking_AmpA_slider18", true, true);
-            masking_AmpA_slider19 = addSlider(maskingAPanel, "masking_AmpA_slider19", true, true);
-            ad14 = addButton(maskingAPanel, "ad14", null);
+            masking_AmpA_slider1 = addSlider(maskingAPanel, "masking_AmpA_slider1", true, true, 31, -30, 30);
+            masking_AmpA_slider20 = addSlider(maskingAPanel, "masking_AmpA_slider20", true, true, 50, -30, 30);
+            masking_AmpA_slider2 = addSlider(maskingAPanel, "masking_AmpA_slider2", true, true, 32, -30, 30);
+            masking_AmpA_slider3 = addSlider(maskingAPanel, "masking_AmpA_slider3", true, true, 33, -30, 30);
+            masking_AmpA_slider4 = addSlider(maskingAPanel, "masking_AmpA_slider4", true, true, 34, -30, 30);
+            masking_AmpA_slider5 = addSlider(maskingAPanel, "masking_AmpA_slider5", true, true, 35, -30, 30);
+            masking_AmpA_slider6 = addSlider(maskingAPanel, "masking_AmpA_slider6", true, true, 36, -30, 30);
+            masking_AmpA_slider7 = addSlider(maskingAPanel, "masking_AmpA_slider7", true, true, 37, -30, 30);
+            masking_AmpA_slider8 = addSlider(maskingAPanel, "masking_AmpA_slider8", true, true, 38, -30, 30);
+            masking_AmpA_slider9 = addSlider(maskingAPanel, "masking_AmpA_slider9", true, true, 39, -30, 30);
+            masking_AmpA_slider10 = addSlider(maskingAPanel, "masking_AmpA_slider10", true, true, 40, -30, 30);
+            masking_AmpA_slider11 = addSlider(maskingAPanel, "masking_AmpA_slider11", true, true, 41, -30, 30);
+            masking_AmpA_slider12 = addSlider(maskingAPanel, "masking_AmpA_slider12", true, true, 42, -30, 30);
+            masking_AmpA_slider13 = addSlider(maskingAPanel, "masking_AmpA_slider13", true, true, 43, -30, 30);
+            masking_AmpA_slider14 = addSlider(maskingAPanel, "masking_AmpA_slider14", true, true, 44, -30, 30);
+            masking_AmpA_slider15 = addSlider(maskingAPanel, "masking_AmpA_slider15", true, true, 45, -30, 30);
+            masking_AmpA_slider16 = addSlider(maskingAPanel, "masking_AmpA_slider16", true, true, 46, -30, 30);
+            masking_AmpA_slider17 = addSlider(maskingAPanel, "masking_AmpA_slider17", true, true, 47, -30, 30);
+            masking_AmpA_slider18 = addSlider(maskingAPanel, "masking_AmpA_slider18", true, true, 48, -30, 30);
+            masking_AmpA_slider19 = addSlider(maskingAPanel, "masking_AmpA_slider19", true, true, 49, -30, 30);
+            ad14 = addButton(maskingAPanel, "ad14", null, "+", 14);
             fq14 = addFcTextBox(maskingAPanel, "fq14", true);
-            sb14 = addButton(maskingAPanel, "sb14", null);
-            ad15 = addButton(maskingAPanel, "ad15", null);
+            sb14 = addButton(maskingAPanel, "sb14", null, "-", 14);
+            ad15 = addButton(maskingAPanel, "ad15", null, "+", 15);
             fq15 = addFcTextBox(maskingAPanel, "fq15", true);
-            sb15 = addButton(maskingAPanel, "sb15", null);
-            mskA_HPF = addCheckBox(maskingAPanel, "mskA_HPF", hpf_checked);
-            mskA_LPF = addCheckBox(maskingAPanel, "mskA_LPF", lpf_checked);
-            masking_level_slider = addSlider(maskingAPanel, "masking_level_slider", true, true);
-            masking_privacy_slider = addSlider(maskingAPanel, "masking_privacy_slider", true, true);
-            maskingA_maskingA_Orange_led = addCheckBox(maskingAPanel, "maskingA_maskingA_Orange_led", null);
-            mute15 = addCheckBox(maskingAPanel, "mute15", Mute_Click);
-            mskA_ByPassEQ = addCheckBox(maskingAPanel, "mskA_ByPassEQ", byPassEQ);
-            addButton(maskingAPanel, null, show_Scheduler);
-            addButton(maskingAPanel, null, RestMaskingAEQ);
+            sb15 = addButton(maskingAPanel, "sb15", null, "-", 15);
+            mskA_HPF = addCheckBox(maskingAPanel, "mskA_HPF", hpf_checked, "HPF");
+            mskA_LPF = addCheckBox(maskingAPanel, "mskA_LPF", lpf_checked, "LPF");
+            masking_level_slider = addSlider(maskingAPanel, "masking_level_slider", true, true, 51, -40, 0);
+            masking_privacy_slider = addSlider(maskingAPanel, "masking_privacy_slider", true, true, 52, -12, 0);
+            maskingA_maskingA_Orange_led = addCheckBox(maskingAPanel, "maskingA_maskingA_Orange_led", null, "Masking A (orange)");
+            mute15 = addCheckBox(maskingAPanel, "mute15", Mute_Click, "Mute", 15);
+            mskA_ByPassEQ = addCheckBox(maskingAPanel, "mskA_ByPassEQ", byPassEQ, "Bypass EQ");
+            addButton(maskingAPanel, null, show_Scheduler, "Scheduler");
+            addButton(maskingAPanel, null, RestMaskingAEQ, "Reset EQ");
 
             // masking B tab
-            bs = new TabItem { Name = "bs" };
+            bs = new TabItem { Name = "bs", Header = "Masking B" };
             StackPanel maskingBPanel = addTab(bs);
-            maskingB_data_led = addCheckBox(maskingBPanel, "maskingB_data_led", null);
-            maskingB_scheduler_led = addCheckBox(maskingBPanel, "maskingB_scheduler_led", null);
-            active_ampB = addButton(maskingBPanel, "active_ampB", null);
-            ampB_save = addButton(maskingBPanel, "ampB_save", SavePopup_Click);
-            maskingB_masking_action_led = addCheckBox(maskingBPanel, "maskingB_masking_action_led", null);
-            pink_b = addRadioButton(maskingBPanel, "pink_b");
+            maskingB_data_led = addCheckBox(maskingBPanel, "maskingB_data_led", null, "Data");
+            maskingB_scheduler_led = addCheckBox(maskingBPanel, "maskingB_scheduler_led", null, "Scheduler");
+            active_ampB = addButton(maskingBPanel, "active_ampB", progject_file_name, null, "2");
+            ampB_save = addButton(maskingBPanel, "ampB_save", SavePopup_Click, "Save");
+            maskingB_masking_action_led = addCheckBox(maskingBPanel, "maskingB_masking_action_led", null, "Masking");
+            pink_b = addRadioButton(maskingBPanel, "pink_b", "Pink noise");
             pink_b.Click += pinkAndWhite;
-            white_b = addRadioButton(maskingBPanel, "white_b");
+            white_b = addRadioButton(maskingBPanel, "white_b", "White noise");
             white_b.Click += pinkAndWhite;
             software4 = addLabel(maskingBPanel, "software4");
             firmware4 = addLabel(maskingBPanel, "firmware4");
-            masking_AmpB_slider1 = addSlider(maskingBPanel, "masking_AmpB_slider1", true, true);
-            masking_AmpB_slider20 = addSlider(maskingBPanel, "masking_AmpB_slider20", true, true);
-            masking_AmpB_slider2 = addSlider(maskingBPanel, "masking_AmpB_slider2", true, true);
-            masking_AmpB_slider3 = addSlider(maskingBPanel, "masking_AmpB_slider3", true, true);
-            masking_AmpB_slider4 = addSlider(maskingBPanel, "masking_AmpB_slider4", true, true);
-            masking_AmpB_slider5 = addSlider(maskingBPanel, "masking_AmpB_slider5", true, true);
-            masking_AmpB_slider6 = addSlider(maskingBPanel, "masking_AmpB_slider6", true, true);
-            masking_AmpB_slider7 = addSlider(maskingBPanel, "masking_AmpB_slider7", true, true);
-            masking_AmpB_slider8 = addSlider(maskingBPanel, "masking_AmpB_slider8", true, true);
-            masking_AmpB_slider9 = addSlider(maskingBPanel, "masking_AmpB_slider9", true, true);
-            masking_AmpB_slider10 = addSlider(maskingBPanel, "masking_AmpB_slider10", true, true);
-            masking_AmpB_slider11 = addSlider(maskingBPanel, "masking_AmpB_slider11", true, true);
-            masking_AmpB_slider12 = addSlider(maskingBPanel, "masking_AmpB_slider12", true, true);
-            masking_AmpB_slider13 = addSlider(maskingBPanel, "masking_AmpB_slider13", true, true);
-            masking_AmpB_slider14 = addSlider(maskingBPanel, "masking_AmpB_slider14", true, true);
-            masking_AmpB_slider15 = addSlider(maskingBPanel, "masking_AmpB_slider15", true, true);
-            masking_AmpB_slider16 = addSlider(maskingBPanel, "masking_AmpB_slider16", true, true);
-            masking_AmpB_slider17 = addSlider(maskingBPanel, "masking_AmpB_slider17", true, true);
-            masking_AmpB_slider18 = addSlider(maskingBPanel, "masking_AmpB_slider18", true, true);
-            masking_AmpB_slider19 = addSlider(maskingBPanel, "masking_AmpB_slider19", true, true);
-            ad16 = addButton(maskingBPanel, "ad16", null);
+            masking_AmpB_slider1 = addSlider(maskingBPanel, "masking_AmpB_slider1", true, true, 53, -30, 30);
+            masking_AmpB_slider20 = addSlider(maskingBPanel, "masking_AmpB_slider20", true, true, 72, -30, 30);
+            masking_AmpB_slider2 = addSlider(maskingBPanel, "masking_AmpB_slider2", true, true, 54, -30, 30);
+            masking_AmpB_slider3 = addSlider(maskingBPanel, "masking_AmpB_slider3", true, true, 55, -30, 30);
+            masking_AmpB_slider4 = addSlider(maskingBPanel, "masking_AmpB_slider4", true, true, 56, -30, 30);
+            masking_AmpB_slider5 = addSlider(maskingBPanel, "masking_AmpB_slider5", true, true, 57, -30, 30);
+            masking_AmpB_slider6 = addSlider(maskingBPanel, "masking_AmpB_slider6", true, true, 58, -30, 30);
+            masking_AmpB_slider7 = addSlider(maskingBPanel, "masking_AmpB_slider7", true, true, 59, -30, 30);
+            masking_AmpB_slider8 = addSlider(maskingBPanel, "masking_AmpB_slider8", true, true, 60, -30, 30);
+            masking_AmpB_slider9 = addSlider(maskingBPanel, "masking_AmpB_slider9", true, true, 61, -30, 30);
+            masking_AmpB_slider10 = addSlider(maskingBPanel, "masking_AmpB_slider10", true, true, 62, -30, 30);
+            masking_AmpB_slider11 = addSlider(maskingBPanel, "masking_AmpB_slider11", true, true, 63, -30, 30);
+            masking_AmpB_slider12 = addSlider(maskingBPanel, "masking_AmpB_slider12", true, true, 64, -30, 30);
+            masking_AmpB_slider13 = addSlider(maskingBPanel, "masking_AmpB_slider13", true, true, 65, -30, 30);
+            masking_AmpB_slider14 = addSlider(maskingBPanel, "masking_AmpB_slider14", true, true, 66, -30, 30);
+            masking_AmpB_slider15 = addSlider(maskingBPanel, "masking_AmpB_slider15", true, true, 67, -30, 30);
+            masking_AmpB_slider16 = addSlider(maskingBPanel, "masking_AmpB_slider16", true, true, 68, -30, 30);
+            masking_AmpB_slider17 = addSlider(maskingBPanel, "masking_AmpB_slider17", true, true, 69, -30, 30);
+            masking_AmpB_slider18 = addSlider(maskingBPanel, "masking_AmpB_slider18", true, true, 70, -30, 30);
+            masking_AmpB_slider19 = addSlider(maskingBPanel, "masking_AmpB_slider19", true, true, 71, -30, 30);
+            ad16 = addButton(maskingBPanel, "ad16", null, "+", 16);
             fq16 = addFcTextBox(maskingBPanel, "fq16", true);
-            sb16 = addButton(maskingBPanel, "sb16", null);
-            ad17 = addButton(maskingBPanel, "ad17", null);
+            sb16 = addButton(maskingBPanel, "sb16", null, "-", 16);
+            ad17 = addButton(maskingBPanel, "ad17", null, "+", 17);
             fq17 = addFcTextBox(maskingBPanel, "fq17", true);
-            sb17 = addButton(maskingBPanel, "sb17", null);
-            mskB_HPF = addCheckBox(maskingBPanel, "mskB_HPF", hpf_checked);
-            mskB_LPF = addCheckBox(maskingBPanel, "mskB_LPF", lpf_checked);
-            masking_ampab_level_slider = addSlider(maskingBPanel, "masking_ampab_level_slider", true, true);
-            masking_ampab_Privacy_slider = addSlider(maskingBPanel, "masking_ampab_Privacy_slider", true, true);
-            maskingB_maskingB_Orange_led = addCheckBox(maskingBPanel, "maskingB_maskingB_Orange_led", null);
-            mute16 = addCheckBox(maskingBPanel, "mute16", Mute_Click);
-            mskB_ByPassEQ = addCheckBox(maskingBPanel, "mskB_ByPassEQ", byPassEQ);
-            addButton(maskingBPanel, null, show_Scheduler_ampB);
-            addButton(maskingBPanel, null, RestMaskingBEQ);
+            sb17 = addButton(maskingBPanel, "sb17", null, "-", 17);
+            mskB_HPF = addCheckBox(maskingBPanel, "mskB_HPF", hpf_checked, "HPF");
+            mskB_LPF = addCheckBox(maskingBPanel, "mskB_LPF", lpf_checked, "LPF");
+            masking_ampab_level_slider = addSlider(maskingBPanel, "masking_ampab_level_slider", true, true, 73, -40, 0);
+            masking_ampab_Privacy_slider = addSlider(maskingBPanel, "masking_ampab_Privacy_slider", true, true, 74, -12, 0);
+            maskingB_maskingB_Orange_led = addCheckBox(maskingBPanel, "maskingB_maskingB_Orange_led", null, "Masking B (orange)");
+            mute16 = addCheckBox(maskingBPanel, "mute16", Mute_Click, "Mute", 16);
+            mskB_ByPassEQ = addCheckBox(maskingBPanel, "mskB_ByPassEQ", byPassEQ, "Bypass EQ");
+            addButton(maskingBPanel, null, show_Scheduler_ampB, "Scheduler");
+            addButton(maskingBPanel, null, RestMaskingBEQ, "Reset EQ");
 
-            setting = new TabItem { Name = "setting" };
+            // The settings toggle (settingCheckStyle raises setting_fun) and the title-bar buttons
+            // (TitleButtons raises min_fun and close_fun) come from the application resources.
+            ContentControl settingToggle = new ContentControl { Content = "Settings" };
+            settingToggle.SetResourceReference(StyleProperty, "settingCheckStyle");
+            setting = new TabItem { Name = "setting", Header = settingToggle };
             tabSteps.Items.Add(setting);
-            help_min_close = new TabItem { Name = "help_min_close" };
+            ContentControl titleButtons = new ContentControl();
+            titleButtons.SetResourceReference(TemplateProperty, "TitleButtons");
+            help_min_close = new TabItem { Name = "help_min_close", Header = titleButtons };
             tabSteps.Items.Add(help_min_close);
+
+            // Controls of the other tabs that share a mixer channel show and set the mixer
+            // control's value, which the mute and sync code reads.
+            shareChannel(mic_ampA_slider, Slider.ValueProperty, mix_ampa_level_slider);
+            shareChannel(mic_ampB_slider, Slider.ValueProperty, mix_ampb_level_slider);
+            shareChannel(aux_ampA_slider, Slider.ValueProperty, mix_aux_ampa_slider);
+            shareChannel(aux_ampB_slider, Slider.ValueProperty, mix_aux_ampb_slider);
+            shareChannel(masking_level_slider, Slider.ValueProperty, mix_masking_ampa_level_slider);
+            shareChannel(masking_privacy_slider, Slider.ValueProperty, mix_masking_ampa_Prvacy_slider);
+            shareChannel(masking_ampab_level_slider, Slider.ValueProperty, mix_masking_ampb_level_slider);
+            shareChannel(masking_ampab_Privacy_slider, Slider.ValueProperty, mix_masking_ampb_prvacy_slider);
+            shareChannel(mute11, CheckBox.IsCheckedProperty, mute0);
+            shareChannel(mute12, CheckBox.IsCheckedProperty, mute1);
+            shareChannel(mute13, CheckBox.IsCheckedProperty, mute2);
+            shareChannel(mute14, CheckBox.IsCheckedProperty, mute3);
+            shareChannel(mute15, CheckBox.IsCheckedProperty, mute4);
+            shareChannel(mute16, CheckBox.IsCheckedProperty, mute6);
 
             // settings popup
             settingPopup = new Popup { Name = "settingPopup" };
             settingPopup.Closed += settingPopup_Closed;
             StackPanel settingPanel = new StackPanel();
             settingPopup.Child = settingPanel;
-            addButton(settingPanel, null, setting_menu);
-            addButton(settingPanel, null, setting_menu);
-            addButton(settingPanel, null, setting_menu);
-            addButton(settingPanel, null, setting_menu);
-            addButton(settingPanel, null, OnAbout);
+            addButton(settingPanel, null, setting_menu, "User name", "2");
+            addButton(settingPanel, null, setting_menu, "Reset default", "5");
+            addButton(settingPanel, null, setting_menu, "Password", "6");
+            addButton(settingPanel, null, setting_menu, "Switch user", "7");
+            addButton(settingPanel, null, OnAbout, "About");
             root.Children.Add(settingPopup);
 
             // save to device popup
-            save_Device = new Popup { Name = "save_Device" };
+            save_Device = new Popup { Name = "save_Device", StaysOpen = false };
             StackPanel savePanel = new StackPanel();
             save_Device.Child = savePanel;
-            addButton(savePanel, null, setting_menu);
-            addButton(savePanel, null, setting_menu);
-            addButton(savePanel, null, progject_file_name);
-            addButton(savePanel, null, SaveToDevice_Click);
+            addButton(savePanel, null, setting_menu, "Open file", "0");
+            addButton(savePanel, null, setting_menu, "Save to file", "1");
+            addButton(savePanel, null, progject_file_name, "Quick save", "3");
+            addButton(savePanel, null, SaveToDevice_Click, "Save to device");
             root.Children.Add(save_Device);
 
             tabSteps.SelectionChanged += tabSteps_SelectionChanged;
@@ -1045,9 +1069,9 @@ namespace WpfMg2240
             return panel;
         }
 
-        private CheckBox addCheckBox(StackPanel panel, string name, RoutedEventHandler click)
+        private CheckBox addCheckBox(StackPanel panel, string name, RoutedEventHandler click, string content, object tag = null)
         {
-            CheckBox checkBox = new CheckBox { Name = name };
+            CheckBox checkBox = new CheckBox { Name = name, Content = content, Tag = tag };
             if (click != null)
                 checkBox.Click += click;
             panel.Children.Add(checkBox);
@@ -1057,9 +1081,9 @@ namespace WpfMg2240
         /// <summary>
         /// The name is left unset when null, so the control keeps WPF's empty Name.
         /// </summary>
-        private Button addButton(StackPanel panel, string name, RoutedEventHandler click)
+        private Button addButton(StackPanel panel, string name, RoutedEventHandler click, string content, object tag = null)
         {
-            Button button = new Button();
+            Button button = new Button { Content = content, Tag = tag };
             if (name != null)
                 button.Name = name;
             if (click != null)
@@ -1068,16 +1092,21 @@ namespace WpfMg2240
             return button;
         }
 
-        private Label addLabel(StackPanel panel, string name)
+        /// <summary>
+        /// A level label shows its slider's value through the converter.
+        /// </summary>
+        private Label addLabel(StackPanel panel, string name, Slider source = null, IValueConverter converter = null)
         {
             Label label = new Label { Name = name };
+            if (source != null)
+                label.SetBinding(ContentProperty, new Binding("Value") { Source = source, Converter = converter });
             panel.Children.Add(label);
             return label;
         }
 
-        private RadioButton addRadioButton(StackPanel panel, string name)
+        private RadioButton addRadioButton(StackPanel panel, string name, string content)
         {
-            RadioButton radioButton = new RadioButton { Name = name };
+            RadioButton radioButton = new RadioButton { Name = name, Content = content };
             panel.Children.Add(radioButton);
             return radioButton;
         }
@@ -1105,11 +1134,12 @@ namespace WpfMg2240
 
         /// <summary>
         /// Every slider reports value changes. keyDown adds keyboard stepping, and redLine draws
-        /// the red line once the slider has loaded.
+        /// the red line once the slider has loaded. The Tag picks the command in OnSliderChanged,
+        /// and the range is the one its encoder takes, in whole steps.
         /// </summary>
-        private Slider addSlider(StackPanel panel, string name, bool keyDown, bool redLine)
+        private Slider addSlider(StackPanel panel, string name, bool keyDown, bool redLine, int tag, double minimum, double maximum)
         {
-            Slider slider = new Slider { Name = name };
+            Slider slider = new Slider { Name = name, Tag = tag, Minimum = minimum, Maximum = maximum, IsSnapToTickEnabled = true };
             slider.ValueChanged += OnSliderChanged;
             if (keyDown)
                 slider.PreviewKeyDown += SliderKeyDown;
@@ -1118,6 +1148,11 @@ namespace WpfMg2240
                 slider.Loaded += loadRedLine;
             panel.Children.Add(slider);
             return slider;
+        }
+
+        private void shareChannel(FrameworkElement target, DependencyProperty property, FrameworkElement source)
+        {
+            target.SetBinding(property, new Binding(property.Name) { Source = source, Mode = BindingMode.TwoWay });
         }
 
         #endregion
