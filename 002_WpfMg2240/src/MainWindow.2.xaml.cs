@@ -271,6 +271,19 @@ namespace WpfMg2240
                     changUserName.ShowDialog();
 
                     break;
+                case "3":
+                    // Export and Import subscribe to the download progress before FileDialog
+                    // starts the download of the device's slots.
+                    Export export = new Export(ref mfileData);
+                    new Controls.FileDialog(0);
+                    export.ShowDialog();
+                    break;
+                case "4":
+                    Import import = new Import(ref mfileData);
+                    import.uploadFile = uploadFileToDevice;
+                    new Controls.FileDialog(0);
+                    import.ShowDialog();
+                    break;
 
                 case "5":
                     //调用设备中创建者默认密码
@@ -557,6 +570,8 @@ namespace WpfMg2240
                         {
                             //不需要继续发送，可进行下一步操作
                             fileDownloadIndex = 0;
+                            if (progressBar != null)
+                                progressBar(100);
                         }
                         else
                         {
@@ -565,6 +580,9 @@ namespace WpfMg2240
                             {
                                 DownLoadFiles.getInstance().saveSystemFiles(data, ref mfileData[fileDownloadIndex]);
                                 fileDownloadIndex++;
+                                // Ten slots: each one that arrives is a tenth of the download.
+                                if (progressBar != null)
+                                    progressBar(fileDownloadIndex * 10);
 
                                 if (fileDownloadIndex < 10)
                                 {

@@ -936,9 +936,11 @@ namespace WpfMg2240
             #endregion
             for (int i = 0; i < mfileData.hiPassFlag.Length; i++)
             {
-                // Each entry here pairs a flag byte with an element of the lowpass array, printed
-                // in two hex digits.
-                builder.Append(string.Format("{0:X02}{1:X02}", mfileData.hiPassFlag[i], mfileData.lowpass[i]));
+                builder.Append(string.Format("{0:X02}", mfileData.hiPassFlag[i]));
+            }
+            for (int i = 0; i < mfileData.lowPassFlag.Length; i++)
+            {
+                builder.Append(string.Format("{0:X02}", mfileData.lowPassFlag[i]));
             }
 
             builder.Append(string.Format("{0:X02}", mfileData.notchFlag[0]));

@@ -119,6 +119,7 @@ namespace WpfMg2240
             tm.Elapsed += new System.Timers.ElapsedEventHandler(reciveLedData);
             // The callback writes straight into the UI labels, so the store has to invoke it on
             // the UI thread.
+            Controls.FileDialog.upDownButton = upDownFile;
             SaveFileToDeviceStore.setUpdateFileName(delegate(String fileName)
                 {
                     active_mix.Content = fileName;

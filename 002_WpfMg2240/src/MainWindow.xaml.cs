@@ -1041,6 +1041,8 @@ namespace WpfMg2240
             StackPanel settingPanel = new StackPanel();
             settingPopup.Child = settingPanel;
             addButton(settingPanel, null, setting_menu, "User name", "2");
+            addButton(settingPanel, null, setting_menu, "Export", "3");
+            addButton(settingPanel, null, setting_menu, "Import", "4");
             addButton(settingPanel, null, setting_menu, "Reset default", "5");
             addButton(settingPanel, null, setting_menu, "Password", "6");
             addButton(settingPanel, null, setting_menu, "Switch user", "7");

@@ -115,6 +115,10 @@ namespace WpfMg2240.Tests
             Assert.Equal(SyncData.HiaPssFlag, slot.hiPassFlag);
             Assert.Equal(SyncData.LowPassFlag, slot.lowPassFlag);
             Assert.Equal(SyncData.NotchFlag, slot.notchFlag);
+
+            // A reply cut short before its flag blocks is refused, as MainWindow.receiveData sees it.
+            fileData cut = new fileData();
+            Assert.Throws<ArgumentOutOfRangeException>(() => DownLoadFiles.getInstance().saveSystemFiles(frame.Substring(0, frame.Length - 20), ref cut));
         }
     }
 }

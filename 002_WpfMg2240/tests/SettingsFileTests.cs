@@ -105,6 +105,87 @@ namespace WpfMg2240.Tests
         }
 
         [Fact]
+        public void ExportedSlotImportsBackAsTheSameFileData()
+        {
+            string file = Path.Combine(folder, "slot.ASPMG");
+            fileData slot = new fileData
+            {
+                volues = new byte[] { 80, 60, 0x80, 2, 4, 6, 8, 10, 12, 0 },
+                prvacy = new byte[] { 24, 0x80 },
+                mic_aux_eq = new byte[] { 0, 6, 12, 18, 24, 30, 36, 42, 48, 24 },
+                mic_aux_eqfq = new ushort[] { 16, 46, 121, 226, 316, 0, 95, 195, 285, 366 },
+                masterA_eq = new byte[20],
+                masterB_eq = new byte[20],
+                hipass = new ushort[] { 10, 20, 30, 40 },
+                lowpass = new ushort[] { 300, 310, 320, 330 },
+                control = new byte[] { 1, 0, 1, 0, 1, 0, 1, 0, 1, 0 },
+                sens_limit = new byte[] { 0, 20, 60, 120 },
+                notch = 150,
+                ampa_swich = 1,
+                ampa_hours = table(0),
+                ampa_mins = table(60),
+                ampa_dbs = table(120),
+                ampb_swich = 0,
+                ampb_hours = table(1),
+                ampb_mins = table(61),
+                ampb_dbs = table(121),
+            };
+            for (int i = 0; i < 20; i++)
+            {
+                slot.masterA_eq[i] = (byte)(i * 3);
+                slot.masterB_eq[i] = (byte)(60 - i * 3);
+            }
+
+            // The sections and formatters of Export.saveToFile.
+            DownLoadFiles d = DownLoadFiles.getInstance();
+            foreach ((string section, string value) in new[] {
+                ("Volume", d.getVolue(slot.volues).ToString()), ("Prvacy", d.getPrvacy(slot.prvacy).ToString()),
+                ("MicAuxEqDb", d.getMicAuxEqDb(slot.mic_aux_eq).ToString()), ("MicAuxEqFq", d.getMicAuxEqFq(slot.mic_aux_eqfq).ToString()),
+                ("MaskingEqA", d.getMasterEq(slot.masterA_eq).ToString()), ("MaskingEqB", d.getMasterEq(slot.masterB_eq).ToString()),
+                ("Hipass", d.getHipass(slot.hipass).ToString()), ("Lowpass", d.getLowPass(slot.lowpass).ToString()),
+                ("Controls", d.getControls(slot.control).ToString()), ("SensLimit", d.getSensLimit(slot.sens_limit).ToString()),
+                ("Notch", d.getNotch(slot.notch).ToString()), ("AmpaSwich", d.getAmpSwich(slot.ampa_swich).ToString()),
+                ("AmpaHours", d.getAmpHours(slot.ampa_hours).ToString()), ("AmpaMins", d.getAmpMins(slot.ampa_mins).ToString()),
+                ("AmpaDb", d.getAmpDbs(slot.ampa_dbs).ToString()), ("AmpbSwich", d.getAmpSwich(slot.ampb_swich).ToString()),
+                ("AmpbHours", d.getAmpHours(slot.ampb_hours).ToString()), ("AmpbMins", d.getAmpMins(slot.ampb_mins).ToString()),
+                ("AmpbDb", d.getAmpDbs(slot.ampb_dbs).ToString()) })
+                OperationIni.writeIni(section, "data", value, file);
+
+            // What Import_Click reads into the chosen slot.
+            fileData read = new fileData
+            {
+                volues = new byte[10], prvacy = new byte[2], mic_aux_eq = new byte[10], mic_aux_eqfq = new ushort[10],
+                masterA_eq = new byte[20], masterB_eq = new byte[20], hipass = new ushort[4], lowpass = new ushort[4],
+                control = new byte[10], sens_limit = new byte[4], ampa_hours = new byte[7, 8], ampa_mins = new byte[7, 8],
+                ampa_dbs = new byte[7, 8], ampb_hours = new byte[7, 8], ampb_mins = new byte[7, 8], ampb_dbs = new byte[7, 8],
+            };
+            ReadIniData.getReadIniDataInstance().getPrilatecData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getPrilatecSwich(ref read, file);
+            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref read, file);
+
+            Assert.Equal(slot.volues, read.volues);
+            Assert.Equal(slot.prvacy, read.prvacy);
+            Assert.Equal(slot.mic_aux_eq, read.mic_aux_eq);
+            Assert.Equal(slot.mic_aux_eqfq, read.mic_aux_eqfq);
+            Assert.Equal(slot.masterA_eq, read.masterA_eq);
+            Assert.Equal(slot.masterB_eq, read.masterB_eq);
+            Assert.Equal(slot.hipass, read.hipass);
+            Assert.Equal(slot.lowpass, read.lowpass);
+            Assert.Equal(slot.control, read.control);
+            Assert.Equal(slot.sens_limit, read.sens_limit);
+            Assert.Equal(slot.notch, read.notch);
+            Assert.Equal(slot.ampa_swich, read.ampa_swich);
+            Assert.Equal(slot.ampb_swich, read.ampb_swich);
+            Assert.Equal(slot.ampa_hours, read.ampa_hours);
+            Assert.Equal(slot.ampa_mins, read.ampa_mins);
+            Assert.Equal(slot.ampa_dbs, read.ampa_dbs);
+            Assert.Equal(slot.ampb_hours, read.ampb_hours);
+            Assert.Equal(slot.ampb_mins, read.ampb_mins);
+            Assert.Equal(slot.ampb_dbs, read.ampb_dbs);
+        }
+
+        [Fact]
         public void OfflineStartLoadsTheShippedDefaultFileAsNeutralSettings()
         {
             string file = Path.Combine(AppContext.BaseDirectory, "files", "default_file_admin.ASPMG");

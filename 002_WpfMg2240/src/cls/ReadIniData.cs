@@ -160,11 +160,9 @@ namespace WpfMg2240.cls
                                     mfileData.ampa_hours, mfileData.ampa_mins, mfileData.ampa_dbs,
                                     mfileData.ampb_hours, mfileData.ampb_mins, mfileData.ampb_dbs
                                };
-            // Minute sections are read as "AmpaMains"/"AmpbMains" here, not "AmpaMins"/"AmpbMins"
-            // as in getIniSData.
             String[] mapAmpData ={
-                                "AmpaHours","AmpaMains","AmpaDb",
-                                "AmpbHours","AmpbMains","AmpbDb"
+                                "AmpaHours","AmpaMins","AmpaDb",
+                                "AmpbHours","AmpbMins","AmpbDb"
                                };
             for (int i = 0; i < AmpDatas.GetLength(0); i++) {
                 string result = OperationIni.readIni(mapAmpData[i], "data", fileName);
