@@ -235,11 +235,11 @@ namespace WpfMg2240
                     _index = Convert.ToInt32(slider.Tag) - 17;
                 }
                 SyncData.MicAuxEqFq[_index] = (ushort)Fcval;
-                // EQ command layout is "9912", then the band byte, then the gain byte ((slider +
-                // 12) << 1), then the 4-digit hex index, then "55". Example: band 2 with the
-                // slider at 0 and an index of 96 gives "9912021800" + "6055", because 12 << 1 = 24
+                // EQ command layout is "9912", then the band byte, then the gain byte (24 +
+                // slider), then the 4-digit hex index, then "55". Example: band 2 with the
+                // slider at 0 and an index of 96 gives "9912021800" + "6055", because 24 + 0 = 24
                 // = 0x18 and 96 = 0x60.
-                strResult = "9912" + string.Format("{0:X02}", _index) + string.Format("{0:X02}", ((int)slider.Value + 12) << 1) + string.Format("{0:X04}", Fcval) + "55";
+                strResult = "9912" + string.Format("{0:X02}", _index) + string.Format("{0:X02}", 24 + (int)slider.Value) + string.Format("{0:X04}", Fcval) + "55";
                 if (comPortName != null)
                 {
                     comPortName.sendData(strResult, true);
@@ -423,7 +423,7 @@ namespace WpfMg2240
                 }
                 else
                 {
-                    result = getEQData("9912" + string.Format("{0:X02}", _index), (int)slider.Value + 12, fqs[index].Text.ToString());
+                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
                     SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
                 }
                 if (comPortName != null)
@@ -545,7 +545,7 @@ namespace WpfMg2240
                 }
                 else
                 {
-                    result = getEQData("9912" + string.Format("{0:X02}", _index), (int)slider.Value + 12, fqs[index].Text.ToString());
+                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
                     SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
                 }
                 if (comPortName != null)

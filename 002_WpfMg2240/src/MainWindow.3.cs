@@ -118,8 +118,8 @@ namespace WpfMg2240
         /// </summary>
         private void updateMaskingA()
         {
-            mix_masking_ampa_level_slider.Value = SyncData.Volume[4];
-            masking_level_slider.Value = SyncData.Volume[4];
+            mix_masking_ampa_level_slider.Value = ((SyncData.Volume[4] & 0x7f) >> 1) - 40;
+            masking_level_slider.Value = ((SyncData.Volume[4] & 0x7f) >> 1) - 40;
         }
 
         /// <summary>
@@ -127,8 +127,8 @@ namespace WpfMg2240
         /// </summary>
         private void updateMaskingB()
         {
-            mix_masking_ampb_level_slider.Value = SyncData.Volume[5];
-            masking_ampab_level_slider.Value = SyncData.Volume[5];
+            mix_masking_ampb_level_slider.Value = ((SyncData.Volume[5] & 0x7f) >> 1) - 40;
+            masking_ampab_level_slider.Value = ((SyncData.Volume[5] & 0x7f) >> 1) - 40;
         }
 
         private void OnAbout(object sender, RoutedEventArgs e)

@@ -292,9 +292,9 @@ namespace WpfMg2240
                         // can use the stored value.
                         if (feed_filter.IsChecked.Value)
                         {
-                            // The value is written as four hex digits. Example: 120 becomes
-                            // "0078", giving "99180000780155".
-                            Str = "991800" + string.Format("{0:X04}", value) + "0155";
+                            // The value is written as four hex digits, then flag "00" (filter on).
+                            // Example: 120 becomes "0078", giving "99180000780055".
+                            Str = "991800" + string.Format("{0:X04}", value) + "0055";
                         }
                         else
                         {
@@ -607,7 +607,7 @@ namespace WpfMg2240
                     }
                     else
                     {
-                        openPath = Environment.CurrentDirectory + "\\files\\" + active_mix.Content;
+                        openPath = Environment.CurrentDirectory + "\\files\\" + active_mix.Content + ".ASPMG";
                     }
 
                     if (openPath != null)

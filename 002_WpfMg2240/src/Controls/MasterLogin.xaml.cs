@@ -172,12 +172,12 @@ namespace WpfMg2240.Controls
 
         /// <summary>
         /// Reads pairs of hex digits as single bytes and stops at the first "00" pair. For example,
-        /// "4142" gives "A".
+        /// "4142" gives "AB".
         /// </summary>
         private String ascii2String(String str)
         {
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < str.Length / 2; i += 2)
+            for (int i = 0; i < str.Length; i += 2)
             {
                 String aaa = str.Substring(i, 2);
                 if (aaa.Equals("00"))

@@ -241,9 +241,9 @@ namespace WpfMg2240.cls
                         {
                             int cc = SyncData.Notch[i];
                             ((CheckBox)userControl.mute[i]).IsChecked = SyncData.NotchFlag[0] == 0 ? true : false;
-                            // Two piecewise scales. For example, index 121 gives (121 - 36) * 145
-                            // / 85 = 145, and index 146 gives 170.
-                            if (cc < 146)
+                            // Two piecewise scales, the inverse of the notch encoder. For example,
+                            // index 120 gives (120 - 36) * 145 / 85 = 143, and index 121 gives 145.
+                            if (cc < 121)
                             {
                                 cc = (cc - 36) * 145 / 85;
                             }
