@@ -65,7 +65,7 @@ namespace WpfMg2240.Controls{
     private void bt_apply(object sender, RoutedEventArgs e) {
       // The old-password check compares against Login.currentPassword in memory, not against the
       // device; a mismatch stops the apply here.
-      if(!Login.currentPassword.Equals(this.oldpws.Password)) {
+      if(!this.oldpws.Password.Equals(Login.currentPassword)) {
         this.error_ico.Visibility = Visibility.Visible;
         this.error_text.Visibility = Visibility.Visible;
         return;
@@ -113,15 +113,16 @@ namespace WpfMg2240.Controls{
       // accepted and closes the window. Any other code is ignored.
       switch(str) {
         case "00":
-          // These visibility changes run on the calling thread with no Dispatcher hop, unlike the
-          // "01" branch.
-          this.error_ico.Visibility = Visibility.Visible;
-          this.error_text.Visibility = Visibility.Visible;
+          // The reply can arrive on a thread other than the UI thread, so both branches go
+          // through the Dispatcher.
+          Dispatcher.BeginInvoke(new Action(() => {
+                this.error_ico.Visibility = Visibility.Visible;
+                this.error_text.Visibility = Visibility.Visible;
+              }));
           break;
         case "01":
-          // Close is marshalled through the Dispatcher because the reply can arrive on a thread
-          // other than the UI thread.
           Dispatcher.BeginInvoke(new Action(() => {
+                Login.currentPassword = this.pws2.Password;
                 this.Close();
               }));
           break;

@@ -29,7 +29,7 @@ namespace WpfMg2240.Controls{
       string iniPath = Environment.CurrentDirectory + "\\user.dll";
       OperationIni.readIni(Login.sessionStr, "user", iniPath);
       // The check uses Login.currentUser, and the readIni result above is not used by it.
-      if(!Login.currentUser.Equals(this.oldUserName.Password)) {
+      if(!this.oldUserName.Password.Equals(Login.currentUser)) {
         this.error_ico.Visibility = Visibility.Visible;
         this.error_text.Visibility = Visibility.Visible;
         return;
@@ -87,11 +87,14 @@ namespace WpfMg2240.Controls{
       // Same reply codes as ChangePassword: "00" shows the old-name error, "01" closes the window.
       switch(str) {
         case "00":
-          this.error_ico.Visibility = Visibility.Visible;
-          this.error_text.Visibility = Visibility.Visible;
+          Dispatcher.BeginInvoke(new Action(() => {
+                this.error_ico.Visibility = Visibility.Visible;
+                this.error_text.Visibility = Visibility.Visible;
+              }));
           break;
         case "01":
           Dispatcher.BeginInvoke(new Action(() => {
+                Login.currentUser = this.newUserName2.Password;
                 this.Close();
               }));
           break;

@@ -53,7 +53,7 @@ namespace WpfMg2240.Controls
                 {
                     //主卡为master
                     startIndex = 5;
-                    if (Login.currentUserId.Equals("master"))
+                    if ("02".Equals(Login.currentUserId))
                     {
                         startIndex = 0;
                     }

@@ -100,9 +100,7 @@ namespace WpfMg2240.Controls
         private void login(object sender, RoutedEventArgs e)
         {
             string uName = userName.Text;
-            string uPws = pws2.Text;
-            if (uPws.Equals(""))
-                uPws = pws1.Password;
+            string uPws = show_passwrod.IsChecked.Value ? pws2.Text : pws1.Password;
             if (uName.Equals("") || uPws.Equals(""))
             {
                 error_text.Visibility =Visibility.Visible;
@@ -139,7 +137,7 @@ namespace WpfMg2240.Controls
             else
             {
                 login(uName, uPws, out perim);
-                if (perim.Equals("03") || perim.Equals("00"))
+                if (perim.Equals("03") || perim.Equals("00") || perim.Equals("05"))
                 {
                     error_text.Visibility = Visibility.Visible;
                     error_ico.Visibility = Visibility.Visible;
@@ -211,7 +209,7 @@ namespace WpfMg2240.Controls
             ASCIIEncoding asciiEncoding = new ASCIIEncoding();
             for (int i = 0; i < 16; i++)
             {
-                if (i < str.Length)
+                if (str != null && i < str.Length)
                 {
                     int asciiCode = (int)(asciiEncoding.GetBytes(str.Substring(i, 1))[0]);
                     result.Append(String.Format("{0:X02}", asciiCode));

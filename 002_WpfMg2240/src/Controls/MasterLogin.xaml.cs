@@ -87,6 +87,8 @@ namespace WpfMg2240.Controls
         /// <param name="e"></param>
         private void masterLogin(object sender, RoutedEventArgs e)
         {
+            if (show_passwrod.IsChecked.Value)
+                pws1.Password = pws2.Text;
             // An empty password is rejected locally and the error is shown. Nothing is sent to the
             // listener.
             if(pws1.Password.Equals("")||pws1.Password==null)

@@ -122,7 +122,7 @@ namespace WpfMg2240.Controls
 
                 // The first four slots are greyed out unless the user id is "02". SelectionChanged
                 // also refuses to select them.
-                if (i < 4 && !Login.currentUserId.Equals("02"))
+                if (i < 4 && !"02".Equals(Login.currentUserId))
                 {
                     lab.Foreground = new SolidColorBrush(Color.FromRgb(221, 221, 221));
                 }
@@ -150,7 +150,7 @@ namespace WpfMg2240.Controls
         {
             // Picking a restricted slot clears the selection and shows the hint. A cleared
             // selection also keeps the hint visible for such users.
-            if (((ComboBox)sender).SelectedIndex<4 && !Login.currentUserId.Equals("02"))
+            if (((ComboBox)sender).SelectedIndex<4 && !"02".Equals(Login.currentUserId))
             {
                 ((ComboBox)sender).SelectedIndex = -1;
                 hit.Visibility = System.Windows.Visibility.Visible;
