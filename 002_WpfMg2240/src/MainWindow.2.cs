@@ -68,12 +68,13 @@ namespace WpfMg2240
                 {
                     return;
                 }
-                // Odd numbers fall back to the top of the range: 15 kHz for low-pass controls and
-                // 7 kHz otherwise. Even numbers fall back to the bottom: 50 Hz for high-pass
-                // controls and 100 Hz otherwise. Nothing is sent on this path.
+                // Odd numbers fall back to the top of the range: 15 kHz for low-pass controls
+                // (fq11 and up; "fq1" is an EQ band) and 7 kHz otherwise. Even numbers fall back
+                // to the bottom: 50 Hz for high-pass controls and 100 Hz otherwise. Nothing is
+                // sent on this path.
                 if (digit % 2 == 1)
                 {
-                    if (str3.Contains(txt.Name))
+                    if (digit > 9)
                     {
                         txt.Text = "15.00K";
                         return;
@@ -366,7 +367,7 @@ namespace WpfMg2240
                 // Text without "K" is read as an integer, so it must hold whole Hz. Steps are 5 Hz
                 // up to 500 Hz and 20 Hz above that.
                 old = Convert.ToInt32(Txt);
-                if (old <= 500)
+                if (old < 500)
                 {
                     old += 5;
                 }

@@ -163,7 +163,7 @@ namespace WpfMg2240
                             TextBox[] hlpf = { fq10, fq11 };
                             TextBox[] fqtxt = { fq0, fq1, fq2, fq3, fq4 };
                             String[] sq = { "100", "315", "1.00K", "3.15K", "5.00K" };
-                            byte[] sq2 = { 0, 43, 105, 193, 230 };
+                            byte[] sq2 = { 16, 59, 121, 209, 246 };
                             for (int i = 0; i < fqtxt.Length; i++)
                             {
                                 // The stored gain value is 24, while ResetEq sets the on-screen
@@ -198,7 +198,7 @@ namespace WpfMg2240
                             TextBox[] hlpf = { fq12, fq13 };
                             TextBox[] fqtxt = { fq5, fq6, fq7, fq8, fq9 };
                             String[] sq = { "250", "500", "1.00K", "2.50K", "5.00K" };
-                            byte[] sq2 = { 30, 80, 105, 180, 230 };
+                            byte[] sq2 = { 46, 96, 121, 196, 246 };
                             for (int i = 0; i < fqtxt.Length; i++)
                             {
                                 // The aux bands occupy the upper half of the shared ten-entry

@@ -220,8 +220,8 @@ namespace WpfMg2240
                         break;
                     case 11:
                         // The line-out slider goes to amp A or amp B, depending on which option is
-                        // ticked. Both write Volume[8]. When neither is ticked, Str stays null and
-                        // nothing is sent.
+                        // ticked: amp A writes Volume[8], amp B Volume[9]. When neither is ticked,
+                        // Str stays null and nothing is sent.
                         if (line_out_ampA.IsChecked.Value)
                         {
                             if ((int)((Slider)sender).Value == -40)
@@ -242,13 +242,13 @@ namespace WpfMg2240
                             if ((int)((Slider)sender).Value == -40)
                             {
                                 Str = getValueData("991009", (40 + (int)((Slider)sender).Value) << 1 | 0x80, 0);
-                                SyncData.Volume[8] = (byte)((40 + (int)((Slider)sender).Value) << 1 | 0X80);
+                                SyncData.Volume[9] = (byte)((40 + (int)((Slider)sender).Value) << 1 | 0X80);
                                 checkBox[10].IsChecked = true;
                             }
                             else
                             {
                                 Str = getValueData("991009", (40 + (int)((Slider)sender).Value) << 1 | 0x00, 0);
-                                SyncData.Volume[8] = (byte)((40 + (int)((Slider)sender).Value) << 1);
+                                SyncData.Volume[9] = (byte)((40 + (int)((Slider)sender).Value) << 1);
                                 checkBox[10].IsChecked = false;
                             }
                         }
@@ -744,6 +744,7 @@ namespace WpfMg2240
         {
             MouseLeftButtonDown += window_move;
             Loaded += Window_Loaded;
+            WindowStyle = WindowStyle.None;
 
             Grid root = new Grid();
             tabSteps = new TabControl { Name = "tabSteps" };
@@ -802,9 +803,9 @@ namespace WpfMg2240
             mute10 = addCheckBox(mixerPanel, "mute10", Mute_Click, "Mute", 10);
             mix_line_level_output_textbox = addLabel(mixerPanel, "mix_line_level_output_textbox", mix_line_level_output_slider, new DbConverter());
             line_out_ampA = addRadioButton(mixerPanel, "line_out_ampA", "Line out to amp A");
-            line_out_ampA.Checked += linout_AmpA;
+            line_out_ampA.Click += linout_AmpA;
             line_out_ampB = addRadioButton(mixerPanel, "line_out_ampB", "Line out to amp B");
-            line_out_ampB.Checked += linout_AmpA;
+            line_out_ampB.Click += linout_AmpA;
             mix_ByPassEQ = addCheckBox(mixerPanel, "mix_ByPassEQ", byPassEQ, "Bypass EQ");
 
             // microphone tab
@@ -818,7 +819,7 @@ namespace WpfMg2240
             ad0 = addButton(micPanel, "ad0", null, "+", 0);
             fq0 = addFcTextBox(micPanel, "fq0", false);
             sb0 = addButton(micPanel, "sb0", null, "-", 0);
-            mic_db_slider1 = addSlider(micPanel, "mic_db_slider1", false, true, 12, -24, 24);
+            mic_db_slider1 = addSlider(micPanel, "mic_db_slider1", true, true, 12, -24, 24);
             mic_fc_textbox1 = addLabel(micPanel, "mic_fc_textbox1", mic_db_slider1, new EQConverter());
             ad1 = addButton(micPanel, "ad1", null, "+", 1);
             fq1 = addFcTextBox(micPanel, "fq1", false);

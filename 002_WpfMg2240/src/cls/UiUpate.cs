@@ -76,7 +76,7 @@ namespace WpfMg2240.cls
                             if (i == size - 1)
                             {
                                 // A nonzero level in byte 8 selects radio 0 and shows byte 8;
-                                // otherwise radio 1 and byte 9.
+                                // otherwise radio 1 and byte 9, with byte 9's mute.
                                 if ((SyncData.Volume[8] & (0x7f)) > 0)
                                 {
                                     ((Slider)(userControl.m_sender[i])).Value = ((SyncData.Volume[8] & (0x7f)) >> 1) - 40;
@@ -86,6 +86,8 @@ namespace WpfMg2240.cls
                                 {
                                     ((Slider)(userControl.m_sender[i])).Value = ((SyncData.Volume[9] & (0x7f)) >> 1) - 40;
                                     ((RadioButton)(secondControl[1])).IsChecked = true;
+                                    ((CheckBox)(userControl.mute[i])).IsChecked = ((Slider)(userControl.m_sender[i])).Value == -40
+                                        || ((SyncData.Volume[9] & 0x80) > 0);
                                 }
                             }
                         }
