@@ -814,9 +814,13 @@ namespace WpfMg2240
                             {
                                 schudlerA.IsChecked = true;
                                 maskingA_scheduler_led.IsChecked = true;
+                                schudlerB.IsChecked = false;
+                                maskingB_scheduler_led.IsChecked = false;
                             }
                             else if (arryState[i] == 2)
                             {
+                                schudlerA.IsChecked = false;
+                                maskingA_scheduler_led.IsChecked = false;
                                 schudlerB.IsChecked = true;
                                 maskingB_scheduler_led.IsChecked = true;
                             }

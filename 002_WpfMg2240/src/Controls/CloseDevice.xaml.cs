@@ -8,7 +8,7 @@ namespace WpfMg2240.Controls{
   public partial class CloseDevice : Window {
     
     /// <summary>
-    /// True while the single dialog is visible; it is cleared by the OK button or by
+    /// True while the single dialog is visible; it is cleared by the OK button, the ×, or by
     /// MainWindow.closeInfoBox.
     /// </summary>
     public static bool isShowing = false;
@@ -23,6 +23,8 @@ namespace WpfMg2240.Controls{
       this.InitializeComponent();
       // Subscribed once, because the constructor runs only for the first instance.
       MainWindow.closeInfoBox += sclose;
+      // The title bar's × hides the window as OK does, so the single instance can be shown again.
+      this.Closing += (sender, e) => { e.Cancel = true; close(sender, null); };
     }
     public static CloseDevice getInstance(int f) {
       // Storing the flag before the visibility check lets a second call change the message shown

@@ -194,8 +194,9 @@ namespace WpfMg2240.Controls
                     break;
 
                 case Key.Escape:
-                    // Escape closes directly, without the save prompt that Cancel shows.
-                    Close();
+                    // Escape closes directly, without the save prompt that Cancel shows, and
+                    // discards the changes as that prompt's "no" does.
+                    close(true);
                     break;
 
                 // Backspace is marked handled, so the text box never deletes on it.
@@ -203,10 +204,12 @@ namespace WpfMg2240.Controls
                     e.Handled = true;
                     break;
 
-                // Minus acts as a backspace, because Back itself is swallowed below. With no time
-                // remembered from focus it just removes the last character.
+                // Minus acts as a backspace in a time box, because Back itself is swallowed
+                // above. With no time remembered from focus it just removes the last character.
                 case Key.Subtract:
                 case Key.OemMinus:
+                    if (!(sender is TextBox))
+                        break;
                     if (oldHi==-1 || oldLo==-1)
                     {
                         String tmp_num = ((TextBox)sender).Text;

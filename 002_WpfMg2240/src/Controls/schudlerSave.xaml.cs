@@ -17,6 +17,8 @@ namespace WpfMg2240.Controls
 		{
 			InitializeComponent();
 			message.Content = msg;
+			// However it closes (its title bar's × too), the next show builds a fresh window.
+			Closed += (sender, e) => sch = null;
 
 			Yes.Click += (sender, e) =>
 			{

@@ -61,14 +61,14 @@ namespace WpfMg2240.Controls
 
 			string[] s = time.Text.Split(':');
 			int week = this.week.SelectedIndex;
-			// Sent before the checks below: two decimal digits of week then the digits of the
-			// text, so week 3 and "07:45" give "030745".
-			mGetTime(string.Format("{0:D02}", week) + time.Text.Replace(":", ""));
-			WpfMg2240.cls.SyncData.DeviceTime[0] = (byte) week;
 			if (s.Length == 2 && isNumber(s[0]) && isNumber(s[1]))
 			{
 				if ((Convert.ToInt32(s[0]) < 24) && (Convert.ToInt32(s[1]) < 60))
 				{
+					// Passed on only for a valid time: two decimal digits of week then the digits
+					// of the text, so week 3 and "07:45" give "030745".
+					mGetTime(string.Format("{0:D02}", week) + time.Text.Replace(":", ""));
+					WpfMg2240.cls.SyncData.DeviceTime[0] = (byte) week;
 					// Frame is "9917", then week, hour, minute and current second as two hex
 					// digits each, then "55"; week 3 at 14:05, second 9 gives "9917030E050955".
 					string str = "9917" + string.Format("{0:X02}{1:X02}{2:X02}{3:X02}",
