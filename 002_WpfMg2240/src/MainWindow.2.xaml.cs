@@ -272,6 +272,11 @@ namespace WpfMg2240
 
                     break;
                 case "3":
+                    if (comPortName == null)
+                    {
+                        CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
+                        break;
+                    }
                     // Export and Import subscribe to the download progress before FileDialog
                     // starts the download of the device's slots.
                     Export export = new Export(ref mfileData);
@@ -279,6 +284,11 @@ namespace WpfMg2240
                     export.ShowDialog();
                     break;
                 case "4":
+                    if (comPortName == null)
+                    {
+                        CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
+                        break;
+                    }
                     Import import = new Import(ref mfileData);
                     import.uploadFile = uploadFileToDevice;
                     new Controls.FileDialog(0);

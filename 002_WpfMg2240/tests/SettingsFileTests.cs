@@ -143,7 +143,7 @@ namespace WpfMg2240.Tests
                 ("MicAuxEqDb", d.getMicAuxEqDb(slot.mic_aux_eq).ToString()), ("MicAuxEqFq", d.getMicAuxEqFq(slot.mic_aux_eqfq).ToString()),
                 ("MaskingEqA", d.getMasterEq(slot.masterA_eq).ToString()), ("MaskingEqB", d.getMasterEq(slot.masterB_eq).ToString()),
                 ("Hipass", d.getHipass(slot.hipass).ToString()), ("Lowpass", d.getLowPass(slot.lowpass).ToString()),
-                ("Controls", d.getControls(slot.control).ToString()), ("SensLimit", d.getSensLimit(slot.sens_limit).ToString()),
+                ("Control", d.getControls(slot.control).ToString()), ("SensLimiter", d.getSensLimit(slot.sens_limit).ToString()),
                 ("Notch", d.getNotch(slot.notch).ToString()), ("AmpaSwich", d.getAmpSwich(slot.ampa_swich).ToString()),
                 ("AmpaHours", d.getAmpHours(slot.ampa_hours).ToString()), ("AmpaMins", d.getAmpMins(slot.ampa_mins).ToString()),
                 ("AmpaDb", d.getAmpDbs(slot.ampa_dbs).ToString()), ("AmpbSwich", d.getAmpSwich(slot.ampb_swich).ToString()),
@@ -183,6 +183,24 @@ namespace WpfMg2240.Tests
             Assert.Equal(slot.ampb_hours, read.ampb_hours);
             Assert.Equal(slot.ampb_mins, read.ampb_mins);
             Assert.Equal(slot.ampb_dbs, read.ampb_dbs);
+        }
+
+        [Fact]
+        public void SavedSettingsFileImportsItsSwitchesAndSensLimiter()
+        {
+            string file = Path.Combine(folder, "saved.ASPMG");
+            fillSyncData();
+            WriteHomniFile.WriteFile(file);
+
+            fileData read = new fileData
+            {
+                volues = new byte[10], prvacy = new byte[2], mic_aux_eq = new byte[10], masterA_eq = new byte[20],
+                masterB_eq = new byte[20], control = new byte[10], sens_limit = new byte[4],
+            };
+            ReadIniData.getReadIniDataInstance().getPrilatecData(ref read, file);
+
+            Assert.Equal(new byte[] { 1, 0, 1, 0, 1, 0, 1, 0, 1, 0 }, read.control);
+            Assert.Equal(new byte[] { 0, 20, 60, 120 }, read.sens_limit);
         }
 
         [Fact]

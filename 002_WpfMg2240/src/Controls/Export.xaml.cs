@@ -166,8 +166,8 @@ namespace WpfMg2240.Controls
             OperationIni.writeIni("MaskingEqB", "data", DownLoadFiles.getInstance().getMasterEq(f.masterB_eq).ToString(), fileName);
             OperationIni.writeIni("Hipass", "data", DownLoadFiles.getInstance().getHipass(f.hipass).ToString(), fileName);
             OperationIni.writeIni("Lowpass", "data", DownLoadFiles.getInstance().getLowPass(f.lowpass).ToString(), fileName);
-            OperationIni.writeIni("Controls", "data", DownLoadFiles.getInstance().getControls(f.control).ToString(), fileName);
-            OperationIni.writeIni("SensLimit", "data", DownLoadFiles.getInstance().getSensLimit(f.sens_limit).ToString(), fileName);
+            OperationIni.writeIni("Control", "data", DownLoadFiles.getInstance().getControls(f.control).ToString(), fileName);
+            OperationIni.writeIni("SensLimiter", "data", DownLoadFiles.getInstance().getSensLimit(f.sens_limit).ToString(), fileName);
             OperationIni.writeIni("Notch", "data", DownLoadFiles.getInstance().getNotch(f.notch).ToString(), fileName);
             OperationIni.writeIni("AmpaSwich", "data", DownLoadFiles.getInstance().getAmpSwich(f.ampa_swich).ToString(), fileName);
             OperationIni.writeIni("AmpaHours", "data", DownLoadFiles.getInstance().getAmpHours(f.ampa_hours).ToString(), fileName);

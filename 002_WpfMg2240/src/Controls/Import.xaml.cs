@@ -117,11 +117,11 @@ namespace WpfMg2240.Controls
 
             
             string str = Environment.CurrentDirectory + "\\files\\" + this.tempFileName[0] + ".ASPMG";
-            ReadIniData.getReadIniDataInstance().getPrilatecData(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getPrilatecSwich(ref _filedata[fileIndex[0]], str);
-            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref _filedata[fileIndex[0]], str);
-            uploadFile(fileIndex[0] + startIndex, ref _filedata[fileIndex[0]], this.tempFileName[0]);
+            ReadIniData.getReadIniDataInstance().getPrilatecData(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getPrilatecSwich(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref _filedata[fileIndex[0] + startIndex], str);
+            uploadFile(fileIndex[0] + startIndex, ref _filedata[fileIndex[0] + startIndex], this.tempFileName[0]);
 
             fn[fileIndex[0]].FileName = tempFileName[0];
             //修改显示内容

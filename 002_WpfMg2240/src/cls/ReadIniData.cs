@@ -130,11 +130,9 @@ namespace WpfMg2240.cls
                                 mfileData.masterA_eq, mfileData.masterB_eq,
                                 mfileData.control, mfileData.sens_limit
                            };
-            // These section names differ from the ones in getIniData ("Controls", "SensLimit"), so
-            // the two loaders expect different files.
             String[] mapData = { 
                                 "Volume", "Prvacy","MicAuxEqDb", "MaskingEqA", "MaskingEqB",
-                                "Controls", "SensLimit"
+                                "Control", "SensLimiter"
                                };
             for (int i = 0; i < bytes.GetLength(0); i++) {
                 string result = OperationIni.readIni(mapData[i], "data", fileName);
