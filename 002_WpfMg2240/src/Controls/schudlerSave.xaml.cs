@@ -17,7 +17,8 @@ namespace WpfMg2240.Controls
 		{
 			InitializeComponent();
 			message.Content = msg;
-			// However it closes (its title bar's × too), the next show builds a fresh window.
+			// Clearing sch however the window closes (its title bar's × too) makes the next show
+			// build a fresh window; a closed WPF window cannot be shown again.
 			Closed += (sender, e) => sch = null;
 
 			Yes.Click += (sender, e) =>
@@ -59,9 +60,6 @@ namespace WpfMg2240.Controls
 		private void closeWindow(bool s)
 		{
 			this.Close();
-			// Clearing sch makes the next show build a fresh window; a closed WPF window cannot be
-			// shown again.
-			sch = null;
 			cancle(s);
 		}
 		
