@@ -305,7 +305,10 @@ namespace WpfMg2240
                         // Pauses 200 ms before the password frame is sent.
                         Thread.Sleep(200);
                         if (comPortName != null)
+                        {
                             comPortName.sendData("8700" + Login.char2Asiic(pws) + "55", true);
+                            Login.currentPassword = pws;
+                        }
                     });
                     resetDefault.ShowDialog();
                     // Unsubscribes after the modal dialog closes, so each opening of the dialog

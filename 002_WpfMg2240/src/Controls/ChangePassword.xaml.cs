@@ -17,6 +17,8 @@ namespace WpfMg2240.Controls{
       // Registers this window as the receiver of device replies before the caller can set the
       // modyPassword callback.
       MainWindow.setModyUserInfo(this);
+      // Once closed, this window no longer receives device replies.
+      Closed += (sender, e) => MainWindow.setModyUserInfo(null);
     }
     
     public void setModyPassword(ModyPassword modyPassword) {

@@ -17,6 +17,8 @@ namespace WpfMg2240.Controls{
       // arriving this early would touch controls that do not yet exist.
       MainWindow.setModyUserInfo(this);
       this.InitializeComponent();
+      // Once closed, this window no longer receives device replies.
+      Closed += (sender, e) => MainWindow.setModyUserInfo(null);
     }
     
     public void setModyUserName(ModyUserName modyUserName) {
