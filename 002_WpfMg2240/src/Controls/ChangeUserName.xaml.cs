@@ -42,9 +42,7 @@ namespace WpfMg2240.Controls{
         this.error_text1.Visibility = Visibility.Visible;
         return;
       }
-      // The new name is written to the file before the device callback runs, so the file changes
-      // even if the device later answers "00".
-      OperationIni.writeIni(Login.sessionStr, "user",this.newUserName2.Password, iniPath);
+      // The new name is written to the file only when the device answers "01".
       this.modyUserName(this.newUserName2.Password);
     }
     #endregion
@@ -97,6 +95,7 @@ namespace WpfMg2240.Controls{
         case "01":
           Dispatcher.BeginInvoke(new Action(() => {
                 Login.currentUser = this.newUserName2.Password;
+                OperationIni.writeIni(Login.sessionStr, "user", this.newUserName2.Password, Environment.CurrentDirectory + "\\user.dll");
                 this.Close();
               }));
           break;

@@ -114,6 +114,8 @@ namespace WpfMg2240.Controls
             }
             if (uName.Equals("PelneTor") && uPws.Equals("PelneTor"))
             {
+                // A value left by an earlier attempt must not answer for this one.
+                Login.sessionStr = null;
                 scomm.sendData("90010055", true);
                 System.Threading.Thread.Sleep(200);
                 if (Login.sessionStr != null && Login.sessionStr.Equals("01"))
@@ -167,6 +169,7 @@ namespace WpfMg2240.Controls
                 return;
             }
             string data = "89" + char2Asiic(userName) + char2Asiic(password) + "55";
+            Login.sessionStr = null;
             scomm.sendData(data, true);
 
             perim = "00";
