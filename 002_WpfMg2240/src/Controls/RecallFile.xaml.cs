@@ -18,20 +18,19 @@ namespace WpfMg2240.Controls
         public FileTitle UpdateActiveName;
         WpfMg2240.cls.fileData[] _mfileData;
 
-        public WindowDialog.ButtonStyle button;
+        public WindowDialog.ButtonStyle button = WindowDialog.ButtonStyle.CANCEL;
 
         private RecallFile(FileTitle CallBack, ref fileData[] mfileData)
         {
             InitializeComponent();
             this._mfileData = mfileData;
             UpdateActiveName = CallBack;
-            // Presets with a null fileName are skipped, so the combo box index matches the array
-            // index only while no earlier entry is null.
+            // Presets with a null fileName are skipped; each row keeps its array index in Tag.
             for (int i = 0; i < _mfileData.Length; i++)
             {
                 if (_mfileData[i].fileName != null)
                 {
-                    file_name.Items.Add(_mfileData[i].fileName);
+                    file_name.Items.Add(new ComboBoxItem { Content = _mfileData[i].fileName, Tag = i });
                 }
             }
             // An empty list means no presets were received from the device, and the hint says so.
@@ -64,33 +63,35 @@ namespace WpfMg2240.Controls
             {
                 return;
             }
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampa_dbs, SyncData.AmpaDb, SyncData.AmpaDb.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampa_hours, SyncData.AmpaHours, SyncData.AmpaMins.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampa_mins, SyncData.AmpaMins, SyncData.AmpaMins.Length);
+            int index = (int)((ComboBoxItem)file_name.SelectedItem).Tag;
+            Array.Copy(_mfileData[index].ampa_dbs, SyncData.AmpaDb, SyncData.AmpaDb.Length);
+            Array.Copy(_mfileData[index].ampa_hours, SyncData.AmpaHours, SyncData.AmpaMins.Length);
+            Array.Copy(_mfileData[index].ampa_mins, SyncData.AmpaMins, SyncData.AmpaMins.Length);
             // The single-value fields are wrapped in new one-element arrays instead of being
             // copied into the existing ones.
-            SyncData.AmpaSwich = new  Byte[] { _mfileData[file_name.SelectedIndex].ampa_swich };
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampb_dbs, SyncData.AmpbDb, SyncData.AmpbDb.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampb_hours, SyncData.AmpbHours, SyncData.AmpbHours.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].ampb_mins, SyncData.AmpbMins, SyncData.AmpbMins.Length);
-            SyncData.AmpbSwich = new Byte[] { _mfileData[file_name.SelectedIndex].ampb_swich};
-            Array.Copy(_mfileData[file_name.SelectedIndex].control, SyncData.Control, SyncData.Control.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].hipass, SyncData.Hipass, SyncData.Hipass.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].lowpass, SyncData.Lowpass, SyncData.Lowpass.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].masterA_eq, SyncData.MaskingEqA, SyncData.MaskingEqA.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].masterB_eq, SyncData.MaskingEqB, SyncData.MaskingEqB.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].mic_aux_eq, SyncData.MicAuxEqDb, SyncData.MicAuxEqDb.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].mic_aux_eqfq, SyncData.MicAuxEqFq, SyncData.MicAuxEqFq.Length);
-            SyncData.Notch = new UInt16[] { _mfileData[file_name.SelectedIndex].notch};
-            Array.Copy(_mfileData[file_name.SelectedIndex].prvacy, SyncData.Prvacy, SyncData.Prvacy.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].sens_limit, SyncData.SensLimiter, SyncData.SensLimiter.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].volues, SyncData.Volume, SyncData.Volume.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].hiPassFlag, SyncData.HiaPssFlag, SyncData.HiaPssFlag.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].lowPassFlag, SyncData.LowPassFlag, SyncData.LowPassFlag.Length);
-            Array.Copy(_mfileData[file_name.SelectedIndex].notchFlag, SyncData.NotchFlag, SyncData.NotchFlag.Length);
+            SyncData.AmpaSwich = new  Byte[] { _mfileData[index].ampa_swich };
+            Array.Copy(_mfileData[index].ampb_dbs, SyncData.AmpbDb, SyncData.AmpbDb.Length);
+            Array.Copy(_mfileData[index].ampb_hours, SyncData.AmpbHours, SyncData.AmpbHours.Length);
+            Array.Copy(_mfileData[index].ampb_mins, SyncData.AmpbMins, SyncData.AmpbMins.Length);
+            SyncData.AmpbSwich = new Byte[] { _mfileData[index].ampb_swich};
+            Array.Copy(_mfileData[index].control, SyncData.Control, SyncData.Control.Length);
+            Array.Copy(_mfileData[index].hipass, SyncData.Hipass, SyncData.Hipass.Length);
+            Array.Copy(_mfileData[index].lowpass, SyncData.Lowpass, SyncData.Lowpass.Length);
+            Array.Copy(_mfileData[index].masterA_eq, SyncData.MaskingEqA, SyncData.MaskingEqA.Length);
+            Array.Copy(_mfileData[index].masterB_eq, SyncData.MaskingEqB, SyncData.MaskingEqB.Length);
+            Array.Copy(_mfileData[index].mic_aux_eq, SyncData.MicAuxEqDb, SyncData.MicAuxEqDb.Length);
+            Array.Copy(_mfileData[index].mic_aux_eqfq, SyncData.MicAuxEqFq, SyncData.MicAuxEqFq.Length);
+            SyncData.Notch = new UInt16[] { _mfileData[index].notch};
+            Array.Copy(_mfileData[index].prvacy, SyncData.Prvacy, SyncData.Prvacy.Length);
+            Array.Copy(_mfileData[index].sens_limit, SyncData.SensLimiter, SyncData.SensLimiter.Length);
+            Array.Copy(_mfileData[index].volues, SyncData.Volume, SyncData.Volume.Length);
+            Array.Copy(_mfileData[index].hiPassFlag, SyncData.HiaPssFlag, SyncData.HiaPssFlag.Length);
+            Array.Copy(_mfileData[index].lowPassFlag, SyncData.LowPassFlag, SyncData.LowPassFlag.Length);
+            Array.Copy(_mfileData[index].notchFlag, SyncData.NotchFlag, SyncData.NotchFlag.Length);
 
             // Only runs after all copies are done, so the callback sees the fully loaded settings.
-            UpdateActiveName(_mfileData[file_name.SelectedIndex].fileName);
+            UpdateActiveName(_mfileData[index].fileName);
+            button = WindowDialog.ButtonStyle.OK;
             this.Close();
         }
 
@@ -113,7 +114,7 @@ namespace WpfMg2240.Controls
             {
                 if (_mfileData[i].fileName != null)
                 {
-                    file_name.Items.Add(_mfileData[i].fileName);
+                    file_name.Items.Add(new ComboBoxItem { Content = _mfileData[i].fileName, Tag = i });
                 }
             }
         }

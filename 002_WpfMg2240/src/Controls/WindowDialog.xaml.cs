@@ -16,7 +16,7 @@ namespace WpfMg2240.Controls
 
         public delegate string SaveFile(string fileName, int index);
         public event SaveFile saveFile;
-        public ButtonStyle buttons { get; set; }
+        public ButtonStyle buttons { get; set; } = ButtonStyle.CANCEL;
         public enum ButtonStyle : int
         {
             OK,
@@ -84,7 +84,7 @@ namespace WpfMg2240.Controls
             }
             // The callback builds the command for the chosen slot. It is sent only when a serial
             // link is present.
-            string sendStr=saveFile(str,this.file_name.SelectedIndex);
+            string sendStr=saveFile(str,(int)((Label)this.file_name.SelectedItem).Tag);
            
             if (_comName != null)
             {
@@ -119,6 +119,7 @@ namespace WpfMg2240.Controls
             {
                 Label lab = new Label();
                 lab.Content = _mfileData[i].fileName;
+                lab.Tag = i;
 
                 // The first four slots are greyed out unless the user id is "02". SelectionChanged
                 // also refuses to select them.
@@ -127,8 +128,7 @@ namespace WpfMg2240.Controls
                     lab.Foreground = new SolidColorBrush(Color.FromRgb(221, 221, 221));
                 }
 
-                // Slots with a null name are skipped, so the combo index equals the array index
-                // only while no earlier slot is null.
+                // Slots with a null name are skipped; each row keeps its slot index in Tag.
                 if (_mfileData[i].fileName != null)
                 {
                     this.file_name.Items.Add(lab);
@@ -150,7 +150,8 @@ namespace WpfMg2240.Controls
         {
             // Picking a restricted slot clears the selection and shows the hint. A cleared
             // selection also keeps the hint visible for such users.
-            if (((ComboBox)sender).SelectedIndex<4 && !"02".Equals(Login.currentUserId))
+            int slot = ((ComboBox)sender).SelectedItem is Label lab ? (int)lab.Tag : -1;
+            if (slot<4 && !"02".Equals(Login.currentUserId))
             {
                 ((ComboBox)sender).SelectedIndex = -1;
                 hit.Visibility = System.Windows.Visibility.Visible;
