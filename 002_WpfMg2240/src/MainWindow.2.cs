@@ -318,12 +318,13 @@ namespace WpfMg2240
             // Array position equals the number in the control name, so index is 0 to 17 and must
             // stay in that range.
             TextBox[] fqs = new TextBox[] { fq0, fq1, fq2, fq3, fq4, fq5, fq6, fq7, fq8, fq9, fq10, fq11, fq12, fq13, fq14, fq15, fq16, fq17 };
-            string Txt = fqs[index].Text.ToString();
+            // InputFc also accepts a lower-case "k", so both forms take the kHz path.
+            string Txt = fqs[index].Text.ToString().ToUpper();
             if (Txt.IndexOf("K") > 0)
             {
                 // The kHz text is converted back to Hz before stepping. Example: "2.48K" becomes
                 // 2480, which takes a 20 Hz step to 2500.
-                old = (int)(Convert.ToDouble(fqs[index].Text.Substring(0, fqs[index].Text.IndexOf("K"))) * 1000);
+                old = (int)(Convert.ToDouble(Txt.Substring(0, Txt.IndexOf("K"))) * 1000);
                 if (old < 15000 && old >= 7000)
                 {
                     old += 100;
@@ -364,9 +365,9 @@ namespace WpfMg2240
             }
             else
             {
-                // Text without "K" is read as an integer, so it must hold whole Hz. Steps are 5 Hz
-                // up to 500 Hz and 20 Hz above that.
-                old = Convert.ToInt32(Txt);
+                // Text without "K" is whole or fractional Hz, cut to whole Hz. Steps are 5 Hz up to
+                // 500 Hz and 20 Hz above that.
+                old = (int)Convert.ToDouble(Txt);
                 if (old < 500)
                 {
                     old += 5;
@@ -440,7 +441,7 @@ namespace WpfMg2240
         private void subBt(int index, Slider slider)
         {
             TextBox[] fqs = new TextBox[] { fq0, fq1, fq2, fq3, fq4, fq5, fq6, fq7, fq8, fq9, fq10, fq11, fq12, fq13, fq14, fq15, fq16, fq17 };
-            string Txt = fqs[index].Text.ToString();
+            string Txt = fqs[index].Text.ToString().ToUpper();
             if (Txt.IndexOf("K") > 0)
             {
                 int old = (int)(Convert.ToDouble(Txt.Substring(0, Txt.IndexOf("K"))) * 1000);
@@ -473,7 +474,7 @@ namespace WpfMg2240
             }
             else
             {
-                int old = Convert.ToInt32(Txt);
+                int old = (int)Convert.ToDouble(Txt);
                 // The floor is applied only on this plain-Hz path. Values shown in kHz are at
                 // least 1000 Hz, so a single step cannot take them below the floor.
                 if (old < 500)

@@ -892,6 +892,8 @@ namespace WpfMg2240
             // Stays -1 only if no branch assigns it. Every branch shown assigns it, so a
             // non-numeric string throws from Convert rather than returning -1.
             int result = -1;
+            // InputFc also accepts a lower-case "k", so both forms take the kHz path.
+            fq = fq.ToUpper();
             // The "K" branch runs only when "K" comes after at least one character. A string
             // starting with "K" falls to the integer branch.
             if (fq.IndexOf("K") > 0)
@@ -920,16 +922,16 @@ namespace WpfMg2240
             }
             else
             {
-                // Plain Hz values are parsed as whole integers. Below 500 the step is 5 Hz from
-                // 20; for example, "100" gives (100 - 20) / 5 = 16. From 500 the step is 20 Hz
-                // from index 96; for example, "500" gives 96.
-                if (Convert.ToInt32(fq) < 500)
+                // Plain Hz values, whole or fractional, are cut to whole Hz. Below 500 the step is
+                // 5 Hz from 20; for example, "100" gives (100 - 20) / 5 = 16. From 500 the step is
+                // 20 Hz from index 96; for example, "500" gives 96.
+                if ((int)Convert.ToDouble(fq) < 500)
                 {
-                    result = (Convert.ToInt32(fq) - 20) / 5;
+                    result = ((int)Convert.ToDouble(fq) - 20) / 5;
                 }
                 else
                 {
-                    result = (Convert.ToInt32(fq) - 500) / 20 + 96;
+                    result = ((int)Convert.ToDouble(fq) - 500) / 20 + 96;
                 }
 
             }
