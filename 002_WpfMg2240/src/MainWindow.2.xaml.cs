@@ -409,10 +409,11 @@ namespace WpfMg2240
 
                 System.Threading.Thread.Sleep(1000);
                 // serialOpen becomes true only when a "93" reply arrives. With no reply within one
-                // second, the port is closed again.
+                // second, the port is closed again and the window stays offline.
                 if (!serialOpen)
                 {
-                    comPortName.closeSerial();
+                    comm.closeSerial();
+                    comPortName = null;
                 }
 
             });
@@ -621,7 +622,7 @@ namespace WpfMg2240
                     {
                         if (data.Substring(2, 2).Equals("17"))
                         {
-                            if (mImodyUserInfo != null)
+                            if (mTimeSync != null)
                                 mTimeSync.updateTime(data);
                         }
 

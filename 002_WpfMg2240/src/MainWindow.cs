@@ -247,7 +247,7 @@ namespace WpfMg2240
 
         /// <summary>
         /// The Loaded event can fire more than once, for example when the window is re-parented;
-        /// the flag keeps the static event subscriptions from being added twice.
+        /// the flag keeps the event subscriptions and the port watcher from being added twice.
         /// </summary>
         private void form_loadatorigin_Loaded(object sender, RoutedEventArgs e)
         {
@@ -257,13 +257,10 @@ namespace WpfMg2240
                 DicEvent.min += new DicEvent.buttonEvent(this.min_fun);
                 DicEvent.close += new DicEvent.buttonEvent(this.close_fun);
                 SettingChecked.settingCheck += new SettingChecked.buttonEvent(this.setting_fun);
+                commWatch = new MisaNix.CommWatch(this);
+                commWatch.addNotify += new MisaNix.CommWatch.commNotifi(addComm);
+                commWatch.removeNotify += new MisaNix.CommWatch.commNotifi(removeComm);
             }
-
-            // Unlike the static subscriptions above, a new watcher is created on every Loaded, and
-            // each one adds its own notify handlers.
-            commWatch = new MisaNix.CommWatch(this);
-            commWatch.addNotify += new MisaNix.CommWatch.commNotifi(addComm);
-            commWatch.removeNotify += new MisaNix.CommWatch.commNotifi(removeComm);
 
             // With no port passed in, the window opens without a receive handler or data LEDs.
             if (comPortName != null)
@@ -272,6 +269,8 @@ namespace WpfMg2240
                 serialOpen = comPortName.getComm.IsOpen;
                 if (serialOpen)
                 {
+                    // Removed first, so that a second Loaded leaves a single handler.
+                    comPortName.receiveString -= new SerialComm.receiveData(receiveData);
                     comPortName.receiveString += new SerialComm.receiveData(receiveData);
                     dataLedsOn();
                 }

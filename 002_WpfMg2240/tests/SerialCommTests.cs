@@ -59,6 +59,13 @@ namespace WpfMg2240.Tests
 
             Assert.True(received.Task.Wait(5000));
             Assert.Equal("93000D00000000010A19031655", received.Task.Result);
+
+            // Text sends end with a carriage return and a line feed.
+            comm.sendData("AT", false);
+            byte[] line = new byte[4];
+            for (int n = 0; n < 4;)
+                n += device.Read(line, n, 4 - n);
+            Assert.Equal("AT\r\n", System.Text.Encoding.ASCII.GetString(line));
             comm.closeSerial();
         }
     }

@@ -30,10 +30,11 @@ namespace WpfMg2240.Controls
         private void OnComplatez(IAsyncResult ar)
         {
             // OnComplatez runs on that worker thread, so the close is marshalled back to the UI
-            // thread.
+            // thread. EndInvoke then rethrows there whatever the callback threw.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.Close();
+                _CallBack.EndInvoke(ar);
             }));
         }
 

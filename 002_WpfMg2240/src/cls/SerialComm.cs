@@ -53,7 +53,7 @@ namespace WpfMg2240.cls
                 }
             }
             // Used only by WriteLine in the non-hex branch of sendData.
-            comm.NewLine = @"/r/n";
+            comm.NewLine = "\r\n";
             comm.RtsEnable = true;
             comm.DataReceived += comm_DataReceived;
             return isSuccess;
