@@ -85,7 +85,7 @@ namespace WpfMg2240.cls
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            base.OnKeyDown(e);
+            base.OnPreviewKeyDown(e);
 
             if (_maskChars.Count == 0)
                 return;
@@ -141,8 +141,9 @@ namespace WpfMg2240.cls
             if (_maskChars.Count == 0)
                 return;
 
-            // Typing over a selection writes at its first slot.
-            _caretIndex = CaretIndex = SelectionStart;
+            // Typing over a selection writes at its first slot. CaretIndex is left alone here,
+            // because setting it would clear the selection before DeleteSelectedText runs.
+            _caretIndex = SelectionStart;
 
             // The caret sits past the last slot, so input is dropped and Text keeps the mask's
             // length.
@@ -152,14 +153,15 @@ namespace WpfMg2240.cls
                 return;
             }
 
-            if (ValidateInputChar(char.Parse(e.Text), _maskChars[_caretIndex].ValidationFlags))
+            // One character fills one slot; input of any other length is dropped.
+            if (e.Text.Length == 1 && ValidateInputChar(e.Text[0], _maskChars[_caretIndex].ValidationFlags))
             {
                 // Other selected slots revert to placeholders before the typed character is
                 // written.
                 if (SelectionLength > 0) DeleteSelectedText();
 
                 var chars = Text.ToCharArray();
-                chars[_caretIndex] = char.Parse(e.Text);
+                chars[_caretIndex] = e.Text[0];
                 Text = new string(chars);
                 MoveForward();
             }
@@ -211,7 +213,8 @@ namespace WpfMg2240.cls
                 {
                     if (!_maskChars[i].IsLiteral())
                     {
-                        if (ValidateInputChar(text[i], _maskChars[i].ValidationFlags))
+                        // A point already in place stays; the one-point rule is for new input.
+                        if ((text[i] == '.' && i < Text.Length && Text[i] == '.') || ValidateInputChar(text[i], _maskChars[i].ValidationFlags))
                             displayTextSB[i] = text[i];
                         else
                             success = false;
@@ -286,20 +289,20 @@ namespace WpfMg2240.cls
                     case 0://時
                         if (!Regex.IsMatch(value.ToString().Substring(0, 1), @"^([0-2])$"))
                         {
-                            value = value.ToString().Replace(value.ToString().Substring(0, 1), "0");
+                            value = "0" + value.ToString().Substring(1);
                         }
                         break;
                     case 1://時
-                        if (value.ToString().Substring(0, 1).Equals("2") && !Regex.IsMatch(value.ToString().Substring(1, 1), @"^([0-3])$"))
+                        if (value.ToString().Length > 1 && value.ToString().Substring(0, 1).Equals("2") && !Regex.IsMatch(value.ToString().Substring(1, 1), @"^([0-3])$"))
                         {
-                            value = value.ToString().Replace(value.ToString().Substring(1, 1), "0");
+                            value = value.ToString().Substring(0, 1) + "0" + value.ToString().Substring(2);
                         }
                         break;
 
                     case 3://分
-                        if (!Regex.IsMatch(value.ToString().Substring(3, 1), @"^([0-5])$"))
+                        if (value.ToString().Length > 3 && !Regex.IsMatch(value.ToString().Substring(3, 1), @"^([0-5])$"))
                         {
-                            value = value.ToString().Replace(value.ToString().Substring(3, 1), "0");
+                            value = value.ToString().Substring(0, 3) + "0" + value.ToString().Substring(4);
                         }
                         break;
                 }
