@@ -566,6 +566,8 @@ namespace WpfMg2240
             if (lastStr != null && comPortName != null)
             {
                 comPortName.sendData(lastStr, true);       //多次发必须判断
+                // Sent once only, so that a later click that sends nothing cannot repeat it.
+                lastStr = null;
 
             }
         }
@@ -603,7 +605,7 @@ namespace WpfMg2240
                     // name under the files folder.
                     if (active_mix.Content.Equals("Active Project File Name"))
                     {
-                        openPath = Environment.CurrentDirectory + "\\files\\" + DateTime.Now.ToString("yyyyMMddhhmmss") + ".ASPMG";
+                        openPath = Environment.CurrentDirectory + "\\files\\" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".ASPMG";
                     }
                     else
                     {

@@ -23,14 +23,14 @@ namespace WpfMg2240.cls
 
             //MD5CryptoServiceProviderからMD5コードを取得
             var bs = md5.ComputeHash(data);
+            md5.Dispose();
 
             //byte型配列を文字列にする
             string strMa = "";
             for (int n = 0; n < bs.Length; n++)
             {
-                // "X" drops leading zeros: 0x0A gives "A" and 0xFF gives "FF", so the length
-                // varies from 16 to 32.
-                strMa += bs[n].ToString("X");
+                // Two digits a byte: 0x0A gives "0A", so the result is always 32 characters.
+                strMa += bs[n].ToString("X2");
             }
             return strMa;
         }

@@ -67,11 +67,11 @@ namespace WpfMg2240.cls
                             {
                                 ((CheckBox)(userControl.mute[i])).IsChecked = false;
                             }
-                            // A null secondControl ends the method after the first slider, so only
-                            // index 0 is filled.
+                            // A null secondControl skips the radio pair, and the last slider then
+                            // shows byte 8.
                             if (secondControl == null)
                             {
-                                return;
+                                continue;
                             }
                             if (i == size - 1)
                             {
@@ -195,7 +195,7 @@ namespace WpfMg2240.cls
                     {
                         // Needs at least twelve controls: eight checkboxes, then radio pairs at
                         // 8/9 and 10/11.
-                        if (userControl.m_sender.Length < SyncData.Control.Length)
+                        if (userControl.m_sender.Length < SyncData.Control.Length + 2)
                         {
                             return;
                         }
