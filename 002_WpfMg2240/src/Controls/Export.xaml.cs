@@ -31,6 +31,7 @@ namespace WpfMg2240.Controls
             InitializeComponent();
             loadLocalfile();
             MainWindow.progressBar += new MainWindow.UpdateProgressBar(this.progressUI);
+            Closed += (sender, e) => MainWindow.progressBar -= this.progressUI;
             this._filedata = mfileData;
         }
 

@@ -22,9 +22,9 @@ namespace WpfMg2240.Controls{
     /// </summary>
     public FileDialog(int flag) {
       this.InitializeComponent();
-      // The subscription is removed only by the Cancel button; closing with Escape leaves this
-      // handler attached to the static event.
+      // The subscription is removed when the window closes, by Cancel, Escape or otherwise.
       MainWindow.progressBar += new MainWindow.UpdateProgressBar(this.updateProgressbar);
+      Closed += (sender, e) => MainWindow.progressBar -= this.updateProgressbar;
       switch(flag) {
         case 0:
           winFlag = 0;

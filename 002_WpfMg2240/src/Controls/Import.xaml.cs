@@ -41,6 +41,7 @@ namespace WpfMg2240.Controls
                 this.mfileNameList.Add(baseFile);
             }
             MainWindow.progressBar += new MainWindow.UpdateProgressBar(this.progressUI);
+            Closed += (sender, e) => MainWindow.progressBar -= this.progressUI;
             this._filedata = mfileData;
         }
 

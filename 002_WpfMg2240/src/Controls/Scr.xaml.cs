@@ -27,6 +27,8 @@ namespace WpfMg2240.Controls
         {
             mesData = sData;
             this.type = mtype;
+            // Registered before the request below, so that a quick reply is not missed.
+            MainWindow.setModyUserInfo(this);
 
             // On opening, the dialog asks the device for the channel's current state. "ampA"
             // selects channel 00 and any other type selects 01. The reply arrives in backData.
@@ -39,15 +41,14 @@ namespace WpfMg2240.Controls
                 mesData.Invoke("860001000055");
             }
 
-            MainWindow.setModyUserInfo(this);
-
             InitializeComponent();
             (days).KeyDown += new KeyEventHandler(keyDown);
             (days).LostFocus += new RoutedEventHandler(lastFoucs);
             (days).GotFocus += new RoutedEventHandler(gotFoucs);
-            // Received frames reach backData through this event, which fills the switch and the
-            // day box.
+            // Time frames reach backData through this event too; backData acts only on "86"
+            // replies, which fill the switch and the day box.
             TimeSync.mTimeSync += backData;
+            Closed += (sender, e) => TimeSync.mTimeSync -= backData;
         }
         private string type = null;
 

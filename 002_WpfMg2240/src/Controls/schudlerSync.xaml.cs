@@ -39,6 +39,7 @@ namespace WpfMg2240.Controls
 			time.PreviewTextInput += textInputNum;
 		
 			schedulerDialog.mSyncDate += F_UpdateTime;
+			Closed += (sender, e) => schedulerDialog.mSyncDate -= F_UpdateTime;
 
 		}
 		public static bool Show(getTime mt)
