@@ -1053,16 +1053,21 @@ namespace WpfMg2240
                 setFC2AUX(auxAModel.fq2);
                 setFC3AUX(auxAModel.fq3);
                 setFC4AUX(auxAModel.fq4);
-                auxAModel.gain0 = 0;
-                auxAModel.gain1 = 0;
-                auxAModel.gain2 = 0;
-                auxAModel.gain3 = 0;
-                auxAModel.gain4 = 0;
-                auxAModel.q0 = 16;
-                auxAModel.q1 = 3;
-                auxAModel.q2 = 2;
-                auxAModel.q3 = 16;
-                auxAModel.q4 = 10;
+                aux_Eq_ByPass.Gain0 = auxAModel.gain0 = 0;
+                aux_Eq_ByPass.Gain1 = auxAModel.gain1 = 0;
+                aux_Eq_ByPass.Gain2 = auxAModel.gain2 = 0;
+                aux_Eq_ByPass.Gain3 = auxAModel.gain3 = 0;
+                aux_Eq_ByPass.Gain4 = auxAModel.gain4 = 0;
+                aux_Eq_ByPass.Q0 = auxAModel.q0 = 16;
+                aux_Eq_ByPass.Q1 = auxAModel.q1 = 3;
+                aux_Eq_ByPass.Q2 = auxAModel.q2 = 2;
+                aux_Eq_ByPass.Q3 = auxAModel.q3 = 16;
+                aux_Eq_ByPass.Q4 = auxAModel.q4 = 10;
+                aux_db_slider1.Value = auxAModel.gain0;
+                aux_db_slider2.Value = auxAModel.gain1;
+                aux_db_slider3.Value = auxAModel.gain2;
+                aux_db_slider4.Value = auxAModel.gain3;
+                aux_db_slider5.Value = auxAModel.gain4;
 
             }
             else
@@ -1077,16 +1082,21 @@ namespace WpfMg2240
                 setFC2AUX(auxAModel.fq2);
                 setFC3AUX(auxAModel.fq3);
                 setFC4AUX(auxAModel.fq4);
-                auxAModel.gain0 = 0;
-                auxAModel.gain1 = 0;
-                auxAModel.gain2 = 0;
-                auxAModel.gain3 = 0;
-                auxAModel.gain4 = 0;
-                auxAModel.q0 = 16;
-                auxAModel.q1 = 8;
-                auxAModel.q2 = 1;
-                auxAModel.q3 = 16;
-                auxAModel.q4 = 10;
+                aux_Eq_ByPass.Gain0 = auxAModel.gain0 = 0;
+                aux_Eq_ByPass.Gain1 = auxAModel.gain1 = 0;
+                aux_Eq_ByPass.Gain2 = auxAModel.gain2 = 0;
+                aux_Eq_ByPass.Gain3 = auxAModel.gain3 = 0;
+                aux_Eq_ByPass.Gain4 = auxAModel.gain4 = 0;
+                aux_Eq_ByPass.Q0 = auxAModel.q0 = 16;
+                aux_Eq_ByPass.Q1 = auxAModel.q1 = 8;
+                aux_Eq_ByPass.Q2 = auxAModel.q2 = 1;
+                aux_Eq_ByPass.Q3 = auxAModel.q3 = 16;
+                aux_Eq_ByPass.Q4 = auxAModel.q4 = 10;
+                aux_db_slider1.Value = auxAModel.gain0;
+                aux_db_slider2.Value = auxAModel.gain1;
+                aux_db_slider3.Value = auxAModel.gain2;
+                aux_db_slider4.Value = auxAModel.gain3;
+                aux_db_slider5.Value = auxAModel.gain4;
 
             }
             // The aux reset also shows the EQ bypass panel and the band-5 step buttons.
@@ -1548,8 +1558,9 @@ namespace WpfMg2240
 
         private void progject_file_name(object sender, RoutedEventArgs e)
         {
-            // For a project the path is the data directory plus the shown name plus ".mdu".
-            device_setting = getDataDir() + device_name.Content + ".mdu";
+            // For a project the path is the Projects folder plus the shown name plus ".mdu", where
+            // Save_file_name writes it.
+            device_setting = getDataDir() + "\\Projects\\" + device_name.Content + ".mdu";
             device_information.IsOpen = true;
             file.IsOpen = true;
             
@@ -1565,11 +1576,11 @@ namespace WpfMg2240
         {
             if (Directory.Exists(obj.getDataDir() + "Projects"))
             {
-                // Every path in Projects is appended to file_name on each call, without checking
-                // what is already there.
+                // Paths in Projects that file_name does not hold yet are appended.
                 foreach (String path in Directory.GetFiles(obj.getDataDir() + "Projects"))
                 {
-                    file_name.Add(path);
+                    if (!file_name.Contains(path))
+                        file_name.Add(path);
                 }
             }
             disclaimer.IsOpen = false;
