@@ -25,14 +25,7 @@ namespace WpfMg2240.Controls
             InitializeComponent();
             this._mfileData = mfileData;
             UpdateActiveName = CallBack;
-            // Presets with a null fileName are skipped; each row keeps its array index in Tag.
-            for (int i = 0; i < _mfileData.Length; i++)
-            {
-                if (_mfileData[i].fileName != null)
-                {
-                    file_name.Items.Add(new ComboBoxItem { Content = _mfileData[i].fileName, Tag = i });
-                }
-            }
+            addItem();
             // An empty list means no presets were received from the device, and the hint says so.
             if (file_name.Items.IsEmpty)
             {
@@ -107,6 +100,9 @@ namespace WpfMg2240.Controls
             file_name.Dispatcher.BeginInvoke(new Action(addItem));
         }
 
+        /// <summary>
+        /// Presets with a null fileName are skipped; each row keeps its array index in Tag.
+        /// </summary>
         private void addItem()
         {
             file_name.Items.Clear();
