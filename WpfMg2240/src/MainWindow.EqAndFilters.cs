@@ -622,8 +622,8 @@ namespace WpfMg2240
             this.maskingA_maskingA_Orange_led.IsChecked = false;
             this.maskingB_masking_action_led.IsChecked = false;
             this.maskingB_maskingB_Orange_led.IsChecked = false;
-            this.schudlerA.IsChecked = false;
-            this.schudlerB.IsChecked = false;
+            this.schedulerA.IsChecked = false;
+            this.schedulerB.IsChecked = false;
             this.maskingA_scheduler_led.IsChecked = false;
             this.maskingB_scheduler_led.IsChecked = false;
         }

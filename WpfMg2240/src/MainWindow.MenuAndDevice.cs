@@ -823,33 +823,33 @@ namespace WpfMg2240
                             }
                             break;
                         case 9:
-                            //schudler
+                            //scheduler
                             if (arryState[i] == 1)
                             {
-                                schudlerA.IsChecked = true;
+                                schedulerA.IsChecked = true;
                                 maskingA_scheduler_led.IsChecked = true;
-                                schudlerB.IsChecked = false;
+                                schedulerB.IsChecked = false;
                                 maskingB_scheduler_led.IsChecked = false;
                             }
                             else if (arryState[i] == 2)
                             {
-                                schudlerA.IsChecked = false;
+                                schedulerA.IsChecked = false;
                                 maskingA_scheduler_led.IsChecked = false;
-                                schudlerB.IsChecked = true;
+                                schedulerB.IsChecked = true;
                                 maskingB_scheduler_led.IsChecked = true;
                             }
                             else if (arryState[i] == 3)
                             {
-                                schudlerA.IsChecked = true;
+                                schedulerA.IsChecked = true;
                                 maskingA_scheduler_led.IsChecked = true;
-                                schudlerB.IsChecked = true;
+                                schedulerB.IsChecked = true;
                                 maskingB_scheduler_led.IsChecked = true;
                             }
                             else
                             {
-                                schudlerA.IsChecked = false;
+                                schedulerA.IsChecked = false;
                                 maskingA_scheduler_led.IsChecked = false;
-                                schudlerB.IsChecked = false;
+                                schedulerB.IsChecked = false;
                                 maskingB_scheduler_led.IsChecked = false;
                             }
                             break;

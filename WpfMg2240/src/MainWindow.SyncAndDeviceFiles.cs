@@ -107,7 +107,7 @@ namespace WpfMg2240
         }
 
         /// <summary>
-        /// Pushes every SyncData group into its controls through UiUpate. The group order follows
+        /// Pushes every SyncData group into its controls through UiUpdate. The group order follows
         /// the state index ranges in the region comments, and each step reuses widget after
         /// overwriting m_sender, and mute where it is used.
         /// </summary>
@@ -117,9 +117,9 @@ namespace WpfMg2240
 
             //同步0-9的复选框和进度条
             widget.m_sender = null;
-            // Created lazily, so repeated syncs reuse one UiUpate.
+            // Created lazily, so repeated syncs reuse one UiUpdate.
             if (uiUpdate == null)
-                uiUpdate = new UiUpate(this);
+                uiUpdate = new UiUpdate(this);
             syncVolume(ref widget, uiUpdate);
             
 
@@ -198,7 +198,7 @@ namespace WpfMg2240
         }
 
         #region 各ui控件的数据同步
-        private void syncVolume(ref userWidget widget, UiUpate uiUpdate)
+        private void syncVolume(ref userWidget widget, UiUpdate uiUpdate)
         {
             #region 同步01-09
             // The order must match the volume indexes 0-8 used by muteSend. The mutes skip mute5
@@ -224,7 +224,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, radios, ControlType.Volume);
         }
 
-        private void syncPravcy(ref userWidget widget, UiUpate uiUpdate)
+        private void syncPravcy(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invokeData = {
                                           mix_masking_ampa_Prvacy_slider,
@@ -238,7 +238,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.Prprvacy);
         }
 
-        private void syncMicAuxEq(ref userWidget widget, UiUpate uiUpdate)
+        private void syncMicAuxEq(ref userWidget widget, UiUpdate uiUpdate)
         {
             //同步16-25频率系数调节滚动条
             Slider[] texts =
@@ -250,7 +250,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.MicAuxEq);
         }
 
-        private void syncMaskingEqA(ref userWidget widget, UiUpate uiUpdate)
+        private void syncMaskingEqA(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invokeData = {
                                           masking_AmpA_slider1,	
@@ -278,7 +278,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.MaskingEqA);
         }
 
-        private void syncMaskingEqB(ref userWidget widget, UiUpate uiUpdate)
+        private void syncMaskingEqB(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invokeData ={
                                         masking_AmpB_slider1,masking_AmpB_slider2,
@@ -296,7 +296,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.MaskingEqB);
         }
 
-        private void syncHiPass(ref userWidget widget, UiUpate uiUpdate)
+        private void syncHiPass(ref userWidget widget, UiUpdate uiUpdate)
         {
             CheckBox[] mutes ={
                                     mic_HPF,aux_HPF,mskA_HPF,mskB_HPF
@@ -310,7 +310,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, fq, ControlType.Hipass);
         }
 
-        private void syncLowPass(ref userWidget widget, UiUpate uiUpdate)
+        private void syncLowPass(ref userWidget widget, UiUpdate uiUpdate)
         {
             CheckBox[] mutes ={
                                         mic_LPF,aux_LPF,mskA_LPF,mskB_LPF,
@@ -322,7 +322,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, fq, ControlType.LowPass);
         }
 
-        private void syncControl(ref userWidget widget, UiUpate uiUpdate)
+        private void syncControl(ref userWidget widget, UiUpdate uiUpdate)
         {
             // Object[] because the list mixes control types. Positions correspond to the control
             // bytes 74 onward.
@@ -335,7 +335,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.Control);
         }
 
-        private void syncBySensLimit(ref userWidget widget, UiUpate uiUpdate)
+        private void syncBySensLimit(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] mutes =
             {
@@ -345,7 +345,7 @@ namespace WpfMg2240
             uiUpdate.updateVolue(ref widget, null, ControlType.SensLimit);
         }
 
-        private void syncByNoth(ref userWidget widget, UiUpate uiUpdate)
+        private void syncByNoth(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invork =
                                 {

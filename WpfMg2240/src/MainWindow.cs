@@ -15,7 +15,7 @@ namespace WpfMg2240
         public static UpdateProgressBar progressBar;
         string lastStr;
         userWidget widget;
-        UiUpate uiUpdate;
+        UiUpdate uiUpdate;
         SaveFileToDeviceStore mSaveFileToDeviceStore;
         MisaNix.CommWatch commWatch;
         private byte fileDownloadIndex;

@@ -682,7 +682,7 @@ namespace WpfMg2240
         internal Popup settingPopup, save_Device;
 
         // mixer
-        internal CheckBox mix_data_led, schudlerA, schudlerB, mix_mic_line_led, mix_aux_led, mix_maskingA_green_led, mix_maskingA_Orange_led,
+        internal CheckBox mix_data_led, schedulerA, schedulerB, mix_mic_line_led, mix_aux_led, mix_maskingA_green_led, mix_maskingA_Orange_led,
             mix_maskingB_green_led, mix_maskingB_Orange_led, mix_masterA_led, mix_masterB_led, mix_output_green_led, mix_ByPassEQ;
         internal CheckBox mute0, mute1, mute2, mute3, mute4, mute5, mute6, mute7, mute8, mute9, mute10,
             mute11, mute12, mute13, mute14, mute15, mute16;
@@ -756,8 +756,8 @@ namespace WpfMg2240
             menu_Mixer = new TabItem { Name = "menu_Mixer", Header = "Mixer" };
             StackPanel mixerPanel = addTab(menu_Mixer);
             mix_data_led = addCheckBox(mixerPanel, "mix_data_led", null, "Data");
-            schudlerA = addCheckBox(mixerPanel, "schudlerA", null, "Scheduler A");
-            schudlerB = addCheckBox(mixerPanel, "schudlerB", null, "Scheduler B");
+            schedulerA = addCheckBox(mixerPanel, "schedulerA", null, "Scheduler A");
+            schedulerB = addCheckBox(mixerPanel, "schedulerB", null, "Scheduler B");
             active_mix = addButton(mixerPanel, "active_mix", progject_file_name, null, "2");
             mix_save = addButton(mixerPanel, "mix_save", SavePopup_Click, "Save");
             software = addLabel(mixerPanel, "software");

@@ -215,7 +215,7 @@ namespace WpfMg2240.Tests
             ReadIniData.getReadIniDataInstance().getShortIniData(file);
             ReadIniData.getReadIniDataInstance().getSwich(file);
 
-            // The decoders of UiUpate: 0 dB for volume, privacy and every EQ, limiters at 0.
+            // The decoders of UiUpdate: 0 dB for volume, privacy and every EQ, limiters at 0.
             Assert.All(SyncData.Volume, v => Assert.Equal(0, ((v & 0x7f) >> 1) - 40));
             Assert.All(SyncData.Prvacy, v => Assert.Equal(0, ((v & 0x7f) >> 1) - 12));
             Assert.All(SyncData.MicAuxEqDb, v => Assert.Equal(24, v));

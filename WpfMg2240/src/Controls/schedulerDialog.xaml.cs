@@ -291,15 +291,15 @@ namespace WpfMg2240.Controls
             // Handlers go onto shared events for the length of the modal prompt and come off
             // afterwards. Removal works because delegates to the same target and method compare
             // equal.
-            schudlerSave.save2computer += new opFunction(save2computerData);
-            schudlerSave.save2device += new opFunction(save2DeviceData);
-            schudlerSave.cancle += new NoSave(close);
+            schedulerSave.save2computer += new opFunction(save2computerData);
+            schedulerSave.save2device += new opFunction(save2DeviceData);
+            schedulerSave.cancle += new NoSave(close);
             // Stays CANCEL unless save runs, which sets OK.
             button = WindowDialog.ButtonStyle.CANCEL;
-            schudlerSave.show("Save Configuration?");
-            schudlerSave.save2computer -= new opFunction(save2computerData);
-            schudlerSave.save2device -= new opFunction(save2DeviceData);
-            schudlerSave.cancle -= new NoSave(close);
+            schedulerSave.show("Save Configuration?");
+            schedulerSave.save2computer -= new opFunction(save2computerData);
+            schedulerSave.save2device -= new opFunction(save2DeviceData);
+            schedulerSave.cancle -= new NoSave(close);
         }
 
         //焦点失去保存时间数据

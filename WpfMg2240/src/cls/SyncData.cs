@@ -4,7 +4,7 @@ namespace WpfMg2240.cls
 {
     /// <summary>
     /// Static store of the device settings, filled from hex replies by the get* parsers and read by
-    /// UiUpate and WriteHomniFile.
+    /// UiUpdate and WriteHomniFile.
     /// </summary>
     public class SyncData
     {
@@ -27,7 +27,7 @@ namespace WpfMg2240.cls
         }
 
         /// <summary>
-        /// Ten level bytes. UiUpate shows the first nine as sliders; entries 8 and 9 feed the last
+        /// Ten level bytes. UiUpdate shows the first nine as sliders; entries 8 and 9 feed the last
         /// slider, chosen by a radio pair.
         /// </summary>
         private static byte[] volume = new byte[10];

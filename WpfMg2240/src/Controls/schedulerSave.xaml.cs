@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace WpfMg2240.Controls
 {
-	public partial class schudlerSave : Window
+	public partial class schedulerSave : Window
 	{
 		/// <summary>
 		/// Yes only opens the popup; its save buttons close the window.
@@ -12,8 +12,8 @@ namespace WpfMg2240.Controls
 
 		public static event NoSave cancle;
 
-		private static schudlerSave sch;
-		private schudlerSave(string msg)
+		private static schedulerSave sch;
+		private schedulerSave(string msg)
 		{
 			InitializeComponent();
 			message.Content = msg;
@@ -45,11 +45,11 @@ namespace WpfMg2240.Controls
 			};
 		}
 		
-		public static schudlerSave show(string msg= "Save Configuration?")
+		public static schedulerSave show(string msg= "Save Configuration?")
 		{
 			if (sch == null)
 			{
-				sch = new schudlerSave(msg);
+				sch = new schedulerSave(msg);
 			}
 			
 			sch.Owner = ControlHelper.GetTopWindow();

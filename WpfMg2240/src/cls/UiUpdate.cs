@@ -31,10 +31,10 @@ namespace WpfMg2240.cls
     /// Copies SyncData values into WPF controls. Each case returns without change if the control
     /// count does not match the data.
     /// </summary>
-    public class UiUpate
+    public class UiUpdate
     {
         private Window win;
-        public UiUpate(Window win)
+        public UiUpdate(Window win)
         {
             this.win = win;
         }
