@@ -883,7 +883,7 @@ namespace WpfMg2240
                     case "99130":
                         data = getHLpass("99130" + index, FqConvert(fc.Text.ToString()), "01");
                         SyncData.Hipass[index] = (ushort)FqConvert(fc.Text.ToString());
-                        SyncData.HiaPssFlag[index] = 1;
+                        SyncData.HiPassFlag[index] = 1;
                         break;
                     case "99140":
                         data = getHLpass("99140" + index, FqConvert(fc.Text.ToString()), "01");
@@ -897,7 +897,7 @@ namespace WpfMg2240
                 {
                     case "99130":
                         data = getHLpass("99130" + index, FqConvert(fc.Text.ToString()), "00");
-                        SyncData.HiaPssFlag[index] = 0;
+                        SyncData.HiPassFlag[index] = 0;
                         break;
                     case "99140":
                         data = getHLpass("99140" + index, FqConvert(fc.Text.ToString()), "00");

@@ -51,7 +51,7 @@ namespace WpfMg2240
                         ReadIniData.getReadIniDataInstance().getIniData(path);
                         ReadIniData.getReadIniDataInstance().getIniSData(path);
                         ReadIniData.getReadIniDataInstance().getShortIniData(path);
-                        ReadIniData.getReadIniDataInstance().getSwich(path);
+                        ReadIniData.getReadIniDataInstance().getSwitch(path);
 
                         // This must run after the four file reads and before the sync data is read
                         // below, because the frame sent to the unit is built from what it
@@ -360,7 +360,7 @@ namespace WpfMg2240
                 ReadIniData.getReadIniDataInstance().getIniData(deviceFileData);
                 ReadIniData.getReadIniDataInstance().getIniSData(deviceFileData);
                 ReadIniData.getReadIniDataInstance().getShortIniData(deviceFileData);
-                ReadIniData.getReadIniDataInstance().getSwich(deviceFileData);
+                ReadIniData.getReadIniDataInstance().getSwitch(deviceFileData);
 
                 syncAll();
                 if (comPortName != null)
@@ -514,9 +514,9 @@ namespace WpfMg2240
                                     if (data.Substring(0, 4).Equals("9696"))
                                     {
                                         //获取音量值
-                                        SyncData.getSyncDataInstance().getVolue(data.Substring(12));
+                                        SyncData.getSyncDataInstance().getVolume(data.Substring(12));
 
-                                        SyncData.getSyncDataInstance().getPrvacy(data.Substring(132));
+                                        SyncData.getSyncDataInstance().getPrivacy(data.Substring(132));
                                         SyncData.getSyncDataInstance().getMicAuxEqDb(data.Substring(156));
                                         SyncData.getSyncDataInstance().getMaskingAEq(data.Substring(296));
                                         SyncData.getSyncDataInstance().getMaskingBEq(data.Substring(576));

@@ -145,7 +145,7 @@ namespace WpfMg2240
                                         };
             // The EQ frequency text boxes fq0-fq9 are handed over as m_sender for the EqFc update.
             widget.m_sender = texts;
-            uiUpdate.updateVolue(ref widget, null, ControlType.EqFc);
+            uiUpdate.updateValue(ref widget, null, ControlType.EqFc);
             #endregion
 
             #region 获取UI中的控件  MASKING AMP A 的Eq调节条，进度条
@@ -221,7 +221,7 @@ namespace WpfMg2240
                             {
                                 line_out_ampA,line_out_ampB
                             };
-            uiUpdate.updateVolue(ref widget, radios, ControlType.Volume);
+            uiUpdate.updateValue(ref widget, radios, ControlType.Volume);
         }
 
         private void syncPravcy(ref userWidget widget, UiUpdate uiUpdate)
@@ -235,7 +235,7 @@ namespace WpfMg2240
                                       };
             widget.m_sender = invokeData;
             widget.mute = mutes;
-            uiUpdate.updateVolue(ref widget, null, ControlType.Prprvacy);
+            uiUpdate.updateValue(ref widget, null, ControlType.Prprvacy);
         }
 
         private void syncMicAuxEq(ref userWidget widget, UiUpdate uiUpdate)
@@ -247,7 +247,7 @@ namespace WpfMg2240
                                             aux_db_slider1,aux_db_slider2,aux_db_slider3,aux_db_slider4,aux_db_slider5
                                         };
             widget.m_sender = texts;
-            uiUpdate.updateVolue(ref widget, null, ControlType.MicAuxEq);
+            uiUpdate.updateValue(ref widget, null, ControlType.MicAuxEq);
         }
 
         private void syncMaskingEqA(ref userWidget widget, UiUpdate uiUpdate)
@@ -275,7 +275,7 @@ namespace WpfMg2240
                                           masking_AmpA_slider20
                                       };
             widget.m_sender = invokeData;
-            uiUpdate.updateVolue(ref widget, null, ControlType.MaskingEqA);
+            uiUpdate.updateValue(ref widget, null, ControlType.MaskingEqA);
         }
 
         private void syncMaskingEqB(ref userWidget widget, UiUpdate uiUpdate)
@@ -293,7 +293,7 @@ namespace WpfMg2240
                                         masking_AmpB_slider19,masking_AmpB_slider20
                                   };
             widget.m_sender = invokeData;
-            uiUpdate.updateVolue(ref widget, null, ControlType.MaskingEqB);
+            uiUpdate.updateValue(ref widget, null, ControlType.MaskingEqB);
         }
 
         private void syncHiPass(ref userWidget widget, UiUpdate uiUpdate)
@@ -307,7 +307,7 @@ namespace WpfMg2240
                                     fq10,fq12,fq14,fq16,
                                 };
             widget.m_sender = mutes;
-            uiUpdate.updateVolue(ref widget, fq, ControlType.Hipass);
+            uiUpdate.updateValue(ref widget, fq, ControlType.Hipass);
         }
 
         private void syncLowPass(ref userWidget widget, UiUpdate uiUpdate)
@@ -319,7 +319,7 @@ namespace WpfMg2240
                                         fq11,fq13,fq15,fq17,
                                     };
             widget.m_sender = mutes;
-            uiUpdate.updateVolue(ref widget, fq, ControlType.LowPass);
+            uiUpdate.updateValue(ref widget, fq, ControlType.LowPass);
         }
 
         private void syncControl(ref userWidget widget, UiUpdate uiUpdate)
@@ -332,7 +332,7 @@ namespace WpfMg2240
                         aux_ByPassEQ,mskA_ByPassEQ,mskB_ByPassEQ,pink_a,white_a,pink_b,white_b,
             };
             widget.m_sender = mutes;
-            uiUpdate.updateVolue(ref widget, null, ControlType.Control);
+            uiUpdate.updateValue(ref widget, null, ControlType.Control);
         }
 
         private void syncBySensLimit(ref userWidget widget, UiUpdate uiUpdate)
@@ -342,7 +342,7 @@ namespace WpfMg2240
                         mic_vox_slider, mic_limiter_slider, aux_auxSenivity_slider, aux_limiter_slider
             };
             widget.m_sender = mutes;
-            uiUpdate.updateVolue(ref widget, null, ControlType.SensLimit);
+            uiUpdate.updateValue(ref widget, null, ControlType.SensLimit);
         }
 
         private void syncByNoth(ref userWidget widget, UiUpdate uiUpdate)
@@ -357,7 +357,7 @@ namespace WpfMg2240
                                 };
             widget.m_sender = invork;
             widget.mute = mutes;
-            uiUpdate.updateVolue(ref widget, null, ControlType.Notch);
+            uiUpdate.updateValue(ref widget, null, ControlType.Notch);
         }
         #endregion
 
@@ -537,13 +537,13 @@ namespace WpfMg2240
                     // gives 24 = 0x18, or 0x98 when muted. The channel byte in the frame is then
                     // "00" or "01" under the "9911" head.
                     byte value = (byte)(0x80 | (12 + (int)sliders[index].Value) * 2);
-                    SyncData.Prvacy[0] = value;
+                    SyncData.Privacy[0] = value;
                     str = head + "00" + string.Format("{0:X02}", value) + "0055";
                 }
                 else if (index == 10)
                 {
                     byte value = (byte)(0x80 | (12 + (int)sliders[index].Value) * 2);
-                    SyncData.Prvacy[1] = value;
+                    SyncData.Privacy[1] = value;
                     str = head + "01" + string.Format("{0:X02}", value) + "0055";
                 }
 
@@ -555,13 +555,13 @@ namespace WpfMg2240
                 if(index == 9)
                 {
                     value = (value + 12) * 2;
-                    SyncData.Prvacy[0] = (byte)value;
+                    SyncData.Privacy[0] = (byte)value;
                     str = head + string.Format("{0:X02}", 0) + string.Format("{0:X02}", value) + "0055";
                 }
                 else if (index == 10)
                 {
                     value = (value + 12) * 2;
-                    SyncData.Prvacy[1] = (byte)value;
+                    SyncData.Privacy[1] = (byte)value;
                     str = head + string.Format("{0:X02}", 1) + string.Format("{0:X02}", value) + "0055";
 
                 }
@@ -633,9 +633,9 @@ namespace WpfMg2240
                     builder.Append(string.Format("{0:X02}", SyncData.Volume[i]));
             }
 
-            for (int i = 0; i < SyncData.Prvacy.Length; i++)
+            for (int i = 0; i < SyncData.Privacy.Length; i++)
             {
-                builder.Append(string.Format("{0:X02}", SyncData.Prvacy[i]));
+                builder.Append(string.Format("{0:X02}", SyncData.Privacy[i]));
             }
 
             for (int i = 0; i < 10; i++)
@@ -684,7 +684,7 @@ namespace WpfMg2240
             }
             // Schedule block header: "00" selects Amp A, then the switch byte, then the constant
             // 230 (0xE6).
-            builder.Append("00" + string.Format("{0:X02}{1:X02}", SyncData.AmpaSwich[0], 230));
+            builder.Append("00" + string.Format("{0:X02}{1:X02}", SyncData.AmpaSwitch[0], 230));
             for (int i = 0; i < SyncData.AmpaHours.GetLength(0); i++)
             {
                 for (int j = 0; j < SyncData.AmpaMins.GetLength(1); j++)
@@ -699,7 +699,7 @@ namespace WpfMg2240
                 }
             }
             // Same schedule block for Amp B, headed by "01".
-            builder.Append("01" + string.Format("{0:X02}{1:X02}", SyncData.AmpbSwich[0], 230));
+            builder.Append("01" + string.Format("{0:X02}{1:X02}", SyncData.AmpbSwitch[0], 230));
             for (int i = 0; i < SyncData.AmpbHours.GetLength(0); i++)
             {
                 for (int j = 0; j < SyncData.AmpbMins.GetLength(1); j++)
@@ -723,9 +723,9 @@ namespace WpfMg2240
             string str = year + month + day + hour + minute + second;
             builder.Append(str);
 
-            for (int i = 0; i < SyncData.HiaPssFlag.Length; i++)
+            for (int i = 0; i < SyncData.HiPassFlag.Length; i++)
             {
-                builder.Append(string.Format("{0:X02}", SyncData.HiaPssFlag[i]));
+                builder.Append(string.Format("{0:X02}", SyncData.HiPassFlag[i]));
             }
 
             for (int i = 0; i < SyncData.LowPassFlag.Length; i++)
@@ -849,15 +849,15 @@ namespace WpfMg2240
         private void uploadFileToDevice(int index, ref fileData mfileData, string fileName)
         {
             StringBuilder builder = new StringBuilder();
-            for (int i = 0; i < mfileData.volues.Length; i++)
+            for (int i = 0; i < mfileData.volumes.Length; i++)
             {
-                if (i < mfileData.volues.Length)
-                    builder.Append(string.Format("{0:X02}", mfileData.volues[i]));
+                if (i < mfileData.volumes.Length)
+                    builder.Append(string.Format("{0:X02}", mfileData.volumes[i]));
             }
 
-            for (int i = 0; i < mfileData.prvacy.Length; i++)
+            for (int i = 0; i < mfileData.privacy.Length; i++)
             {
-                builder.Append(string.Format("{0:X02}", mfileData.prvacy[i]));
+                builder.Append(string.Format("{0:X02}", mfileData.privacy[i]));
             }
 
             for (int i = 0; i < mfileData.mic_aux_eq.Length; i++)
@@ -895,10 +895,10 @@ namespace WpfMg2240
             }
             builder.Append(string.Format("{0:X04}", mfileData.notch));
 
-            #region amp Swich
+            #region amp Switch
             // Schedule layout mirrors getSyncDataStringBuilder: the channel marker, the switch
             // byte and 230, then one indexed entry per slot.
-            builder.Append("00" + string.Format("{0:X02}{1:X02}", mfileData.ampa_swich, 230));
+            builder.Append("00" + string.Format("{0:X02}{1:X02}", mfileData.ampa_switch, 230));
             //四个小时段
             for (int i = 0; i < mfileData.ampa_hours.GetLength(0); i++)
             {
@@ -910,7 +910,7 @@ namespace WpfMg2240
                         mfileData.ampa_mins[i, j], mfileData.ampa_dbs[i, j]));
                 }
             }
-            builder.Append("01" + string.Format("{0:X02}{1:X02}", mfileData.ampb_swich, 230));
+            builder.Append("01" + string.Format("{0:X02}{1:X02}", mfileData.ampb_switch, 230));
             //四个小时段
             for (int i = 0; i < mfileData.ampb_hours.GetLength(0); i++)
             {

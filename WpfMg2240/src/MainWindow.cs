@@ -83,11 +83,11 @@ namespace WpfMg2240
 
             for (int index = 0; index < mfileData.Length; index++)
             {
-                mfileData[index].volues = new byte[10];
+                mfileData[index].volumes = new byte[10];
                 // Every one of the ten fileData slots gets its arrays allocated here, so later
                 // code can index into them without null checks; each array length fixes how many
                 // values a slot can hold.
-                mfileData[index].prvacy = new byte[2];
+                mfileData[index].privacy = new byte[2];
                 mfileData[index].mic_aux_eq = new byte[10];
                 mfileData[index].mic_aux_eqfq = new ushort[10];
                 mfileData[index].masterA_eq = new byte[20];

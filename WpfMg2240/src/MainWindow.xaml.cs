@@ -150,13 +150,13 @@ namespace WpfMg2240
                         if ((int)((Slider)sender).Value == -12)
                         {
                             Str = getValueData("991100", (12 + (int)((Slider)sender).Value) << 1 | 0x80, 0);
-                            SyncData.Prvacy[0] = (byte)((12 + (int)((Slider)sender).Value) << 1 | 0x80); 
+                            SyncData.Privacy[0] = (byte)((12 + (int)((Slider)sender).Value) << 1 | 0x80); 
                             checkBox[5].IsChecked = true;
                         }
                         else
                         {
                             Str = getValueData("991100", (12 + (int)((Slider)sender).Value) << 1 | 0x00, 0);
-                            SyncData.Prvacy[0] = (byte)((12 + (int)((Slider)sender).Value) << 1);
+                            SyncData.Privacy[0] = (byte)((12 + (int)((Slider)sender).Value) << 1);
                             checkBox[5].IsChecked = false;
                         }
                         break;
@@ -180,13 +180,13 @@ namespace WpfMg2240
                         if ((int)((Slider)sender).Value == -12)
                         {
                             Str = getValueData("991101", (12 + (int)((Slider)sender).Value) << 1 | 0x80, 0);
-                            SyncData.Prvacy[1] = (byte)((12 + (int)((Slider)sender).Value) << 1 | 0x80);
+                            SyncData.Privacy[1] = (byte)((12 + (int)((Slider)sender).Value) << 1 | 0x80);
                             checkBox[7].IsChecked = true;
                         }
                         else
                         {
                             Str = getValueData("991101", (12 + (int)((Slider)sender).Value) << 1 | 0x00, 0);
-                            SyncData.Prvacy[1] = (byte)((12 + (int)((Slider)sender).Value) << 1);
+                            SyncData.Privacy[1] = (byte)((12 + (int)((Slider)sender).Value) << 1);
                             checkBox[7].IsChecked = false;
                         }
                         break;

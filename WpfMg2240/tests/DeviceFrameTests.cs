@@ -44,8 +44,8 @@ namespace WpfMg2240.Tests
 
             // The calls of ScanPort.receiveCommString and MainWindow.receiveData for "9696".
             string data = frame.ToString();
-            SyncData.getSyncDataInstance().getVolue(data.Substring(12));
-            SyncData.getSyncDataInstance().getPrvacy(data.Substring(132));
+            SyncData.getSyncDataInstance().getVolume(data.Substring(12));
+            SyncData.getSyncDataInstance().getPrivacy(data.Substring(132));
             SyncData.getSyncDataInstance().getMicAuxEqDb(data.Substring(156));
             SyncData.getSyncDataInstance().getMaskingAEq(data.Substring(296));
             SyncData.getSyncDataInstance().getMaskingBEq(data.Substring(576));
@@ -58,21 +58,21 @@ namespace WpfMg2240.Tests
             SyncData.getSyncDataInstance().getSchedulerB(data.Substring(1610));
 
             Assert.Equal(new byte[] { 0x50, 0x51, 0x52, 0x53, 0x54, 0x55, 0x56, 0x57, 0x58, 0x59 }, SyncData.Volume);
-            Assert.Equal(new byte[] { 20, 21 }, SyncData.Prvacy);
+            Assert.Equal(new byte[] { 20, 21 }, SyncData.Privacy);
             Assert.Equal(33, SyncData.MicAuxEqDb[9]);
             Assert.Equal(109, SyncData.MicAuxEqFq[9]);
             Assert.Equal(49, SyncData.MaskingEqA[19]);
             Assert.Equal(29, SyncData.MaskingEqB[19]);
             Assert.Equal(new ushort[] { 16, 17, 18, 19 }, SyncData.Hipass);
-            Assert.Equal(new byte[] { 0, 0, 0, 0 }, SyncData.HiaPssFlag);
+            Assert.Equal(new byte[] { 0, 0, 0, 0 }, SyncData.HiPassFlag);
             Assert.Equal(new ushort[] { 316, 317, 318, 319 }, SyncData.Lowpass);
             Assert.Equal(new byte[] { 1, 1, 1, 1 }, SyncData.LowPassFlag);
             Assert.Equal(new byte[] { 0, 1, 0, 1, 0, 1, 0, 1, 0, 1 }, SyncData.Control);
             Assert.Equal(new byte[] { 60, 61, 62, 63 }, SyncData.SensLimiter);
             Assert.Equal(121, SyncData.Notch[0]);
             Assert.Equal(0, SyncData.NotchFlag[0]);
-            Assert.Equal(1, SyncData.AmpaSwich[0]);
-            Assert.Equal(0, SyncData.AmpbSwich[0]);
+            Assert.Equal(1, SyncData.AmpaSwitch[0]);
+            Assert.Equal(0, SyncData.AmpbSwitch[0]);
             Assert.Equal(new byte[] { 23, 59, 80 }, new[] { SyncData.AmpaHours[6, 7], SyncData.AmpaMins[6, 7], SyncData.AmpaDb[6, 7] });
             Assert.Equal(new byte[] { 8, 30, 64 }, new[] { SyncData.AmpbHours[6, 7], SyncData.AmpbMins[6, 7], SyncData.AmpbDb[6, 7] });
         }
@@ -93,8 +93,8 @@ namespace WpfMg2240.Tests
             Assert.EndsWith("55", frame);
             Assert.Equal("Lobby", slot.fileName);
             Assert.Equal(4, slot.index);
-            Assert.Equal(SyncData.Volume, slot.volues);
-            Assert.Equal(SyncData.Prvacy, slot.prvacy);
+            Assert.Equal(SyncData.Volume, slot.volumes);
+            Assert.Equal(SyncData.Privacy, slot.privacy);
             Assert.Equal(SyncData.MicAuxEqDb, slot.mic_aux_eq);
             Assert.Equal(SyncData.MicAuxEqFq, slot.mic_aux_eqfq);
             Assert.Equal(SyncData.MaskingEqA, slot.masterA_eq);
@@ -104,15 +104,15 @@ namespace WpfMg2240.Tests
             Assert.Equal(SyncData.Control, slot.control);
             Assert.Equal(SyncData.SensLimiter, slot.sens_limit);
             Assert.Equal(SyncData.Notch[0], slot.notch);
-            Assert.Equal(SyncData.AmpaSwich[0], slot.ampa_swich);
-            Assert.Equal(SyncData.AmpbSwich[0], slot.ampb_swich);
+            Assert.Equal(SyncData.AmpaSwitch[0], slot.ampa_switch);
+            Assert.Equal(SyncData.AmpbSwitch[0], slot.ampb_switch);
             Assert.Equal(SyncData.AmpaHours, slot.ampa_hours);
             Assert.Equal(SyncData.AmpaMins, slot.ampa_mins);
             Assert.Equal(SyncData.AmpaDb, slot.ampa_dbs);
             Assert.Equal(SyncData.AmpbHours, slot.ampb_hours);
             Assert.Equal(SyncData.AmpbMins, slot.ampb_mins);
             Assert.Equal(SyncData.AmpbDb, slot.ampb_dbs);
-            Assert.Equal(SyncData.HiaPssFlag, slot.hiPassFlag);
+            Assert.Equal(SyncData.HiPassFlag, slot.hiPassFlag);
             Assert.Equal(SyncData.LowPassFlag, slot.lowPassFlag);
             Assert.Equal(SyncData.NotchFlag, slot.notchFlag);
 

@@ -159,8 +159,8 @@ namespace WpfMg2240.Controls
         private void saveToFile(ref fileData f)
         {
             string fileName = Environment.CurrentDirectory + "\\files\\" + f.fileName + ".ASPMG";
-            OperationIni.writeIni("Volume", "data", DownLoadFiles.getInstance().getVolue(f.volues).ToString(), fileName);
-            OperationIni.writeIni("Prvacy", "data", DownLoadFiles.getInstance().getPrvacy(f.prvacy).ToString(), fileName);
+            OperationIni.writeIni("Volume", "data", DownLoadFiles.getInstance().getVolume(f.volumes).ToString(), fileName);
+            OperationIni.writeIni("Prvacy", "data", DownLoadFiles.getInstance().getPrivacy(f.privacy).ToString(), fileName);
             OperationIni.writeIni("MicAuxEqDb", "data", DownLoadFiles.getInstance().getMicAuxEqDb(f.mic_aux_eq).ToString(), fileName);
             OperationIni.writeIni("MicAuxEqFq", "data", DownLoadFiles.getInstance().getMicAuxEqFq(f.mic_aux_eqfq).ToString(), fileName);
             OperationIni.writeIni("MaskingEqA", "data", DownLoadFiles.getInstance().getMasterEq(f.masterA_eq).ToString(), fileName);
@@ -170,11 +170,11 @@ namespace WpfMg2240.Controls
             OperationIni.writeIni("Control", "data", DownLoadFiles.getInstance().getControls(f.control).ToString(), fileName);
             OperationIni.writeIni("SensLimiter", "data", DownLoadFiles.getInstance().getSensLimit(f.sens_limit).ToString(), fileName);
             OperationIni.writeIni("Notch", "data", DownLoadFiles.getInstance().getNotch(f.notch).ToString(), fileName);
-            OperationIni.writeIni("AmpaSwich", "data", DownLoadFiles.getInstance().getAmpSwich(f.ampa_swich).ToString(), fileName);
+            OperationIni.writeIni("AmpaSwich", "data", DownLoadFiles.getInstance().getAmpSwitch(f.ampa_switch).ToString(), fileName);
             OperationIni.writeIni("AmpaHours", "data", DownLoadFiles.getInstance().getAmpHours(f.ampa_hours).ToString(), fileName);
             OperationIni.writeIni("AmpaMins", "data", DownLoadFiles.getInstance().getAmpMins(f.ampa_mins).ToString(), fileName);
             OperationIni.writeIni("AmpaDb", "data", DownLoadFiles.getInstance().getAmpDbs(f.ampa_dbs).ToString(), fileName);
-            OperationIni.writeIni("AmpbSwich", "data", DownLoadFiles.getInstance().getAmpSwich(f.ampb_swich).ToString(), fileName);
+            OperationIni.writeIni("AmpbSwich", "data", DownLoadFiles.getInstance().getAmpSwitch(f.ampb_switch).ToString(), fileName);
             OperationIni.writeIni("AmpbHours", "data", DownLoadFiles.getInstance().getAmpHours(f.ampb_hours).ToString(), fileName);
             OperationIni.writeIni("AmpbMins", "data", DownLoadFiles.getInstance().getAmpMins(f.ampb_mins).ToString(), fileName);
             OperationIni.writeIni("AmpbDb", "data", DownLoadFiles.getInstance().getAmpDbs(f.ampb_dbs).ToString(), fileName);

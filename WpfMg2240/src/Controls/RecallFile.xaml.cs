@@ -62,11 +62,11 @@ namespace WpfMg2240.Controls
             Array.Copy(_mfileData[index].ampa_mins, SyncData.AmpaMins, SyncData.AmpaMins.Length);
             // The single-value fields are wrapped in new one-element arrays instead of being
             // copied into the existing ones.
-            SyncData.AmpaSwich = new  Byte[] { _mfileData[index].ampa_swich };
+            SyncData.AmpaSwitch = new  Byte[] { _mfileData[index].ampa_switch };
             Array.Copy(_mfileData[index].ampb_dbs, SyncData.AmpbDb, SyncData.AmpbDb.Length);
             Array.Copy(_mfileData[index].ampb_hours, SyncData.AmpbHours, SyncData.AmpbHours.Length);
             Array.Copy(_mfileData[index].ampb_mins, SyncData.AmpbMins, SyncData.AmpbMins.Length);
-            SyncData.AmpbSwich = new Byte[] { _mfileData[index].ampb_swich};
+            SyncData.AmpbSwitch = new Byte[] { _mfileData[index].ampb_switch};
             Array.Copy(_mfileData[index].control, SyncData.Control, SyncData.Control.Length);
             Array.Copy(_mfileData[index].hipass, SyncData.Hipass, SyncData.Hipass.Length);
             Array.Copy(_mfileData[index].lowpass, SyncData.Lowpass, SyncData.Lowpass.Length);
@@ -75,10 +75,10 @@ namespace WpfMg2240.Controls
             Array.Copy(_mfileData[index].mic_aux_eq, SyncData.MicAuxEqDb, SyncData.MicAuxEqDb.Length);
             Array.Copy(_mfileData[index].mic_aux_eqfq, SyncData.MicAuxEqFq, SyncData.MicAuxEqFq.Length);
             SyncData.Notch = new UInt16[] { _mfileData[index].notch};
-            Array.Copy(_mfileData[index].prvacy, SyncData.Prvacy, SyncData.Prvacy.Length);
+            Array.Copy(_mfileData[index].privacy, SyncData.Privacy, SyncData.Privacy.Length);
             Array.Copy(_mfileData[index].sens_limit, SyncData.SensLimiter, SyncData.SensLimiter.Length);
-            Array.Copy(_mfileData[index].volues, SyncData.Volume, SyncData.Volume.Length);
-            Array.Copy(_mfileData[index].hiPassFlag, SyncData.HiaPssFlag, SyncData.HiaPssFlag.Length);
+            Array.Copy(_mfileData[index].volumes, SyncData.Volume, SyncData.Volume.Length);
+            Array.Copy(_mfileData[index].hiPassFlag, SyncData.HiPassFlag, SyncData.HiPassFlag.Length);
             Array.Copy(_mfileData[index].lowPassFlag, SyncData.LowPassFlag, SyncData.LowPassFlag.Length);
             Array.Copy(_mfileData[index].notchFlag, SyncData.NotchFlag, SyncData.NotchFlag.Length);
 

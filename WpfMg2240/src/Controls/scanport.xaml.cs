@@ -184,8 +184,8 @@ namespace WpfMg2240.Controls
             {
                 // Each settings block starts at a fixed offset in the "9696" reply, so the reply
                 // must reach at least offset 2070 for the file name step below.
-                SyncData.getSyncDataInstance().getVolue(data.Substring(12));
-                SyncData.getSyncDataInstance().getPrvacy(data.Substring(132));
+                SyncData.getSyncDataInstance().getVolume(data.Substring(12));
+                SyncData.getSyncDataInstance().getPrivacy(data.Substring(132));
                 SyncData.getSyncDataInstance().getMicAuxEqDb(data.Substring(156));
                 SyncData.getSyncDataInstance().getMaskingAEq(data.Substring(296));
                 SyncData.getSyncDataInstance().getMaskingBEq(data.Substring(576));

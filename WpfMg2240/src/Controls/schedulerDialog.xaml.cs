@@ -664,11 +664,11 @@ namespace WpfMg2240.Controls
             {
                 if (windowName == "ampA")
                 {
-                    SyncData.AmpaSwich[0] = 1;
+                    SyncData.AmpaSwitch[0] = 1;
                 }
                 else if (windowName == "ampB")
                 {
-                    SyncData.AmpbSwich[0] = 1;
+                    SyncData.AmpbSwitch[0] = 1;
                 }
                 onOff = true;
             }
@@ -676,11 +676,11 @@ namespace WpfMg2240.Controls
             {
                 if (windowName == "ampA")
                 {
-                    SyncData.AmpaSwich[0] = 0;
+                    SyncData.AmpaSwitch[0] = 0;
                 }
                 else if (windowName == "ampB")
                 {
-                    SyncData.AmpbSwich[0] = 0;
+                    SyncData.AmpbSwitch[0] = 0;
                 }
                 onOff = false;
 
@@ -718,7 +718,7 @@ namespace WpfMg2240.Controls
                     cbbArray[i].SelectedIndex = ((SyncData.AmpaDb[weekdayFlag, i]) > 80)?0:(80 - SyncData.AmpaDb[weekdayFlag, i]);
                 }
 
-                if (SyncData.AmpaSwich[0] != 0 ) swichOnOff.IsChecked = true;
+                if (SyncData.AmpaSwitch[0] != 0 ) swichOnOff.IsChecked = true;
             }
             else
             {
@@ -736,7 +736,7 @@ namespace WpfMg2240.Controls
                     }
                     cbbArray[i].SelectedIndex = ((SyncData.AmpbDb[weekdayFlag, i]) > 80) ? 0 : (80 - SyncData.AmpbDb[weekdayFlag, i]);
                 }
-                if (SyncData.AmpbSwich[0] != 0) swichOnOff.IsChecked = true;
+                if (SyncData.AmpbSwitch[0] != 0) swichOnOff.IsChecked = true;
             }
 
             // Redraws the boxes for the device's weekday with ASCII colons, replacing the day-0
@@ -914,11 +914,11 @@ namespace WpfMg2240.Controls
                 {
                     // Discarding changes puts back the switch byte that was read when the dialog
                     // loaded.
-                    SyncData.AmpaSwich[0] = (byte)switchOnOffStateOld;
+                    SyncData.AmpaSwitch[0] = (byte)switchOnOffStateOld;
                 }
                 else
                 {
-                    SyncData.AmpbSwich[0] = (byte)switchOnOffStateOld;
+                    SyncData.AmpbSwitch[0] = (byte)switchOnOffStateOld;
                 }
             }
 

@@ -52,9 +52,9 @@ namespace WpfMg2240.cls
             mfileData.fileName = sb.ToString();
 
             //  ボリューム
-            mfileData.volues = getVolue(data.Substring(10 + fileLen * 2));
+            mfileData.volumes = getVolume(data.Substring(10 + fileLen * 2));
             // プライバシー
-            mfileData.prvacy = getPrvacy(data.Substring(30 + fileLen * 2));
+            mfileData.privacy = getPrivacy(data.Substring(30 + fileLen * 2));
             // MIC/AUXのdB
             mfileData.mic_aux_eq = getMicAuxEqDb(data.Substring(34 + fileLen * 2));
             // MIC_AUXのfq
@@ -74,14 +74,14 @@ namespace WpfMg2240.cls
             // Notch
             mfileData.notch = getNotch(data.Substring(234 + fileLen * 2));
             // ampsetting
-            mfileData.ampa_swich = getAmpSwich(data.Substring(238 + fileLen * 2));
+            mfileData.ampa_switch = getAmpSwitch(data.Substring(238 + fileLen * 2));
             // Each amp block is a 6-character header, then 7×8 slots of 4 bytes, 448 characters in
             // all: A spans 238–691 and B spans 692–1145. Hours, minutes and dB share one base
             // offset; the getAmp* readers pick bytes 1, 2 and 3 of each slot.
             mfileData.ampa_hours = getAmpHours(data.Substring(244 + fileLen * 2));
             mfileData.ampa_mins = getAmpMins(data.Substring(244 + fileLen * 2));
             mfileData.ampa_dbs = getAmpDbs(data.Substring(244 + fileLen * 2));
-            mfileData.ampb_swich = getAmpSwich(data.Substring(692 + fileLen * 2));
+            mfileData.ampb_switch = getAmpSwitch(data.Substring(692 + fileLen * 2));
             mfileData.ampb_hours = getAmpHours(data.Substring(698+ fileLen * 2));
             mfileData.ampb_mins = getAmpMins(data.Substring(698 + fileLen * 2));
             mfileData.ampb_dbs = getAmpDbs(data.Substring(698 + fileLen * 2));
@@ -99,7 +99,7 @@ namespace WpfMg2240.cls
         /// These public overloads render values in decimal, joined by commas with no trailing
         /// comma; an empty array gives an empty builder.
         /// </summary>
-        public StringBuilder getVolue(byte[] value)
+        public StringBuilder getVolume(byte[] value)
         {
             var sb = new StringBuilder();
             for (int i = 0; i < value.Length;++i) {
@@ -113,14 +113,14 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        public StringBuilder getPrvacy(byte[] prvacy)
+        public StringBuilder getPrivacy(byte[] privacy)
         {
             var sb = new StringBuilder();
-            for (int i = 0; i < prvacy.Length; ++i)
+            for (int i = 0; i < privacy.Length; ++i)
             {
-                var vl = prvacy[i];
+                var vl = privacy[i];
                 sb.Append(vl);
-                if (i < prvacy.Length - 1)
+                if (i < privacy.Length - 1)
                 {
                     sb.Append(',');
                 }
@@ -242,7 +242,7 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        public StringBuilder getAmpSwich(byte sw)
+        public StringBuilder getAmpSwitch(byte sw)
         {
             var sb = new StringBuilder();
             sb.Append(sw);
@@ -318,16 +318,16 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        private byte[] getVolue(String str) {
-            var volueArray = new byte[10];
+        private byte[] getVolume(String str) {
+            var volumeArray = new byte[10];
             for (int i = 0; i < 10; ++i) {
                 Byte volume = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                volueArray[i] = volume;
+                volumeArray[i] = volume;
             }
-            return volueArray;
+            return volumeArray;
         }
 
-        private byte[] getPrvacy(String str)
+        private byte[] getPrivacy(String str)
         {
             var priveArray = new byte[2];
             for (int i = 0; i < 2; ++i)
@@ -428,7 +428,7 @@ namespace WpfMg2240.cls
             return Convert.ToUInt16(str.Substring(0, 4), 16);
         }
 
-        private Byte getAmpSwich(String str)
+        private Byte getAmpSwitch(String str)
         {
             // Takes the second byte of the header; the first is not read.
             return Convert.ToByte(str.Substring(2, 2), 16);

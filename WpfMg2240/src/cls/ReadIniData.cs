@@ -23,10 +23,10 @@ namespace WpfMg2240.cls
         public void getIniData(string fileName) {
             //从固件中读出的数据
             byte[][] bytes ={
-                                SyncData.Volume, SyncData.Prvacy, SyncData.MicAuxEqDb,
+                                SyncData.Volume, SyncData.Privacy, SyncData.MicAuxEqDb,
                                 SyncData.MaskingEqA, SyncData.MaskingEqB,
                                 SyncData.Control, SyncData.SensLimiter,
-                                SyncData.HiaPssFlag,SyncData.LowPassFlag,SyncData.NotchFlag
+                                SyncData.HiPassFlag,SyncData.LowPassFlag,SyncData.NotchFlag
                            };
             // Section names pair with the arrays above by index, so both lists must keep the same
             // order and length.
@@ -92,11 +92,11 @@ namespace WpfMg2240.cls
                 }
             }
         }
-        public void getSwich(string fileName) { 
+        public void getSwitch(string fileName) { 
             // Each switch is a single number. A missing key returns "Unable to read", which makes
             // Convert.ToByte throw FormatException.
-            SyncData.AmpaSwich[0] = Convert.ToByte(OperationIni.readIni("AmpaSwich","data",fileName));
-            SyncData.AmpbSwich[0] = Convert.ToByte(OperationIni.readIni("AmpbSwich", "data", fileName));
+            SyncData.AmpaSwitch[0] = Convert.ToByte(OperationIni.readIni("AmpaSwich","data",fileName));
+            SyncData.AmpbSwitch[0] = Convert.ToByte(OperationIni.readIni("AmpbSwich", "data", fileName));
         }
         /// <summary>
         /// 从ini文件中读取16位数据到全局变量中
@@ -126,7 +126,7 @@ namespace WpfMg2240.cls
         public void getPrilatecData(ref fileData mfileData, string fileName) {
             //从固件中读出的数据
             byte[][] bytes ={
-                                mfileData.volues, mfileData.prvacy, mfileData.mic_aux_eq, 
+                                mfileData.volumes, mfileData.privacy, mfileData.mic_aux_eq, 
                                 mfileData.masterA_eq, mfileData.masterB_eq,
                                 mfileData.control, mfileData.sens_limit
                            };
@@ -180,9 +180,9 @@ namespace WpfMg2240.cls
                 }
             }
         }
-        public void getPrilatecSwich(ref fileData mfileData, string fileName) {
-            mfileData.ampa_swich = Convert.ToByte(OperationIni.readIni("AmpaSwich", "data", fileName));
-            mfileData.ampb_swich = Convert.ToByte(OperationIni.readIni("AmpbSwich", "data", fileName));
+        public void getPrilatecSwitch(ref fileData mfileData, string fileName) {
+            mfileData.ampa_switch = Convert.ToByte(OperationIni.readIni("AmpaSwich", "data", fileName));
+            mfileData.ampb_switch = Convert.ToByte(OperationIni.readIni("AmpbSwich", "data", fileName));
             // Here Notch is one 16-bit value, whereas getShortIniData reads it as a
             // comma-separated list.
             mfileData.notch = Convert.ToUInt16(OperationIni.readIni("Notch", "data", fileName));

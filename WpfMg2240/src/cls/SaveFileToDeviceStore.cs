@@ -71,8 +71,8 @@ namespace WpfMg2240.cls{
                     sb.Append(string.Format("{0:X02}", SyncData.Volume[i]));
                 }
             }
-            for (int i = 0; i < SyncData.Prvacy.Length; i++) {
-                sb.Append(string.Format("{0:X02}", SyncData.Prvacy[i]));
+            for (int i = 0; i < SyncData.Privacy.Length; i++) {
+                sb.Append(string.Format("{0:X02}", SyncData.Privacy[i]));
             }
             // Exactly 10 entries, each a dB byte followed by a 16-bit frequency, so both arrays
             // need at least 10 items.
@@ -102,7 +102,7 @@ namespace WpfMg2240.cls{
             }
             
             // Amp A block header: "00", the switch byte, then the constant 0xE6.
-            sb.Append("00" + string.Format("{0:X02}{1:X02}", SyncData.AmpaSwich[0], 0xE6));
+            sb.Append("00" + string.Format("{0:X02}{1:X02}", SyncData.AmpaSwitch[0], 0xE6));
             for (int i = 0; i < SyncData.AmpaHours.GetLength(0); i++) {
                 for (int j = 0; j < SyncData.AmpaMins.GetLength(1); j++) {
                     // Row and column are written as one decimal digit each, forming a single byte.
@@ -112,7 +112,7 @@ namespace WpfMg2240.cls{
                     sb.Append(string.Format("{0:X02}{1:X02}{2:X02}", SyncData.AmpaHours[i, j], SyncData.AmpaMins[i, j], SyncData.AmpaDb[i, j]));
                 }
             }
-            sb.Append("01" + string.Format("{0:X02}{1:X02}", SyncData.AmpbSwich[0], 0xE6));
+            sb.Append("01" + string.Format("{0:X02}{1:X02}", SyncData.AmpbSwitch[0], 0xE6));
             for (int i = 0; i < SyncData.AmpbHours.GetLength(0); i++) {
                 for (int j = 0; j < SyncData.AmpbMins.GetLength(1); j++) {
                     sb.Append(string.Format("{0:D1}{1:D1}", i, j));
@@ -132,8 +132,8 @@ namespace WpfMg2240.cls{
             string strTime = year + month + day + hh + mm + ss;
             sb.Append(strTime);
 
-            for (int i = 0; i < SyncData.HiaPssFlag.Length; i++) {
-                sb.Append(string.Format("{0:X02}", SyncData.HiaPssFlag[i]));
+            for (int i = 0; i < SyncData.HiPassFlag.Length; i++) {
+                sb.Append(string.Format("{0:X02}", SyncData.HiPassFlag[i]));
             }
             for (int i = 0; i < SyncData.LowPassFlag.Length; i++) {
                 sb.Append(string.Format("{0:X02}", SyncData.LowPassFlag[i]));

@@ -37,12 +37,12 @@ namespace WpfMg2240.cls
             get { return SyncData.volume; }
             set { SyncData.volume = value; }
         }
-        private static byte[] prvacy = new byte[2];
+        private static byte[] privacy = new byte[2];
 
-        public static byte[] Prvacy
+        public static byte[] Privacy
         {
-            get { return SyncData.prvacy; }
-            set { SyncData.prvacy = value; }
+            get { return SyncData.privacy; }
+            set { SyncData.privacy = value; }
         }
 
         private static byte[] micAuxEqDb = new byte[10];
@@ -119,11 +119,11 @@ namespace WpfMg2240.cls
         /// <summary>
         /// A value of 1 shows the filter as unchecked; only 0 checks its box.
         /// </summary>
-        private static byte[] hiaPssFlag = new byte[4] { 1, 1, 1, 1 };
-        public static byte[] HiaPssFlag
+        private static byte[] hiPassFlag = new byte[4] { 1, 1, 1, 1 };
+        public static byte[] HiPassFlag
         {
-            get { return hiaPssFlag; }
-            set { hiaPssFlag = value; }
+            get { return hiPassFlag; }
+            set { hiPassFlag = value; }
         }
         private static byte[] lowPassFlag = new byte[4] { 1, 1, 1, 1 };
         public static byte[] LowPassFlag
@@ -150,11 +150,11 @@ namespace WpfMg2240.cls
 
 
         //------------A组参数 --------------
-        private static byte[] ampaSwich = new byte[1];
-        public static byte[] AmpaSwich
+        private static byte[] ampaSwitch = new byte[1];
+        public static byte[] AmpaSwitch
         {
-            get { return SyncData.ampaSwich; }
-            set { SyncData.ampaSwich = value; }
+            get { return SyncData.ampaSwitch; }
+            set { SyncData.ampaSwitch = value; }
         }
         private static byte[,] ampaHours = new byte[7, 8];
 
@@ -185,11 +185,11 @@ namespace WpfMg2240.cls
         //------------A组参数 --------------
         //------------B组参数 --------------
 
-        private static byte[] ampbSwich = new byte[1];
-        public static byte[] AmpbSwich
+        private static byte[] ampbSwitch = new byte[1];
+        public static byte[] AmpbSwitch
         {
-            get { return SyncData.ampbSwich; }
-            set { SyncData.ampbSwich = value; }
+            get { return SyncData.ampbSwitch; }
+            set { SyncData.ampbSwitch = value; }
         }
         private static byte[,] ampbHours = new byte[7, 8];
 
@@ -220,7 +220,7 @@ namespace WpfMg2240.cls
         /// example, "AABBCC50DDEE" gives 0x50 = 80. A short string throws
         /// ArgumentOutOfRangeException and non-hex throws FormatException, keeping earlier items.
         /// </summary>
-        public void getVolue(string str)
+        public void getVolume(string str)
         {
             for (int i = 0; i < 10; i++)
             {
@@ -229,12 +229,12 @@ namespace WpfMg2240.cls
             }
         }
 
-        public void getPrvacy(string str)
+        public void getPrivacy(string str)
         {
             for (int i = 0; i < 2; i++)
             {
                 string temp = str.Substring(i * 12, 12);
-                Prvacy[i] = Convert.ToByte(temp.Substring(6, 2), 16);
+                Privacy[i] = Convert.ToByte(temp.Substring(6, 2), 16);
             }
         }
 
@@ -281,7 +281,7 @@ namespace WpfMg2240.cls
                 Hipass[i] = Convert.ToUInt16(temp.Substring(6, 4), 16);
                 Console.WriteLine("Flag================" + temp);
                 byte f = Convert.ToByte(temp.Substring(10, 2), 16);
-                hiaPssFlag[i] = f;
+                hiPassFlag[i] = f;
             }
         }
 
@@ -320,7 +320,7 @@ namespace WpfMg2240.cls
         /// </summary>
         public void getSchedulerA(string str)
         {
-            ampaSwich[0] = Convert.ToByte(str.Substring(4, 2), 16);
+            ampaSwitch[0] = Convert.ToByte(str.Substring(4, 2), 16);
             string temp = str.Substring(8);
             for (int i = 0; i < 7; i++)
             {
@@ -337,7 +337,7 @@ namespace WpfMg2240.cls
 
         public void getSchedulerB(string str)
         {
-            AmpbSwich[0] = Convert.ToByte(str.Substring(4, 2), 16);
+            AmpbSwitch[0] = Convert.ToByte(str.Substring(4, 2), 16);
             string temp = str.Substring(8);
             for (int i = 0; i < 7; i++)
             {
@@ -357,9 +357,9 @@ namespace WpfMg2240.cls
         /// </summary>
         public void getNotch(string str)
         {
-            string tmep = str.Substring(0, 14);
-            notch[0] = Convert.ToUInt16(tmep.Substring(6, 4), 16);
-            NotchFlag[0] = Convert.ToByte(tmep.Substring(10, 2), 16);
+            string temp = str.Substring(0, 14);
+            notch[0] = Convert.ToUInt16(temp.Substring(6, 4), 16);
+            NotchFlag[0] = Convert.ToByte(temp.Substring(10, 2), 16);
         }
 
     }

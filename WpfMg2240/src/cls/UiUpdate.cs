@@ -43,7 +43,7 @@ namespace WpfMg2240.cls
         /// The casts assume each array holds the control type its case expects; a wrong type throws
         /// InvalidCastException.
         /// </summary>
-        public void updateVolue(ref userWidget userControl, object[] secondControl, ControlType type)
+        public void updateValue(ref userWidget userControl, object[] secondControl, ControlType type)
         {
             int size = userControl.m_sender.Length;
             switch (type)
@@ -95,15 +95,15 @@ namespace WpfMg2240.cls
                     break;
                 case ControlType.Prprvacy:
                     {
-                        if (size != SyncData.Prvacy.Length)
+                        if (size != SyncData.Privacy.Length)
                         {
                             return;
                         }
                         for (int i = 0; i < size; i++)
                         {
-                            ((Slider)(userControl.m_sender[i])).Value = ((SyncData.Prvacy[i] & (0x7f)) >> 1) - 12;
+                            ((Slider)(userControl.m_sender[i])).Value = ((SyncData.Privacy[i] & (0x7f)) >> 1) - 12;
                             if (((Slider)(userControl.m_sender[i])).Value == -12
-                                || ((SyncData.Prvacy[i] & 0x80) > 0))
+                                || ((SyncData.Privacy[i] & 0x80) > 0))
                             {
                                 ((CheckBox)(userControl.mute[i])).IsChecked = true;
                             }
@@ -171,7 +171,7 @@ namespace WpfMg2240.cls
                         }
                         for (int i = 0; i < SyncData.Hipass.Length; i++)
                         {
-                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.HiaPssFlag[i] == 0 ? true : false;
+                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.HiPassFlag[i] == 0 ? true : false;
                             ((TextBox)secondControl[i]).Text = fcIndexToFc(SyncData.Hipass[i]);
                         }
                     }

@@ -8,7 +8,7 @@ namespace WpfMg2240.cls
         /// Stores a schedule table as one line: the entries of a row joined by ',' and the rows
         /// joined by '|', such as "1,2|3,4", which is what ReadIniData.getIniSData reads back.
         /// </summary>
-        private static void schedulerToIni(string setion, string key, byte[,] data, string filePath)
+        private static void schedulerToIni(string section, string key, byte[,] data, string filePath)
         {
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < data.GetLength(0); i++)
@@ -26,7 +26,7 @@ namespace WpfMg2240.cls
                     sb.Append(data[i, j]);
                 }
             }
-            OperationIni.writeIni(setion, key, sb.ToString(), filePath);
+            OperationIni.writeIni(section, key, sb.ToString(), filePath);
         }
     }
 }

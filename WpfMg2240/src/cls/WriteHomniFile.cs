@@ -11,24 +11,24 @@ namespace WpfMg2240.cls
         public static void WriteFile(string fileName)
         {
             saveToIni("Volume", "data", SyncData.Volume, fileName);
-            saveToIni("Prvacy", "data", SyncData.Prvacy, fileName);
+            saveToIni("Prvacy", "data", SyncData.Privacy, fileName);
             saveToIni("MicAuxEqDb", "data", SyncData.MicAuxEqDb, fileName);
             saveToIni("MicAuxEqFq", "data", SyncData.MicAuxEqFq, fileName);
             saveToIni("MaskingEqA", "data", SyncData.MaskingEqA, fileName);
             saveToIni("MaskingEqB", "data", SyncData.MaskingEqB, fileName);
             saveToIni("Hipass", "data", SyncData.Hipass, fileName);
-            saveToIni("HipassFlag", "data", SyncData.HiaPssFlag, fileName);
+            saveToIni("HipassFlag", "data", SyncData.HiPassFlag, fileName);
             saveToIni("Lowpass", "data", SyncData.Lowpass, fileName);
             saveToIni("LowPassFlag", "data", SyncData.LowPassFlag, fileName);
             saveToIni("Control", "data", SyncData.Control, fileName);
             saveToIni("SensLimiter", "data", SyncData.SensLimiter, fileName);
             saveToIni("Notch", "data", SyncData.Notch, fileName);
             saveToIni("NotchFlag", "data", SyncData.NotchFlag, fileName);
-            saveToIni("AmpaSwich", "data", SyncData.AmpaSwich, fileName);
+            saveToIni("AmpaSwich", "data", SyncData.AmpaSwitch, fileName);
             schedulerToIni("AmpaHours", "data", SyncData.AmpaHours, fileName);
             schedulerToIni("AmpaMins", "data", SyncData.AmpaMins, fileName);
             schedulerToIni("AmpaDb", "data", SyncData.AmpaDb, fileName);
-            saveToIni("AmpbSwich", "data", SyncData.AmpbSwich, fileName);
+            saveToIni("AmpbSwich", "data", SyncData.AmpbSwitch, fileName);
             schedulerToIni("AmpbHours", "data", SyncData.AmpbHours, fileName);
             schedulerToIni("AmpbMins", "data", SyncData.AmpbMins, fileName);
             schedulerToIni("AmpbDb", "data", SyncData.AmpbDb, fileName);
@@ -38,7 +38,7 @@ namespace WpfMg2240.cls
         /// Stores the items as one comma-joined line, such as "80,80,0". A null array writes an
         /// empty value, so the key still exists.
         /// </summary>
-        private static void saveToIni<T>(string setion, string key, T[] data, string filePath)
+        private static void saveToIni<T>(string section, string key, T[] data, string filePath)
         {
             StringBuilder sb = new StringBuilder();
             if (data != null)
@@ -52,7 +52,7 @@ namespace WpfMg2240.cls
                     }
                 }
             }
-            OperationIni.writeIni(setion, key, sb.ToString(), filePath);
+            OperationIni.writeIni(section, key, sb.ToString(), filePath);
         }
     }
 }

@@ -7,8 +7,8 @@ namespace WpfMg2240.cls
     {
         public string fileName;
         public byte index;
-        public byte[] volues;
-        public byte[] prvacy;
+        public byte[] volumes;
+        public byte[] privacy;
         public byte[] mic_aux_eq;
         public ushort[] mic_aux_eqfq;
         public byte[] masterA_eq;
@@ -18,11 +18,11 @@ namespace WpfMg2240.cls
         public byte[] control;
         public byte[] sens_limit;
         public ushort notch;
-        public byte ampa_swich;
+        public byte ampa_switch;
         public byte[,] ampa_hours;
         public byte[,] ampa_mins;
         public byte[,] ampa_dbs;
-        public byte ampb_swich;
+        public byte ampb_switch;
         public byte[,] ampb_hours;
         public byte[,] ampb_mins;
         public byte[,] ampb_dbs;
