@@ -20,17 +20,17 @@ namespace MisaNix
         /// <summary>Comm port.</summary>
         public const uint DBT_DEVTYP_PORT = 0x00000003;
 
-        public delegate void commNotifi(string name);
+        public delegate void commNotify(string name);
 
         /// <summary>
         /// Triggered after a device has been added.
         /// </summary>
-        public event commNotifi addNotify;
+        public event commNotify addNotify;
 
         /// <summary>
         /// Triggered once a device has been removed.
         /// </summary>
-        public event commNotifi removeNotify;
+        public event commNotify removeNotify;
 
         /// <summary>
         /// The hook is added only if the window already has an HwndSource; otherwise no device

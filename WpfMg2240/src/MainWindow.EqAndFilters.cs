@@ -1015,7 +1015,7 @@ namespace WpfMg2240
                         SyncData.Control[0] = 0;
                     }
                     break;
-                case "aux_mute_recive":
+                case "aux_mute_receive":
                     if (((CheckBox)sender).IsChecked.Value)
                     {
                         result = getValueData("991501", 1, 0);

@@ -453,12 +453,12 @@ namespace WpfMg2240
 
         /// <summary>
         /// The frame is "89", then the master user name and the password converted by
-        /// Login.char2Asiic, then "55". With no open port this returns silently, unlike
+        /// Login.char2Ascii, then "55". With no open port this returns silently, unlike
         /// getUserInfo, which shows a message.
         /// </summary>
         public void loginMaster(String pws)
         {
-            String cmd = "89" + Login.char2Asiic(Login.msterUser) + Login.char2Asiic(pws) + "55";
+            String cmd = "89" + Login.char2Ascii(Login.masterUser) + Login.char2Ascii(pws) + "55";
 
             if (comPortName != null)
             {

@@ -262,10 +262,10 @@ namespace WpfMg2240
                     ChangeUserName changUserName = new ChangeUserName();
                     // Sends the new user name as frame "8800" followed by the name and "55". The
                     // unit's reply arrives as a "96 88" frame.
-                    changUserName.setModyUserName((user) =>
+                    changUserName.setModifyUserName((user) =>
                     {
                         if (comPortName != null)
-                            comPortName.sendData("8800" + Login.char2Asiic(user) + "55", true);
+                            comPortName.sendData("8800" + Login.char2Ascii(user) + "55", true);
                     });
 
                     changUserName.ShowDialog();
@@ -306,7 +306,7 @@ namespace WpfMg2240
                         Thread.Sleep(200);
                         if (comPortName != null)
                         {
-                            comPortName.sendData("8700" + Login.char2Asiic(pws) + "55", true);
+                            comPortName.sendData("8700" + Login.char2Ascii(pws) + "55", true);
                             Login.currentPassword = pws;
                         }
                     });
@@ -325,10 +325,10 @@ namespace WpfMg2240
                     ChangePassword changePassword = new ChangePassword();
                     // Sends the new password as frame "8700" followed by the password and "55".
                     // The reply arrives as a "96 87" frame.
-                    changePassword.setModyPassword((pws) =>
+                    changePassword.setModifyPassword((pws) =>
                     {
                         if (comPortName != null)
-                            comPortName.sendData("8700" + Login.char2Asiic(pws) + "55", true);
+                            comPortName.sendData("8700" + Login.char2Ascii(pws) + "55", true);
                     });
                     changePassword.ShowDialog();
                     break;
@@ -339,12 +339,12 @@ namespace WpfMg2240
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
                     }
-                    MasterLogin masterLogin_sacder = new MasterLogin();
+                    MasterLogin masterLogin = new MasterLogin();
                     // This window receives the login result through its DraletroLogin
                     // implementation.
-                    masterLogin_sacder.setMasterLogLinster(this);
-                    masterLogin_sacder.Owner = ControlHandler.getTopWindow();
-                    masterLogin_sacder.ShowDialog();
+                    masterLogin.setMasterLogListener(this);
+                    masterLogin.Owner = ControlHandler.getTopWindow();
+                    masterLogin.ShowDialog();
                     break;
 
             }
@@ -471,7 +471,7 @@ namespace WpfMg2240
                         this.Dispatcher.BeginInvoke(new Action(UpdateVer));
 
                         //连接成功后发送一串命令给保持连接
-                        string str = "89" + Login.char2Asiic(Login.currentUser) + Login.char2Asiic(Login.currentPassword) + "55";
+                        string str = "89" + Login.char2Ascii(Login.currentUser) + Login.char2Ascii(Login.currentPassword) + "55";
 
                         if (comPortName != null)
                         {
@@ -552,22 +552,22 @@ namespace WpfMg2240
                             case "89":
                                 {
                                     //返回登录成功
-                                    if (mImodyUserInfo != null)
-                                        mImodyUserInfo.backData(data.Substring(6, 2));
+                                    if (mModifyUserInfo != null)
+                                        mModifyUserInfo.backData(data.Substring(6, 2));
                                 }
                                 break;
                             case "88":
                                 {
                                     //返回密码修改成功
-                                    if (mImodyUserInfo != null)
-                                        mImodyUserInfo.backData(data.Substring(6, 2));
+                                    if (mModifyUserInfo != null)
+                                        mModifyUserInfo.backData(data.Substring(6, 2));
                                 }
                                 break;
                             case "87":
                                 {
                                     //返回重置密码成功
-                                    if (mImodyUserInfo != null)
-                                        mImodyUserInfo.backData(data.Substring(6, 2));
+                                    if (mModifyUserInfo != null)
+                                        mModifyUserInfo.backData(data.Substring(6, 2));
                                 }
                                 break;
                         }
@@ -665,14 +665,14 @@ namespace WpfMg2240
                 case "85":
                     {
                         //返回用户创建成功
-                        if (mImodyUserInfo != null)
-                            mImodyUserInfo.backData(data.Substring(4, 32));
+                        if (mModifyUserInfo != null)
+                            mModifyUserInfo.backData(data.Substring(4, 32));
                     }
                     break;
                 case "86":
                     {
-                        if (mImodyUserInfo != null)
-                            mImodyUserInfo.backData(data);
+                        if (mModifyUserInfo != null)
+                            mModifyUserInfo.backData(data);
                     }
                     break;
 
@@ -880,11 +880,11 @@ namespace WpfMg2240
         }
         #endregion
 
-        private String getValueData(String head, int dataVaule, int reserve)
+        private String getValueData(String head, int dataValue, int reserve)
         {
             // Both value and reserve are written as at least two hex digits. Values above 255
             // widen the frame.
-            return head + string.Format("{0:X02}", dataVaule) +
+            return head + string.Format("{0:X02}", dataValue) +
                                     string.Format("{0:X02}", reserve) + "55";
         }
 
@@ -940,14 +940,14 @@ namespace WpfMg2240
             return result;
 
         }
-        private String getEQData(String head, int dataVaule, String fc)
+        private String getEQData(String head, int dataValue, String fc)
         {
             int fcConvert = FqConvert(fc);
 
             // The frame is the head, the value as two hex digits, the frequency index as four hex
             // digits, then the "55" terminator. For example, value 10 with "1K" gives head + "0A"
             // + "0079" + "55".
-            String str = head + string.Format("{0:X02}", dataVaule) + string.Format("{0:X04}", fcConvert) + "55";
+            String str = head + string.Format("{0:X02}", dataValue) + string.Format("{0:X04}", fcConvert) + "55";
             System.Console.WriteLine("str===" + str);
             return str;
         }

@@ -29,7 +29,7 @@ namespace WpfMg2240{
     /// </summary>
     public delegate void UpdateProgressBar(int progress);
     
-    public delegate void DownLoadCompelet();
+    public delegate void DownLoadComplete();
     public delegate void CloseInfoBox();
     
     /// <summary>

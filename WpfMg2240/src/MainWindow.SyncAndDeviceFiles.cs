@@ -29,7 +29,7 @@ namespace WpfMg2240
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void linout_AmpA(object sender, RoutedEventArgs e)
+        private void lineout_AmpA(object sender, RoutedEventArgs e)
         {
             String data = null;
             // Same level encoding as muteSend: (slider + 40) * 2, so a slider at -40 gives 0 and a
@@ -76,7 +76,7 @@ namespace WpfMg2240
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void linout_AmpB(object sender, RoutedEventArgs e)
+        private void lineout_AmpB(object sender, RoutedEventArgs e)
         {
             // This path sends the level for channel 09 with no mute bit and does not update
             // SyncData.
@@ -128,7 +128,7 @@ namespace WpfMg2240
             #region 获取UI中的控件  AMP A、B、PRVACY复选框[0-1]和进度条及[10]Line out 控件
 
             //同步10-15的复选框和进度条
-            syncPravcy(ref widget, uiUpdate);
+            syncPrivacy(ref widget, uiUpdate);
             
             #endregion
 
@@ -186,7 +186,7 @@ namespace WpfMg2240
 
             #region 同步86-87
             //同步86-87
-            syncByNoth(ref widget, uiUpdate);
+            syncByNotch(ref widget, uiUpdate);
             #endregion
 
             // The device file name labels are set again after synchronising.
@@ -224,11 +224,11 @@ namespace WpfMg2240
             uiUpdate.updateValue(ref widget, radios, ControlType.Volume);
         }
 
-        private void syncPravcy(ref userWidget widget, UiUpdate uiUpdate)
+        private void syncPrivacy(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invokeData = {
-                                          mix_masking_ampa_Prvacy_slider,
-                                          mix_masking_ampb_prvacy_slider,
+                                          mix_masking_ampa_privacy_slider,
+                                          mix_masking_ampb_privacy_slider,
                                       };
             CheckBox[] mutes ={
                                           mute5,mute7
@@ -328,7 +328,7 @@ namespace WpfMg2240
             // bytes 74 onward.
             Object[] mutes =
             {
-                        line_mic,aux_mute_recive,phantom,mix_ByPassEQ,mic_ByPassEQ,
+                        line_mic,aux_mute_receive,phantom,mix_ByPassEQ,mic_ByPassEQ,
                         aux_ByPassEQ,mskA_ByPassEQ,mskB_ByPassEQ,pink_a,white_a,pink_b,white_b,
             };
             widget.m_sender = mutes;
@@ -339,13 +339,13 @@ namespace WpfMg2240
         {
             Slider[] mutes =
             {
-                        mic_vox_slider, mic_limiter_slider, aux_auxSenivity_slider, aux_limiter_slider
+                        mic_vox_slider, mic_limiter_slider, aux_auxSensitivity_slider, aux_limiter_slider
             };
             widget.m_sender = mutes;
             uiUpdate.updateValue(ref widget, null, ControlType.SensLimit);
         }
 
-        private void syncByNoth(ref userWidget widget, UiUpdate uiUpdate)
+        private void syncByNotch(ref userWidget widget, UiUpdate uiUpdate)
         {
             Slider[] invork =
                                 {
@@ -490,8 +490,8 @@ namespace WpfMg2240
                                   mix_master_ampa_slider,
                                   mix_master_ampb_slider,
                                   mix_line_level_output_slider,
-                                  mix_masking_ampa_Prvacy_slider,
-                                  mix_masking_ampb_prvacy_slider
+                                  mix_masking_ampa_privacy_slider,
+                                  mix_masking_ampb_privacy_slider
                                   };
             String str = null;
             // The index is a position in the parallel mutes and sliders arrays below, not the
@@ -776,7 +776,7 @@ namespace WpfMg2240
                 case Key.Down:
                     // Marks a keyboard-driven slider change for the duration of the key press.
                     // SliderKeyUp clears it for the same key set.
-                    slidderDown = true;
+                    sliderDown = true;
                     break;
             }
 
@@ -794,7 +794,7 @@ namespace WpfMg2240
                 case Key.Up:
                 case Key.Right:
                 case Key.Down:
-                    slidderDown = false;
+                    sliderDown = false;
                     break;
             }
         }
@@ -803,7 +803,7 @@ namespace WpfMg2240
         /// Watchdog tick. Incoming data is expected to set syncFlag between ticks. If a whole
         /// interval passes without it, the timer stops and the device is treated as gone.
         /// </summary>
-        private void reciveLedData(object sender, ElapsedEventArgs e)
+        private void receiveLedData(object sender, ElapsedEventArgs e)
         {
             if (syncFlag == 0)
             {

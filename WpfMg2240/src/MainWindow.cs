@@ -11,7 +11,7 @@ namespace WpfMg2240
         private CheckBox bt_setting;
         private SerialComm comPortName;
         private bool serialOpen;
-        private bool slidderDown = false;
+        private bool sliderDown = false;
         public static UpdateProgressBar progressBar;
         string lastStr;
         userWidget widget;
@@ -25,7 +25,7 @@ namespace WpfMg2240
         WpfMg2240.Controls.CloseDevice rd;
         const string factoryFileName = "Factory Default File V1.2";
         private System.Timers.Timer longClickTimer;
-        static ImodyUserInfo mImodyUserInfo;
+        static IModifyUserInfo mModifyUserInfo;
         TimeSync mTimeSync;
         public static event CloseInfoBox closeInfoBox; 
         private string currentHeaderStr = "";
@@ -37,8 +37,8 @@ namespace WpfMg2240
 
             this.InitializeComponent();
             mTimeSync = new TimeSync();
-            Slider[] slider = { mix_ampa_level_slider, mix_ampb_level_slider, mix_aux_ampa_slider, mix_aux_ampb_slider, mix_masking_ampa_level_slider, mix_masking_ampa_Prvacy_slider,
-                mix_masking_ampb_level_slider, mix_masking_ampb_prvacy_slider, mix_master_ampa_slider, mix_master_ampb_slider,mix_line_level_output_slider,
+            Slider[] slider = { mix_ampa_level_slider, mix_ampb_level_slider, mix_aux_ampa_slider, mix_aux_ampb_slider, mix_masking_ampa_level_slider, mix_masking_ampa_privacy_slider,
+                mix_masking_ampb_level_slider, mix_masking_ampb_privacy_slider, mix_master_ampa_slider, mix_master_ampb_slider,mix_line_level_output_slider,
                 mic_db_slider1,mic_db_slider2,mic_db_slider3,mic_db_slider4,mic_db_slider5,aux_db_slider1,aux_db_slider2,aux_db_slider3,aux_db_slider4,aux_db_slider5,
                 masking_AmpA_slider1,masking_AmpA_slider2,masking_AmpA_slider3,masking_AmpA_slider4,masking_AmpA_slider5,masking_AmpA_slider6,masking_AmpA_slider7,masking_AmpA_slider8,
                 masking_AmpA_slider9,masking_AmpA_slider10,masking_AmpA_slider11,masking_AmpA_slider12,masking_AmpA_slider13,masking_AmpA_slider14,masking_AmpA_slider15,masking_AmpA_slider16,
@@ -46,7 +46,7 @@ namespace WpfMg2240
                 masking_AmpB_slider5,masking_AmpB_slider6,masking_AmpB_slider7,masking_AmpB_slider8,masking_AmpB_slider9,masking_AmpB_slider10,masking_AmpB_slider11,masking_AmpB_slider12,
                 masking_AmpB_slider13,masking_AmpB_slider14,masking_AmpB_slider15,masking_AmpB_slider16,masking_AmpB_slider17,masking_AmpB_slider18,masking_AmpB_slider19,masking_AmpB_slider20,
                 mic_ampA_slider,mic_ampB_slider,aux_ampA_slider,aux_ampB_slider,masking_level_slider,masking_privacy_slider,
-                masking_ampab_level_slider,masking_ampab_Privacy_slider,mic_fc_slider2,mic_vox_slider,mic_limiter_slider,aux_limiter_slider,aux_auxSenivity_slider};
+                masking_ampab_level_slider,masking_ampab_Privacy_slider,mic_fc_slider2,mic_vox_slider,mic_limiter_slider,aux_limiter_slider,aux_auxSensitivity_slider};
 
             for (int index = 0; index < slider.Length; index++)
             {
@@ -70,11 +70,11 @@ namespace WpfMg2240
             Button[] button_sub = { sb0, sb1, sb2, sb3, sb4, sb5, sb6, sb7, sb8, sb9, sb10, sb11, sb12, sb13, sb14, sb15, sb16, sb17 };
             for (int index = 0; index < button_sub.Length; index++)
             {
-                button_sub[index].AddHandler(Button.MouseLeftButtonDownEvent, new System.Windows.Input.MouseButtonEventHandler(this.subLefDown), true);
-                button_sub[index].AddHandler(Button.MouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(this.subLefUp), true);
+                button_sub[index].AddHandler(Button.MouseLeftButtonDownEvent, new System.Windows.Input.MouseButtonEventHandler(this.subLeftDown), true);
+                button_sub[index].AddHandler(Button.MouseLeftButtonUpEvent, new System.Windows.Input.MouseButtonEventHandler(this.subLeftUp), true);
             }
 
-            this.Loaded += delegate(object sendr, RoutedEventArgs e)
+            this.Loaded += delegate(object sender, RoutedEventArgs e)
             {
                 UpdateVer();
             };
@@ -109,14 +109,14 @@ namespace WpfMg2240
                 mfileData[index].notchFlag = new byte[1];
             }
             comPortName = commPort;
-            this.Loaded += new RoutedEventHandler(form_loadatorigin_Loaded);
+            this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
             mSaveFileToDeviceStore = new SaveFileToDeviceStore();
             Controls.SyncTime.mUpdatetime += new Controls.SyncTime.UpdateTime(SyncDateTime);
             tm = new System.Timers.Timer();
             // Polls for LED data every five seconds, repeating until the timer is stopped.
             tm.Interval = 5000;
             tm.AutoReset = true;
-            tm.Elapsed += new System.Timers.ElapsedEventHandler(reciveLedData);
+            tm.Elapsed += new System.Timers.ElapsedEventHandler(receiveLedData);
             // The callback writes straight into the UI labels, so the store has to invoke it on
             // the UI thread.
             Controls.FileDialog.upDownButton = upDownFile;
@@ -165,9 +165,9 @@ namespace WpfMg2240
             longClickTimer.Dispose();
         }
 
-        public static void setModyUserInfo(ImodyUserInfo modyUser)
+        public static void setModifyUserInfo(IModifyUserInfo modifyUser)
         {
-            mImodyUserInfo = modyUser;
+            mModifyUserInfo = modifyUser;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace WpfMg2240
 
         }
 
-        private void subLefDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void subLeftDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // This mirrors addLeftDown: it steps down every 100 ms while the button is held.
             longClickTimer = new System.Timers.Timer();
@@ -206,7 +206,7 @@ namespace WpfMg2240
             longClickTimer.Start();
         }
 
-        private void subLefUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void subLeftUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             Slider[] slider = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
             int tem = Convert.ToInt32(((Button)sender).Tag);
@@ -249,7 +249,7 @@ namespace WpfMg2240
         /// The Loaded event can fire more than once, for example when the window is re-parented;
         /// the flag keeps the event subscriptions and the port watcher from being added twice.
         /// </summary>
-        private void form_loadatorigin_Loaded(object sender, RoutedEventArgs e)
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             if (!IsFirstLoaded)
             {
@@ -258,8 +258,8 @@ namespace WpfMg2240
                 DicEvent.close += new DicEvent.buttonEvent(this.close_fun);
                 SettingChecked.settingCheck += new SettingChecked.buttonEvent(this.setting_fun);
                 commWatch = new MisaNix.CommWatch(this);
-                commWatch.addNotify += new MisaNix.CommWatch.commNotifi(addComm);
-                commWatch.removeNotify += new MisaNix.CommWatch.commNotifi(removeComm);
+                commWatch.addNotify += new MisaNix.CommWatch.commNotify(addComm);
+                commWatch.removeNotify += new MisaNix.CommWatch.commNotify(removeComm);
             }
 
             // With no port passed in, the window opens without a receive handler or data LEDs.

@@ -28,7 +28,7 @@ namespace WpfMg2240
         #region slider change action
         /// <summary>
         /// Handles every slider, with the slider's Tag choosing the command. Commands go to the
-        /// port only while slidderDown is set, so value changes made by code move the sliders
+        /// port only while sliderDown is set, so value changes made by code move the sliders
         /// without sending anything. Each case sets Str to the command (null means send nothing)
         /// and updates the matching SyncData entry, so the stored copy of the state matches what
         /// the unit was told.
@@ -56,7 +56,7 @@ namespace WpfMg2240
             CheckBox[] checkBox = {mute0, mute1, mute2, mute3, mute4, mute5, mute6, 
                                       mute7, mute8, mute9, mute10};
 
-            if (slidderDown == true)
+            if (sliderDown == true)
             {
                 switch (Convert.ToInt32(((Slider)sender).Tag))//固定Vol 传值
                 {
@@ -554,7 +554,7 @@ namespace WpfMg2240
         /// </summary>
         private void sliderMouseEventDown(object sender, MouseButtonEventArgs e)
         {
-            slidderDown = true;
+            sliderDown = true;
         }
         /// <summary>
         /// Clearing the flag first stops further sends. The last command is then sent once more, so
@@ -562,7 +562,7 @@ namespace WpfMg2240
         /// </summary>
         private void sliderMouseEventUp(object sender, MouseButtonEventArgs e)
         {
-            slidderDown = false;
+            sliderDown = false;
             if (lastStr != null && comPortName != null)
             {
                 comPortName.sendData(lastStr, true);       //多次发必须判断
@@ -577,7 +577,7 @@ namespace WpfMg2240
         /// Button Tag 2 recalls a project file, 3 saves the current settings to a file, and 4
         /// uploads a file to the unit.
         /// </summary>
-        private void progject_file_name(object sender, RoutedEventArgs e)
+        private void project_file_name(object sender, RoutedEventArgs e)
         {
             string args = ((Button)sender).Tag.ToString();
             switch (args)
@@ -688,15 +688,15 @@ namespace WpfMg2240
             mute11, mute12, mute13, mute14, mute15, mute16;
         internal Button active_mix, mix_save;
         internal Label software, firmware, mix_mic_ampa_textbox, mix_mic_ampb_textbox, mix_aux_ampa_textbox, mix_aux_ampb_textbox,
-            mix_masking_ampa_level_textbox, mix_masking_ampa_prvacy_textbox, mix_masking_ampb_level_box, mix_masking_ampb_prvacy_Text,
+            mix_masking_ampa_level_textbox, mix_masking_ampa_privacy_textbox, mix_masking_ampb_level_box, mix_masking_ampb_privacy_Text,
             mix_master_ampa_textbox, mix_master_ampb_textbox, mix_line_level_output_textbox;
         internal Slider mix_ampa_level_slider, mix_ampb_level_slider, mix_aux_ampa_slider, mix_aux_ampb_slider,
-            mix_masking_ampa_level_slider, mix_masking_ampa_Prvacy_slider, mix_masking_ampb_level_slider, mix_masking_ampb_prvacy_slider,
+            mix_masking_ampa_level_slider, mix_masking_ampa_privacy_slider, mix_masking_ampb_level_slider, mix_masking_ampb_privacy_slider,
             mix_master_ampa_slider, mix_master_ampb_slider, mix_line_level_output_slider;
         internal RadioButton line_out_ampA, line_out_ampB;
 
         // microphone
-        internal CheckBox mic_data_led, mic_input_signal_led, mic_HPF, mic_LPF, feed_filter, line_mic, aux_mute_recive, phantom,
+        internal CheckBox mic_data_led, mic_input_signal_led, mic_HPF, mic_LPF, feed_filter, line_mic, aux_mute_receive, phantom,
             mic_limiter_led, mic_ByPassEQ;
         internal Button active_mic, mic_save, ad0, sb0, ad1, sb1, ad2, sb2, ad3, sb3, ad4, sb4, ad10, sb10, ad11, sb11;
         internal Label software1, firmware1, mic_fc_textbox1, mic_fc_textbox2, mic_fc_textbox3, mic_fc_textbox4;
@@ -710,7 +710,7 @@ namespace WpfMg2240
         internal Label software2, firmware2;
         internal TextBox fq5, fq6, fq7, fq8, fq9, fq12, fq13;
         internal Slider aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5,
-            aux_limiter_slider, aux_auxSenivity_slider, aux_ampA_slider, aux_ampB_slider;
+            aux_limiter_slider, aux_auxSensitivity_slider, aux_ampA_slider, aux_ampB_slider;
 
         // masking A
         internal CheckBox maskingA_data_led, maskingA_scheduler_led, maskingA_masking_action_led, mskA_HPF, mskA_LPF,
@@ -758,7 +758,7 @@ namespace WpfMg2240
             mix_data_led = addCheckBox(mixerPanel, "mix_data_led", null, "Data");
             schedulerA = addCheckBox(mixerPanel, "schedulerA", null, "Scheduler A");
             schedulerB = addCheckBox(mixerPanel, "schedulerB", null, "Scheduler B");
-            active_mix = addButton(mixerPanel, "active_mix", progject_file_name, null, "2");
+            active_mix = addButton(mixerPanel, "active_mix", project_file_name, null, "2");
             mix_save = addButton(mixerPanel, "mix_save", SavePopup_Click, "Save");
             software = addLabel(mixerPanel, "software");
             firmware = addLabel(mixerPanel, "firmware");
@@ -779,19 +779,19 @@ namespace WpfMg2240
             mix_maskingA_green_led = addCheckBox(mixerPanel, "mix_maskingA_green_led", null, "Masking A");
             mix_maskingA_Orange_led = addCheckBox(mixerPanel, "mix_maskingA_Orange_led", null, "Masking A (orange)");
             mix_masking_ampa_level_slider = addSlider(mixerPanel, "mix_masking_ampa_level_slider", true, true, 5, -40, 0);
-            mix_masking_ampa_Prvacy_slider = addSlider(mixerPanel, "mix_masking_ampa_Prvacy_slider", true, true, 6, -12, 0);
+            mix_masking_ampa_privacy_slider = addSlider(mixerPanel, "mix_masking_ampa_privacy_slider", true, true, 6, -12, 0);
             mute4 = addCheckBox(mixerPanel, "mute4", Mute_Click, "Mute", 4);
             mute5 = addCheckBox(mixerPanel, "mute5", Mute_Click, "Mute", 5);
             mix_masking_ampa_level_textbox = addLabel(mixerPanel, "mix_masking_ampa_level_textbox", mix_masking_ampa_level_slider, new DbConverter());
-            mix_masking_ampa_prvacy_textbox = addLabel(mixerPanel, "mix_masking_ampa_prvacy_textbox", mix_masking_ampa_Prvacy_slider, new DbConverter());
+            mix_masking_ampa_privacy_textbox = addLabel(mixerPanel, "mix_masking_ampa_privacy_textbox", mix_masking_ampa_privacy_slider, new DbConverter());
             mix_maskingB_green_led = addCheckBox(mixerPanel, "mix_maskingB_green_led", null, "Masking B");
             mix_maskingB_Orange_led = addCheckBox(mixerPanel, "mix_maskingB_Orange_led", null, "Masking B (orange)");
             mix_masking_ampb_level_slider = addSlider(mixerPanel, "mix_masking_ampb_level_slider", true, true, 7, -40, 0);
-            mix_masking_ampb_prvacy_slider = addSlider(mixerPanel, "mix_masking_ampb_prvacy_slider", true, true, 8, -12, 0);
+            mix_masking_ampb_privacy_slider = addSlider(mixerPanel, "mix_masking_ampb_privacy_slider", true, true, 8, -12, 0);
             mute6 = addCheckBox(mixerPanel, "mute6", Mute_Click, "Mute", 6);
             mute7 = addCheckBox(mixerPanel, "mute7", Mute_Click, "Mute", 7);
             mix_masking_ampb_level_box = addLabel(mixerPanel, "mix_masking_ampb_level_box", mix_masking_ampb_level_slider, new DbConverter());
-            mix_masking_ampb_prvacy_Text = addLabel(mixerPanel, "mix_masking_ampb_prvacy_Text", mix_masking_ampb_prvacy_slider, new DbConverter());
+            mix_masking_ampb_privacy_Text = addLabel(mixerPanel, "mix_masking_ampb_privacy_Text", mix_masking_ampb_privacy_slider, new DbConverter());
             mix_masterA_led = addCheckBox(mixerPanel, "mix_masterA_led", null, "Master A");
             mix_masterB_led = addCheckBox(mixerPanel, "mix_masterB_led", null, "Master B");
             mix_master_ampa_slider = addSlider(mixerPanel, "mix_master_ampa_slider", true, true, 9, -40, 0);
@@ -805,15 +805,15 @@ namespace WpfMg2240
             mute10 = addCheckBox(mixerPanel, "mute10", Mute_Click, "Mute", 10);
             mix_line_level_output_textbox = addLabel(mixerPanel, "mix_line_level_output_textbox", mix_line_level_output_slider, new DbConverter());
             line_out_ampA = addRadioButton(mixerPanel, "line_out_ampA", "Line out to amp A");
-            line_out_ampA.Click += linout_AmpA;
+            line_out_ampA.Click += lineout_AmpA;
             line_out_ampB = addRadioButton(mixerPanel, "line_out_ampB", "Line out to amp B");
-            line_out_ampB.Click += linout_AmpA;
+            line_out_ampB.Click += lineout_AmpA;
             mix_ByPassEQ = addCheckBox(mixerPanel, "mix_ByPassEQ", byPassEQ, "Bypass EQ");
 
             // microphone tab
             StackPanel micPanel = addTab(new TabItem { Header = "Microphone" });
             mic_data_led = addCheckBox(micPanel, "mic_data_led", null, "Data");
-            active_mic = addButton(micPanel, "active_mic", progject_file_name, null, "2");
+            active_mic = addButton(micPanel, "active_mic", project_file_name, null, "2");
             mic_save = addButton(micPanel, "mic_save", SavePopup_Click, "Save");
             mic_input_signal_led = addCheckBox(micPanel, "mic_input_signal_led", null, "Input signal");
             software1 = addLabel(micPanel, "software1");
@@ -853,7 +853,7 @@ namespace WpfMg2240
             feed_filter = addCheckBox(micPanel, "feed_filter", byPassEQ, "Feedback filter");
             mic_fc_slider2 = addSlider(micPanel, "mic_fc_slider2", true, false, 17, 0, 390);
             line_mic = addCheckBox(micPanel, "line_mic", byPassEQ, "Line/Mic");
-            aux_mute_recive = addCheckBox(micPanel, "aux_mute_recive", byPassEQ, "Mute aux on receive");
+            aux_mute_receive = addCheckBox(micPanel, "aux_mute_receive", byPassEQ, "Mute aux on receive");
             phantom = addCheckBox(micPanel, "phantom", byPassEQ, "Phantom power");
             mic_vox_slider = addSlider(micPanel, "mic_vox_slider", true, true, 18, -30, 0);
             mic_limiter_led = addCheckBox(micPanel, "mic_limiter_led", null, "Limiter");
@@ -868,7 +868,7 @@ namespace WpfMg2240
             // aux tab
             StackPanel auxPanel = addTab(new TabItem { Header = "Aux" });
             Aux_data_led = addCheckBox(auxPanel, "Aux_data_led", null, "Data");
-            active_aux = addButton(auxPanel, "active_aux", progject_file_name, null, "2");
+            active_aux = addButton(auxPanel, "active_aux", project_file_name, null, "2");
             aux_save = addButton(auxPanel, "aux_save", SavePopup_Click, "Save");
             aux_input_signal_led = addCheckBox(auxPanel, "aux_input_signal_led", null, "Input signal");
             software2 = addLabel(auxPanel, "software2");
@@ -903,7 +903,7 @@ namespace WpfMg2240
             aux_LPF = addCheckBox(auxPanel, "aux_LPF", lpf_checked, "LPF");
             aux_limiter_led = addCheckBox(auxPanel, "aux_limiter_led", null, "Limiter");
             aux_limiter_slider = addSlider(auxPanel, "aux_limiter_slider", true, true, 27, -30, 0);
-            aux_auxSenivity_slider = addSlider(auxPanel, "aux_auxSenivity_slider", true, true, 28, -30, 0);
+            aux_auxSensitivity_slider = addSlider(auxPanel, "aux_auxSensitivity_slider", true, true, 28, -30, 0);
             aux_ampA_slider = addSlider(auxPanel, "aux_ampA_slider", true, true, 29, -40, 0);
             aux_ampB_slider = addSlider(auxPanel, "aux_ampB_slider", true, true, 30, -40, 0);
             mute13 = addCheckBox(auxPanel, "mute13", Mute_Click, "Mute", 13);
@@ -915,7 +915,7 @@ namespace WpfMg2240
             StackPanel maskingAPanel = addTab(new TabItem { Header = "Masking A" });
             maskingA_data_led = addCheckBox(maskingAPanel, "maskingA_data_led", null, "Data");
             maskingA_scheduler_led = addCheckBox(maskingAPanel, "maskingA_scheduler_led", null, "Scheduler");
-            active_ampA = addButton(maskingAPanel, "active_ampA", progject_file_name, null, "2");
+            active_ampA = addButton(maskingAPanel, "active_ampA", project_file_name, null, "2");
             ampA_save = addButton(maskingAPanel, "ampA_save", SavePopup_Click, "Save");
             maskingA_masking_action_led = addCheckBox(maskingAPanel, "maskingA_masking_action_led", null, "Masking");
             pink_a = addRadioButton(maskingAPanel, "pink_a", "Pink noise");
@@ -965,7 +965,7 @@ namespace WpfMg2240
             StackPanel maskingBPanel = addTab(bs);
             maskingB_data_led = addCheckBox(maskingBPanel, "maskingB_data_led", null, "Data");
             maskingB_scheduler_led = addCheckBox(maskingBPanel, "maskingB_scheduler_led", null, "Scheduler");
-            active_ampB = addButton(maskingBPanel, "active_ampB", progject_file_name, null, "2");
+            active_ampB = addButton(maskingBPanel, "active_ampB", project_file_name, null, "2");
             ampB_save = addButton(maskingBPanel, "ampB_save", SavePopup_Click, "Save");
             maskingB_masking_action_led = addCheckBox(maskingBPanel, "maskingB_masking_action_led", null, "Masking");
             pink_b = addRadioButton(maskingBPanel, "pink_b", "Pink noise");
@@ -1028,9 +1028,9 @@ namespace WpfMg2240
             shareChannel(aux_ampA_slider, Slider.ValueProperty, mix_aux_ampa_slider);
             shareChannel(aux_ampB_slider, Slider.ValueProperty, mix_aux_ampb_slider);
             shareChannel(masking_level_slider, Slider.ValueProperty, mix_masking_ampa_level_slider);
-            shareChannel(masking_privacy_slider, Slider.ValueProperty, mix_masking_ampa_Prvacy_slider);
+            shareChannel(masking_privacy_slider, Slider.ValueProperty, mix_masking_ampa_privacy_slider);
             shareChannel(masking_ampab_level_slider, Slider.ValueProperty, mix_masking_ampb_level_slider);
-            shareChannel(masking_ampab_Privacy_slider, Slider.ValueProperty, mix_masking_ampb_prvacy_slider);
+            shareChannel(masking_ampab_Privacy_slider, Slider.ValueProperty, mix_masking_ampb_privacy_slider);
             shareChannel(mute11, CheckBox.IsCheckedProperty, mute0);
             shareChannel(mute12, CheckBox.IsCheckedProperty, mute1);
             shareChannel(mute13, CheckBox.IsCheckedProperty, mute2);
@@ -1058,7 +1058,7 @@ namespace WpfMg2240
             save_Device.Child = savePanel;
             addButton(savePanel, null, setting_menu, "Open file", "0");
             addButton(savePanel, null, setting_menu, "Save to file", "1");
-            addButton(savePanel, null, progject_file_name, "Quick save", "3");
+            addButton(savePanel, null, project_file_name, "Quick save", "3");
             addButton(savePanel, null, SaveToDevice_Click, "Save to device");
             root.Children.Add(save_Device);
 

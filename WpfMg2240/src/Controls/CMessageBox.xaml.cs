@@ -12,14 +12,14 @@ namespace WpfMg2240.Controls
     public partial class CMessageBox : Window
     {
 	    /// <summary>
-	    /// WindowState holds one of these values after the window closes. If the window is closed
+	    /// Result holds one of these values after the window closes. If the window is closed
 	    /// without a button, it stays at the default, OK.
 	    /// </summary>
 	    public enum DialogResult{OK = 0,Cancel,NO}
 	    public enum DialogStyle{OK = 0,OKCANCEL = 1,YESNOCANCEL = 2}
 	    private string message;//対话框表示メッセージ
 	    //对话框按钮执行结果
-	    public DialogResult WindowState{get;set;}//对话框处理结果
+	    public DialogResult Result{get;set;}//对话框处理结果
 	    private DialogStyle btCount;
 	    
 	    /// <summary>
@@ -35,19 +35,19 @@ namespace WpfMg2240.Controls
 	    private void Ok1_Click (object sender, RoutedEventArgs e)
 	    {
 		    //OK
-		    WindowState = DialogResult.OK;
+		    Result = DialogResult.OK;
             this.Close();
 	    }
 	    private void Ok2_Click (object sender, RoutedEventArgs e)
 	    {
 		    //Cancel
-		    WindowState = DialogResult.Cancel;
+		    Result = DialogResult.Cancel;
 		    Close ();
 	    }
 	    private void Window_Close(object sender,RoutedEventArgs e)
 	    {
 	    	//NO
-		    WindowState = DialogResult.NO;
+		    Result = DialogResult.NO;
 		    Close ();
 	    }
 	    /// <summary>
@@ -67,7 +67,7 @@ namespace WpfMg2240.Controls
                     box.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                 }
                 box.ShowDialog();
-                res = box.WindowState;
+                res = box.Result;
 			}));
             return res;
 	    }

@@ -8,21 +8,21 @@ namespace WpfMg2240.Controls{
   using WpfMg2240.Properties;
   
   
-  public partial class ChangePassword : Window, ImodyUserInfo {
+  public partial class ChangePassword : Window, IModifyUserInfo {
     
-    private ModyPassword modyPassword;
+    private ModifyPassword modifyPassword;
     
     public ChangePassword() {
       this.InitializeComponent();
       // Registers this window as the receiver of device replies before the caller can set the
-      // modyPassword callback.
-      MainWindow.setModyUserInfo(this);
+      // modifyPassword callback.
+      MainWindow.setModifyUserInfo(this);
       // Once closed, this window no longer receives device replies.
-      Closed += (sender, e) => MainWindow.setModyUserInfo(null);
+      Closed += (sender, e) => MainWindow.setModifyUserInfo(null);
     }
     
-    public void setModyPassword(ModyPassword modyPassword) {
-      this.modyPassword = modyPassword;
+    public void setModifyPassword(ModifyPassword modifyPassword) {
+      this.modifyPassword = modifyPassword;
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ namespace WpfMg2240.Controls{
       }
       // The window stays open after sending; it closes only when the device answers "01" through
       // backData.
-      this.modyPassword(this.pws2.Password);
+      this.modifyPassword(this.pws2.Password);
     }
     #endregion
 
@@ -110,7 +110,7 @@ namespace WpfMg2240.Controls{
     /// </summary>
     /// <param name="str"></param>
     #region 返回数据
-    void ImodyUserInfo.backData(string str) {
+    void IModifyUserInfo.backData(string str) {
       // Device reply codes: "00" means rejected and shows the old-password error, "01" means
       // accepted and closes the window. Any other code is ignored.
       switch(str) {

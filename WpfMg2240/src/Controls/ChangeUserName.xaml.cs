@@ -8,21 +8,21 @@ namespace WpfMg2240.Controls{
   using WpfMg2240.Properties;
   
   
-  public partial class ChangeUserName : Window, ImodyUserInfo {
+  public partial class ChangeUserName : Window, IModifyUserInfo {
     
-    private ModyUserName modyUserName;
+    private ModifyUserName modifyUserName;
     
     public ChangeUserName() {
       // Registration happens before InitializeComponent, the reverse of ChangePassword; a reply
       // arriving this early would touch controls that do not yet exist.
-      MainWindow.setModyUserInfo(this);
+      MainWindow.setModifyUserInfo(this);
       this.InitializeComponent();
       // Once closed, this window no longer receives device replies.
-      Closed += (sender, e) => MainWindow.setModyUserInfo(null);
+      Closed += (sender, e) => MainWindow.setModifyUserInfo(null);
     }
     
-    public void setModyUserName(ModyUserName modyUserName) {
-      this.modyUserName = modyUserName;
+    public void setModifyUserName(ModifyUserName modifyUserName) {
+      this.modifyUserName = modifyUserName;
     }
     #region bt_apply
     private void bt_apply(object sender, RoutedEventArgs e) {
@@ -43,7 +43,7 @@ namespace WpfMg2240.Controls{
         return;
       }
       // The new name is written to the file only when the device answers "01".
-      this.modyUserName(this.newUserName2.Password);
+      this.modifyUserName(this.newUserName2.Password);
     }
     #endregion
 

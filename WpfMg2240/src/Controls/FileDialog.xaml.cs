@@ -109,7 +109,7 @@ namespace WpfMg2240.Controls{
         // stops early leaves them disabled.
         if(prog == 100) {
           this.downLoad_upload.IsEnabled = true;
-          this.downLoad_cance.IsEnabled = true;
+          this.downLoad_cancel.IsEnabled = true;
         }
         this.progress.Value = prog;
         this.progress.DataContext = this.downLoad_upload.Content + " " + this.progress.Value + "%";
@@ -139,7 +139,7 @@ namespace WpfMg2240.Controls{
           // be attached.
           upDownButton(sender, e, DialogState.windowOpen);
           this.downLoad_upload.IsEnabled = false;
-          this.downLoad_cance.IsEnabled = false;
+          this.downLoad_cancel.IsEnabled = false;
           break;
         case 1:
         case 2:

@@ -16,7 +16,7 @@ namespace WpfMg2240.Controls
     {
         private SerialComm scomm;
         public static string currentUser;//当前用户名
-        public static string msterUser;//主卡
+        public static string masterUser;//主卡
         public static string currentPassword;//用户密码
         public static string currentUserId;//当前用户身份标识
         public static string sessionStr;//连接状态
@@ -41,12 +41,12 @@ namespace WpfMg2240.Controls
         /// <param name="data"></param>
         private void receiveData(string data)
         {
-            string funecode = data.Substring(2, 2);
-            switch (funecode)
+            string funcCode = data.Substring(2, 2);
+            switch (funcCode)
             {
                 case "89":
-                    funecode = data.Substring(6, 2);
-                    switch (funecode)
+                    funcCode = data.Substring(6, 2);
+                    switch (funcCode)
                     {
                         case "00":
                             sessionStr = data.Substring(6, 2);
@@ -72,7 +72,7 @@ namespace WpfMg2240.Controls
             }
         }
       
-        private String perim = "00";
+        private String userId = "00";
         /// <summary>
         /// 事件响应函数
         /// </summary>
@@ -100,7 +100,7 @@ namespace WpfMg2240.Controls
         private void login(object sender, RoutedEventArgs e)
         {
             string uName = userName.Text;
-            string uPws = show_passwrod.IsChecked.Value ? pws2.Text : pws1.Password;
+            string uPws = show_password_check.IsChecked.Value ? pws2.Text : pws1.Password;
             if (uName.Equals("") || uPws.Equals(""))
             {
                 error_text.Visibility =Visibility.Visible;
@@ -138,14 +138,14 @@ namespace WpfMg2240.Controls
             }
             else
             {
-                login(uName, uPws, out perim);
-                if (perim.Equals("03") || perim.Equals("00") || perim.Equals("05"))
+                login(uName, uPws, out userId);
+                if (userId.Equals("03") || userId.Equals("00") || userId.Equals("05"))
                 {
                     error_text.Visibility = Visibility.Visible;
                     error_ico.Visibility = Visibility.Visible;
                     return;
                 }
-                Login.currentUserId = perim;
+                Login.currentUserId = userId;
                 MainWindow mw = new MainWindow(scomm);
                 mw.Show();
                 this.Close();
@@ -161,38 +161,38 @@ namespace WpfMg2240.Controls
         /// </summary>
         /// <param name="userName"></param>
         /// <param name="password"></param>
-        private void login(string userName, string password, out string perim)
+        private void login(string userName, string password, out string userId)
         {
             if (userName == null || userName.Trim().Length == 0 || password == null || password.Trim().Length == 0)
             {
-                perim = "05";
+                userId = "05";
                 return;
             }
-            string data = "89" + char2Asiic(userName) + char2Asiic(password) + "55";
+            string data = "89" + char2Ascii(userName) + char2Ascii(password) + "55";
             Login.sessionStr = null;
             scomm.sendData(data, true);
 
-            perim = "00";
+            userId = "00";
             System.Threading.Thread.Sleep(200);
             if (Login.sessionStr != null)
             {
                 switch (Login.sessionStr)
                 {
                     case "00":
-                        perim = "00";
+                        userId = "00";
                         break;
                     case "01":
                         Login.currentUser = userName;
                         Login.currentPassword = password;
-                        perim = "01";
+                        userId = "01";
                         break;
                     case "02":
                         Login.currentUser = userName;
                         Login.currentPassword = password;
-                        perim = "02";
+                        userId = "02";
                         break;
                     case "03":
-                        perim = "03";
+                        userId = "03";
                         break;
                     default:
                         break;
@@ -206,7 +206,7 @@ namespace WpfMg2240.Controls
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static string char2Asiic(string str)
+        public static string char2Ascii(string str)
         {
             StringBuilder result = new StringBuilder();
             ASCIIEncoding asciiEncoding = new ASCIIEncoding();

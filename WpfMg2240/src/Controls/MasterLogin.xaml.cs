@@ -11,10 +11,10 @@ namespace WpfMg2240.Controls
     /// <summary>
     /// MasterLogin.xaml 的交互逻辑
     /// </summary>
-    public partial class MasterLogin : Window,ImodyUserInfo
+    public partial class MasterLogin : Window,IModifyUserInfo
     {
         /// <summary>
-        /// Set through setMasterLogLinster; masterLogin calls loginMaster on it without a null
+        /// Set through setMasterLogListener; masterLogin calls loginMaster on it without a null
         /// check, so the listener must be set before OK or Enter is used.
         /// </summary>
         private DraletroLogin mMasterLogin;
@@ -25,7 +25,7 @@ namespace WpfMg2240.Controls
         public MasterLogin()
         {
             InitializeComponent();
-            MainWindow.setModyUserInfo(this);
+            MainWindow.setModifyUserInfo(this);
         }
        
         /// <summary>
@@ -59,7 +59,7 @@ namespace WpfMg2240.Controls
         /// 设置用户登录接口监听
         /// </summary>
         /// <param name="masterLogin"></param>
-        public void setMasterLogLinster(DraletroLogin masterLogin)
+        public void setMasterLogListener(DraletroLogin masterLogin)
         {
 
             // As soon as a listener is attached, the fixed request below is sent to it. The reply
@@ -87,7 +87,7 @@ namespace WpfMg2240.Controls
         /// <param name="e"></param>
         private void masterLogin(object sender, RoutedEventArgs e)
         {
-            if (show_passwrod.IsChecked.Value)
+            if (show_password_check.IsChecked.Value)
                 pws1.Password = pws2.Text;
             // An empty password is rejected locally and the error is shown. Nothing is sent to the
             // listener.
@@ -138,7 +138,7 @@ namespace WpfMg2240.Controls
         {
             if (str.Length > 2)
             {
-                Login.msterUser = ascii2String(str);
+                Login.masterUser = ascii2String(str);
             }
             switch (str)
             {
@@ -159,7 +159,7 @@ namespace WpfMg2240.Controls
                         // Records the session as master, with id "02". ResetDefault checks this id
                         // to hide its password option.
                         Login.currentPassword = pws1.Password;
-                        Login.currentUser = Login.msterUser;
+                        Login.currentUser = Login.masterUser;
                         Login.currentUserId = "02";
                         this.Close();
                     }));

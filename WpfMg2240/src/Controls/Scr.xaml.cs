@@ -12,7 +12,7 @@ namespace WpfMg2240.Controls
     /// <summary>
     /// Scr.xaml の相互作用ロジック
     /// </summary>
-    public partial class Scr : Window,ImodyUserInfo
+    public partial class Scr : Window,IModifyUserInfo
     {
         #region import
         [System.Runtime.InteropServices.DllImport("user32.dll")]
@@ -28,7 +28,7 @@ namespace WpfMg2240.Controls
             mesData = sData;
             this.type = mtype;
             // Registered before the request below, so that a quick reply is not missed.
-            MainWindow.setModyUserInfo(this);
+            MainWindow.setModifyUserInfo(this);
 
             // On opening, the dialog asks the device for the channel's current state. "ampA"
             // selects channel 00 and any other type selects 01. The reply arrives in backData.
@@ -43,8 +43,8 @@ namespace WpfMg2240.Controls
 
             InitializeComponent();
             (days).KeyDown += new KeyEventHandler(keyDown);
-            (days).LostFocus += new RoutedEventHandler(lastFoucs);
-            (days).GotFocus += new RoutedEventHandler(gotFoucs);
+            (days).LostFocus += new RoutedEventHandler(lostFocus);
+            (days).GotFocus += new RoutedEventHandler(gotFocus);
             // Time frames reach backData through this event too; backData acts only on "86"
             // replies, which fill the switch and the day box.
             TimeSync.mTimeSync += backData;
@@ -130,7 +130,7 @@ namespace WpfMg2240.Controls
                 // off the UI thread.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    swichOnOff.IsChecked = OnOff;
+                    switchOnOff.IsChecked = OnOff;
                     days.Text = (String.Format("{0:D2}", System.Convert.ToInt16(str.Substring(4, 2), 16)));
                 }));
             }
@@ -143,7 +143,7 @@ namespace WpfMg2240.Controls
                 case Key.Return:
                     // The box is normalised first so the clamped value, not the raw typing, is
                     // read and sent.
-                    lastFoucs(sender, e);
+                    lostFocus(sender, e);
                     int day = System.Convert.ToInt16((days.Template.FindName("days", days) as TextBox).Text);
                     String sendStr = getSendStr(day);
                     UIElement uiElement = e.OriginalSource as UIElement;
@@ -172,7 +172,7 @@ namespace WpfMg2240.Controls
                 sendStr.Append("01");
             }
 
-            if (this.swichOnOff.IsChecked.Value)
+            if (this.switchOnOff.IsChecked.Value)
             {
                 sendStr.Append("01");
             }
@@ -185,7 +185,7 @@ namespace WpfMg2240.Controls
             return sendStr.ToString();
         }
 
-        private void lastFoucs(object sender, RoutedEventArgs e)
+        private void lostFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = (days.Template.FindName("days", days) as TextBox);
             String day = tb.Text;
@@ -214,11 +214,11 @@ namespace WpfMg2240.Controls
             }
             tb.Text = String.Format("{0:D02}", dayInt);
         }
-        private void gotFoucs(object sender, RoutedEventArgs e)
+        private void gotFocus(object sender, RoutedEventArgs e)
         {
             TextBox tb = (days.Template.FindName("days", days) as TextBox);
             // The old value is remembered so that clearing the box on focus can be undone in
-            // lastFoucs.
+            // lostFocus.
             oldDay = System.Convert.ToInt16(tb.Text);
             tb.Text = "";
         }

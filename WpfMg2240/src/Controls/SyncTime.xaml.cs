@@ -12,7 +12,7 @@ namespace WpfMg2240.Controls
 	{
 		public delegate void UpdateTime(string str);
 		public static event UpdateTime mUpdatetime;
-		public bool resrut { get; set; }
+		public bool result { get; set; }
 
 		private getTime mGetTime;
 		private List<Weekdays> weekdays;
@@ -23,7 +23,7 @@ namespace WpfMg2240.Controls
 		{
 			mGetTime = mtime;
 
-			Loaded += (sneder, e) =>
+			Loaded += (sender, e) =>
 			{
 				// DeviceTime holds week index, hour and minute at indexes 0, 1 and 2.
 				time.Text = string.Format("{0:00}:{1:00}", cls.SyncData.DeviceTime[1], cls.SyncData.DeviceTime[2]);
@@ -47,7 +47,7 @@ namespace WpfMg2240.Controls
 			SyncTime sc = new SyncTime(mt);
 			sc.Owner = cls.ControlHandler.getTopWindow(); ;
 			sc.ShowDialog();
-			return sc.resrut;
+			return sc.result;
 		}
 		
 		private void update(object sender, RoutedEventArgs e)
@@ -86,11 +86,11 @@ namespace WpfMg2240.Controls
 			{
 				return;
 			}
-			resrut = true;
+			result = true;
 		}
 		private void cancel(object sender, RoutedEventArgs e)
 		{
-			resrut = false;
+			result = false;
 			this.Close();
 		}
 		public List<Weekdays> getWeekDays

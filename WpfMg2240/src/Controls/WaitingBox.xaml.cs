@@ -21,15 +21,15 @@ namespace WpfMg2240.Controls
             _CallBack = CallBack;
             // The callback starts only after the window has loaded. Delegate BeginInvoke runs it
             // on a thread-pool thread.
-            this.Loaded += (sendr, e) =>
+            this.Loaded += (sender, e) =>
             {
-                _CallBack.BeginInvoke(OnComplatez, null);
+                _CallBack.BeginInvoke(OnComplete, null);
             };
         }
 
-        private void OnComplatez(IAsyncResult ar)
+        private void OnComplete(IAsyncResult ar)
         {
-            // OnComplatez runs on that worker thread, so the close is marshalled back to the UI
+            // OnComplete runs on that worker thread, so the close is marshalled back to the UI
             // thread. EndInvoke then rethrows there whatever the callback threw.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {

@@ -26,11 +26,11 @@ namespace WpfMg2240.Controls
     /// this delgate is used to change password of the device
     /// </summary>
     /// <param name="pws">the content has been change</param>
-    public delegate void ModyPassword(string pws);
+    public delegate void ModifyPassword(string pws);
 
     /// <summary>
     /// this delegate is used to change username of the device
     /// </summary>
     /// <param name="userName">the content has been change</param>
-    public delegate void ModyUserName(string userName);
+    public delegate void ModifyUserName(string userName);
 }

@@ -16,7 +16,7 @@ namespace WpfMg2240.Controls
     /// <summary>
     /// Interaction logic for schedulerDialog.xaml
     /// </summary>
-    public partial class schedulerDialog : Window, ImodyUserInfo
+    public partial class schedulerDialog : Window, IModifyUserInfo
     {
         public delegate void SendData(String send);
         public event SendData scheduler;
@@ -74,7 +74,7 @@ namespace WpfMg2240.Controls
             scheduler = se;
             this.windowName = _windowName;
             weekdays = new List<Weekdays>();
-            MainWindow.setModyUserInfo(this);//注册监听回调函数
+            MainWindow.setModifyUserInfo(this);//注册监听回调函数
             // Static subscription, removed in close.
             WpfMg2240.cls.TimeSync.mTimeSync += backData;
 
@@ -293,13 +293,13 @@ namespace WpfMg2240.Controls
             // equal.
             schedulerSave.save2computer += new opFunction(save2computerData);
             schedulerSave.save2device += new opFunction(save2DeviceData);
-            schedulerSave.cancle += new NoSave(close);
+            schedulerSave.cancel += new NoSave(close);
             // Stays CANCEL unless save runs, which sets OK.
             button = WindowDialog.ButtonStyle.CANCEL;
             schedulerSave.show("Save Configuration?");
             schedulerSave.save2computer -= new opFunction(save2computerData);
             schedulerSave.save2device -= new opFunction(save2DeviceData);
-            schedulerSave.cancle -= new NoSave(close);
+            schedulerSave.cancel -= new NoSave(close);
         }
 
         //焦点失去保存时间数据
@@ -592,12 +592,12 @@ namespace WpfMg2240.Controls
                 // Schedule frame: "9800" for channel A or "9801" for B, then the on/off byte, a
                 // length byte, the payload and "0055". The length is payload bytes plus 6. The
                 // payload is 56 slots of 4 bytes = 224 bytes, so the length is 230 = "E6".
-                saveStr = "9800" + (swichOnOff.IsChecked.Value ? "01" : "00") +
+                saveStr = "9800" + (switchOnOff.IsChecked.Value ? "01" : "00") +
                     string.Format("{0:X02}", getSchedulerTimeDb().Length / 2 + 6) +
                     getSchedulerTimeDb().ToString() + "0055";
             }else
             {
-                saveStr = "9801" + (swichOnOff.IsChecked.Value ? "01" : "00") +
+                saveStr = "9801" + (switchOnOff.IsChecked.Value ? "01" : "00") +
                     string.Format("{0:X02}", getSchedulerTimeDb().Length / 2 + 6) +
                     getSchedulerTimeDb().ToString() + "0055";
 
@@ -718,7 +718,7 @@ namespace WpfMg2240.Controls
                     cbbArray[i].SelectedIndex = ((SyncData.AmpaDb[weekdayFlag, i]) > 80)?0:(80 - SyncData.AmpaDb[weekdayFlag, i]);
                 }
 
-                if (SyncData.AmpaSwitch[0] != 0 ) swichOnOff.IsChecked = true;
+                if (SyncData.AmpaSwitch[0] != 0 ) switchOnOff.IsChecked = true;
             }
             else
             {
@@ -736,7 +736,7 @@ namespace WpfMg2240.Controls
                     }
                     cbbArray[i].SelectedIndex = ((SyncData.AmpbDb[weekdayFlag, i]) > 80) ? 0 : (80 - SyncData.AmpbDb[weekdayFlag, i]);
                 }
-                if (SyncData.AmpbSwitch[0] != 0) swichOnOff.IsChecked = true;
+                if (SyncData.AmpbSwitch[0] != 0) switchOnOff.IsChecked = true;
             }
 
             // Redraws the boxes for the device's weekday with ASCII colons, replacing the day-0
@@ -760,7 +760,7 @@ namespace WpfMg2240.Controls
             scheduler(strs);
 
             // Keeps the switch state as it was at load so Cancel without saving can restore it.
-            if (swichOnOff.IsChecked.Value)
+            if (switchOnOff.IsChecked.Value)
             {
                 switchOnOffStateOld = 1;
             }
@@ -857,11 +857,7 @@ namespace WpfMg2240.Controls
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Filter = "ASPMG file|*.ASPMG";
             sfd.RestoreDirectory = false;
-            bool? resuult = false;
-
-            resuult = sfd.ShowDialog();
-
-            if (resuult ??  false)
+            if (sfd.ShowDialog() ?? false)
             {
                 String name = sfd.FileName;
                 // Sends only the bare name: "...\\Room1.ASPMG" becomes "Room1". The extension

@@ -10,7 +10,7 @@ namespace WpfMg2240.Controls
 		public static event opFunction save2computer;
 		public static event opFunction save2device;
 
-		public static event NoSave cancle;
+		public static event NoSave cancel;
 
 		private static schedulerSave sch;
 		private schedulerSave(string msg)
@@ -60,7 +60,7 @@ namespace WpfMg2240.Controls
 		private void closeWindow(bool s)
 		{
 			this.Close();
-			cancle(s);
+			cancel(s);
 		}
 		
 	}

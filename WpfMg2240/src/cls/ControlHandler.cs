@@ -10,7 +10,7 @@ namespace WpfMg2240.cls
         [DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();
 
-        private static Window getWindowFormHwnd(IntPtr hwnd)
+        private static Window getWindowFromHwnd(IntPtr hwnd)
         {
             try
             {
@@ -37,7 +37,7 @@ namespace WpfMg2240.cls
             }
             else
             {
-                return getWindowFormHwnd(hwnd);
+                return getWindowFromHwnd(hwnd);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace WpfMg2240.cls
 
         void loginMaster(string pws);
     }
-    public interface ImodyUserInfo
+    public interface IModifyUserInfo
     {
         void backData(string str);
     }
