@@ -241,9 +241,9 @@ namespace WpfMg2240
                 // slider at 0 and an index of 96 gives "9912021800" + "6055", because 24 + 0 = 24
                 // = 0x18 and 96 = 0x60.
                 strResult = "9912" + string.Format("{0:X02}", _index) + string.Format("{0:X02}", 24 + (int)slider.Value) + string.Format("{0:X04}", Fcval) + "55";
-                if (comPortName != null)
+                if (serialComm != null)
                 {
-                    comPortName.sendData(strResult, true);
+                    serialComm.sendData(strResult, true);
                 }
             }
             
@@ -300,9 +300,9 @@ namespace WpfMg2240
                 }
                 // Example: fq10 at 100 Hz gives "991300" + "0010" + "0055".
                 strResult = head + string.Format("{0:X04}", Fcval) + "0055";
-                if (comPortName != null && isSend)
+                if (serialComm != null && isSend)
                 {
-                    comPortName.sendData(strResult, true);
+                    serialComm.sendData(strResult, true);
                     isSend = true;
                 }
             }
@@ -428,9 +428,9 @@ namespace WpfMg2240
                     result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
                     SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
                 }
-                if (comPortName != null)
+                if (serialComm != null)
                 {
-                    comPortName.sendData(result, true);
+                    serialComm.sendData(result, true);
                 }
             }
         }
@@ -550,9 +550,9 @@ namespace WpfMg2240
                     result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
                     SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
                 }
-                if (comPortName != null)
+                if (serialComm != null)
                 {
-                    comPortName.sendData(result, true);
+                    serialComm.sendData(result, true);
                 }
             }
         }
@@ -731,9 +731,9 @@ namespace WpfMg2240
                 default:
                     break;
             }
-            if (comPortName != null && hipass != null)
+            if (serialComm != null && hipass != null)
             {
-                comPortName.sendData(hipass, true);
+                serialComm.sendData(hipass, true);
             }
         }
         /**
@@ -838,9 +838,9 @@ namespace WpfMg2240
                 default:
                     break;
             }
-            if (comPortName != null && hipass != null)
+            if (serialComm != null && hipass != null)
             {
-                comPortName.sendData(hipass, true);
+                serialComm.sendData(hipass, true);
             }
         }
         #endregion
@@ -905,9 +905,9 @@ namespace WpfMg2240
                         break;
                 }
             }
-            if (comPortName != null && data != null)
+            if (serialComm != null && data != null)
             {
-                comPortName.sendData(data, true);
+                serialComm.sendData(data, true);
             }
         }
         /**
@@ -1068,9 +1068,9 @@ namespace WpfMg2240
                     SyncData.Notch[0] = (ushort)_feedvalue;
                     break;
             }
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(result, true);
+                serialComm.sendData(result, true);
             }
         }
         /**
@@ -1099,9 +1099,9 @@ namespace WpfMg2240
                     SyncData.Control[9] = 1;
                     break;
             }
-            if (comPortName != null && result != null)
+            if (serialComm != null && result != null)
             {
-                comPortName.sendData(result, true);
+                serialComm.sendData(result, true);
             }
         }
         #endregion

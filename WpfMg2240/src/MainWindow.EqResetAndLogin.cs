@@ -294,9 +294,9 @@ namespace WpfMg2240
         /// </summary>
         private void ResetEq(ResetEQ resetEq)
         {
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(resetEq.command, true);
+                serialComm.sendData(resetEq.command, true);
             }
 
             for (int i = 0; i < resetEq.controlsSlider.Length; i++)
@@ -439,9 +439,9 @@ namespace WpfMg2240
         /// </summary>
         public bool getUserInfo(String cmd)
         {
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(cmd, true);
+                serialComm.sendData(cmd, true);
                 return true;
             }
             else
@@ -460,9 +460,9 @@ namespace WpfMg2240
         {
             String cmd = "89" + Login.char2Ascii(Login.masterUser) + Login.char2Ascii(pws) + "55";
 
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(cmd, true);
+                serialComm.sendData(cmd, true);
             }
         }
     }

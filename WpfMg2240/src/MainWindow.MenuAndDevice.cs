@@ -77,19 +77,19 @@ namespace WpfMg2240
                             fileName = fileName.Substring(0, 29) + "...";
                         }
                         string name = string2HexStr(fileName);
-                        if (comPortName != null)
+                        if (serialComm != null)
                         {
                             if (!getSyncDataStringBuilder().ToString().Equals(""))
                             {
                                 // Sends the name first, with its byte count as two hex digits,
                                 // then sends the settings block. Both are sent only when syncAll
                                 // left sync data to send.
-                                comPortName.sendData("91" + string.Format("{0:X02}", name.Length / 2) + name + "55", true);
+                                serialComm.sendData("91" + string.Format("{0:X02}", name.Length / 2) + name + "55", true);
                                 // The length field is four hex digits: the byte count of the sync
                                 // payload, that is hex characters divided by 2, plus 5. For
                                 // example, 200 hex characters give 100 + 5 = 105, written "0069".
                                 string ss = "97" + string.Format("{0:X04}", getSyncDataStringBuilder().ToString().Length / 2 + 5) + "0A00" + getSyncDataStringBuilder().ToString();
-                                comPortName.sendData(ss, true);
+                                serialComm.sendData(ss, true);
                             }
 
                         }
@@ -117,14 +117,14 @@ namespace WpfMg2240
         private void show_Scheduler(object sender, RoutedEventArgs e)
         {
             String sendStr = "94000055";
-            if (comPortName != null)
-                comPortName.sendData(sendStr, true);
+            if (serialComm != null)
+                serialComm.sendData(sendStr, true);
             // Waits one second after sending "94000055", before the scheduler window opens.
             WaitingBox.Show(() => { System.Threading.Thread.Sleep(1000); }, "");
             schedulerDialog.showChangeFileName(loadFileName);
             // The scheduler sends its frames through sendSchedulerData. When it reports a file
             // name, loadFileName shows that name on every panel without loading the file.
-            schedulerDialog.Show(sendSchedulerData, "ampA", ref comPortName, ref mfileData);
+            schedulerDialog.Show(sendSchedulerData, "ampA", ref serialComm, ref mfileData);
         }
         private void loadFileName(String str)
         {
@@ -132,9 +132,9 @@ namespace WpfMg2240
         }
         private void sendSchedulerData(String str)
         {
-            if (comPortName != null)
+            if (serialComm != null)
                 if (str != null)
-                    comPortName.sendData(str, true);
+                    serialComm.sendData(str, true);
         }
         #endregion
         #region 窗口化菜单区 最小化
@@ -151,7 +151,7 @@ namespace WpfMg2240
         #region 窗口化菜单区 关闭
         private void close_fun(object sender, RoutedEventArgs args)
         {
-            WindowDialog.ButtonStyle b = Quit.Show(comPortName, ref mfileData);
+            WindowDialog.ButtonStyle b = Quit.Show(serialComm, ref mfileData);
 
             // The timer is stopped before the dialog result is checked.
             tm.Enabled = false;
@@ -169,9 +169,9 @@ namespace WpfMg2240
             SyncTime.mUpdatetime -= new SyncTime.UpdateTime(SyncDateTime);
 
             // Detaches the receive handler before shutdown so no frames reach the closing window.
-            if (comPortName != null && comPortName.receiveString.GetInvocationList().Length != 0)
+            if (serialComm != null && serialComm.receiveString.GetInvocationList().Length != 0)
             {
-                comPortName.receiveString -= new SerialComm.receiveData(receiveData);
+                serialComm.receiveString -= new SerialComm.receiveData(receiveData);
             }
             Application.Current.Shutdown();
         }
@@ -202,12 +202,12 @@ namespace WpfMg2240
         private void show_Scheduler_ampB(object sender, RoutedEventArgs e)
         {
             String sendStr = "94000055";
-            if (comPortName != null)
-                comPortName.sendData(sendStr, true);
+            if (serialComm != null)
+                serialComm.sendData(sendStr, true);
             WaitingBox.Show(() => { System.Threading.Thread.Sleep(1000); }, "");
 
             schedulerDialog.showChangeFileName(loadFileName);
-            schedulerDialog.Show(sendSchedulerData, "ampB", ref comPortName, ref mfileData);
+            schedulerDialog.Show(sendSchedulerData, "ampB", ref serialComm, ref mfileData);
         }
         #endregion
         #region 菜单栏设置
@@ -236,7 +236,7 @@ namespace WpfMg2240
 
                     if (true == saveFileDialog.ShowDialog())
                     {
-                        if (comPortName != null)
+                        if (serialComm != null)
                         {
                             String str = saveFileDialog.FileName;
                             str = str.Substring(str.LastIndexOf("\\") + 1);
@@ -246,7 +246,7 @@ namespace WpfMg2240
                             str = string2HexStr(str);
                             // The name is sent only while a port is open. The file is saved either
                             // way.
-                            comPortName.sendData("91" + string.Format("{0:X02}", str.Length / 2) + str + "55", true);//发送名称
+                            serialComm.sendData("91" + string.Format("{0:X02}", str.Length / 2) + str + "55", true);//发送名称
                         }
                         saveSetToIniFile(saveFileDialog.FileName);
 
@@ -254,7 +254,7 @@ namespace WpfMg2240
 
                     break;
                 case "2":
-                    if (comPortName == null)
+                    if (serialComm == null)
                     {
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
@@ -264,15 +264,15 @@ namespace WpfMg2240
                     // unit's reply arrives as a "96 88" frame.
                     changUserName.setModifyUserName((user) =>
                     {
-                        if (comPortName != null)
-                            comPortName.sendData("8800" + Login.char2Ascii(user) + "55", true);
+                        if (serialComm != null)
+                            serialComm.sendData("8800" + Login.char2Ascii(user) + "55", true);
                     });
 
                     changUserName.ShowDialog();
 
                     break;
                 case "3":
-                    if (comPortName == null)
+                    if (serialComm == null)
                     {
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
@@ -284,7 +284,7 @@ namespace WpfMg2240
                     export.ShowDialog();
                     break;
                 case "4":
-                    if (comPortName == null)
+                    if (serialComm == null)
                     {
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
@@ -304,9 +304,9 @@ namespace WpfMg2240
                     {
                         // Pauses 200 ms before the password frame is sent.
                         Thread.Sleep(200);
-                        if (comPortName != null)
+                        if (serialComm != null)
                         {
-                            comPortName.sendData("8700" + Login.char2Ascii(pws) + "55", true);
+                            serialComm.sendData("8700" + Login.char2Ascii(pws) + "55", true);
                             Login.currentPassword = pws;
                         }
                     });
@@ -317,7 +317,7 @@ namespace WpfMg2240
                     break;
                 case "6":
                     //修改密码
-                    if (comPortName == null)
+                    if (serialComm == null)
                     {
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
@@ -327,14 +327,14 @@ namespace WpfMg2240
                     // The reply arrives as a "96 87" frame.
                     changePassword.setModifyPassword((pws) =>
                     {
-                        if (comPortName != null)
-                            comPortName.sendData("8700" + Login.char2Ascii(pws) + "55", true);
+                        if (serialComm != null)
+                            serialComm.sendData("8700" + Login.char2Ascii(pws) + "55", true);
                     });
                     changePassword.ShowDialog();
                     break;
                 case "7":
                     //切换用户
-                    if (comPortName == null)
+                    if (serialComm == null)
                     {
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
@@ -363,13 +363,13 @@ namespace WpfMg2240
                 ReadIniData.getReadIniDataInstance().getSwitch(deviceFileData);
 
                 syncAll();
-                if (comPortName != null)
+                if (serialComm != null)
                 {
                     if (!getSyncDataStringBuilder().ToString().Equals(""))
                     {
-                        comPortName.sendData("9119466163746F72792044656661756C742046696C652056312E3255", true);//发送名称
+                        serialComm.sendData("9119466163746F72792044656661756C742046696C652056312E3255", true);//发送名称
                         String setStr = "97" + string.Format("{0:X04}", getSyncDataStringBuilder().ToString().Length / 2 + 5) + "0A00" + getSyncDataStringBuilder().ToString();
-                        comPortName.sendData(setStr, true);
+                        serialComm.sendData(setStr, true);
                     }
                 }
                 // The panels show factoryFileName rather than the name read from the default file.
@@ -403,8 +403,8 @@ namespace WpfMg2240
                 comm.openSerial(portName, 115200);
                 comm.receiveString += new SerialComm.receiveData(receiveData);//新消息过来时，触发事件
                 // The port is stored after subscribing to received data and before the "93"
-                // request. This way the reply handler finds comPortName set and can answer on it.
-                comPortName = comm;
+                // request. This way the reply handler finds serialComm set and can answer on it.
+                serialComm = comm;
                 comm.sendData("930055", true);//发送指令，表示已连接
 
                 System.Threading.Thread.Sleep(1000);
@@ -413,7 +413,7 @@ namespace WpfMg2240
                 if (!serialOpen)
                 {
                     comm.closeSerial();
-                    comPortName = null;
+                    serialComm = null;
                 }
 
             });
@@ -422,15 +422,15 @@ namespace WpfMg2240
 
         public void removeComm(String portName)
         {
-            if (comPortName != null)
-                if (portName.Equals(comPortName.commName))
+            if (serialComm != null)
+                if (portName.Equals(serialComm.commName))
                 {
-                    comPortName.closeSerial();//关闭端口
+                    serialComm.closeSerial();//关闭端口
                     // The LEDs are cleared synchronously. The disconnect UI update is queued, and
-                    // comPortName is cleared right after.
+                    // serialComm is cleared right after.
                     this.Dispatcher.Invoke(new Action(closeLeds));
                     this.Dispatcher.BeginInvoke(new Action(disconnectDevice));
-                    comPortName = null;
+                    serialComm = null;
                     tm.Enabled = false;
                 }
         }
@@ -473,13 +473,13 @@ namespace WpfMg2240
                         //连接成功后发送一串命令给保持连接
                         string str = "89" + Login.char2Ascii(Login.currentUser) + Login.char2Ascii(Login.currentPassword) + "55";
 
-                        if (comPortName != null)
+                        if (serialComm != null)
                         {
                             // Sends the login frame, then requests the full settings dump with
                             // "960055" 100 ms later.
-                            comPortName.sendData(str, true);
+                            serialComm.sendData(str, true);
                             Thread.Sleep(100);
-                            comPortName.sendData("960055", true);
+                            serialComm.sendData("960055", true);
                         }
                     }
                     break;
@@ -497,8 +497,8 @@ namespace WpfMg2240
                             this.Dispatcher.Invoke(new UpdateUiDelegate(ledState), data.Substring(2, 22));
                         }
 
-                        if (comPortName != null)
-                            comPortName.sendData("95000055", true);
+                        if (serialComm != null)
+                            serialComm.sendData("95000055", true);
                     }
                     break;
                 case "96":
@@ -545,8 +545,8 @@ namespace WpfMg2240
 
                                     }
                                     //发送下一个指令，表示可以继续发送数据
-                                    if (comPortName != null)
-                                        comPortName.sendData("9700050055", true);
+                                    if (serialComm != null)
+                                        serialComm.sendData("9700050055", true);
                                 }
                                 break;
                             case "89":
@@ -600,12 +600,12 @@ namespace WpfMg2240
 
                                 if (fileDownloadIndex < 10)
                                 {
-                                    if (comPortName != null)
+                                    if (serialComm != null)
                                     {
                                         // fileDownloadIndex is 1 to 9 here, so one digit keeps the
                                         // request the same width as "9700050055". After the tenth
                                         // file the index resets instead of asking again.
-                                        comPortName.sendData("9700050" + fileDownloadIndex + "55", true);
+                                        serialComm.sendData("9700050" + fileDownloadIndex + "55", true);
                                         System.Console.WriteLine("sendData================9700050" + fileDownloadIndex + "55");//发送下一条信息
                                     }
                                 }

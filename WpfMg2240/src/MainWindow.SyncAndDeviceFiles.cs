@@ -67,8 +67,8 @@ namespace WpfMg2240
                 SyncData.Volume[8] = 0;
                 data = getValueData("991009", ampaLevel, 0);
             }
-            if (comPortName != null)
-                comPortName.sendData(data, true);
+            if (serialComm != null)
+                serialComm.sendData(data, true);
         }
 
         /// <summary>
@@ -81,8 +81,8 @@ namespace WpfMg2240
             // This path sends the level for channel 09 with no mute bit and does not update
             // SyncData.
             String data = getValueData("991009", (40 + (int)mix_line_level_output_slider.Value) * 2, 0);
-            if (comPortName != null)
-                comPortName.sendData(data, true);
+            if (serialComm != null)
+                serialComm.sendData(data, true);
         }
 
         /// <summary>
@@ -93,9 +93,9 @@ namespace WpfMg2240
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The "960055" request goes out before the UI is synchronised.
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData("960055", true);
+                serialComm.sendData("960055", true);
             }
             active_mix.Content = deviceFileName;
             active_mic.Content = deviceFileName;
@@ -587,9 +587,9 @@ namespace WpfMg2240
 
             }
             // lastStr records only frames that were actually handed to the port.
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(str, true);
+                serialComm.sendData(str, true);
                 lastStr = str;
             }
         }
@@ -602,10 +602,10 @@ namespace WpfMg2240
             {
                 case 0:
                     // "9700050055" is the same file-list request that SaveToDevice_Click sends.
-                    if (comPortName != null && state == DialogState.windowOpen)
+                    if (serialComm != null && state == DialogState.windowOpen)
                     {
                         //通知第一个连接设备发起成功的应答
-                        comPortName.sendData("9700050055", true);
+                        serialComm.sendData("9700050055", true);
                     }
                     break;
                 case 1:
@@ -821,7 +821,7 @@ namespace WpfMg2240
         {
             // Dropping the port reference makes every later send a no-op, because each sender
             // checks it for null.
-            comPortName = null;
+            serialComm = null;
             serialOpen = false;
             // The only difference between disconnectDevice and closeDevice is the argument passed
             // to CloseDevice.getInstance.
@@ -829,16 +829,16 @@ namespace WpfMg2240
         }
         private void closeDevice()
         {
-            comPortName = null;
+            serialComm = null;
             serialOpen = false;
             rd = CloseDevice.getInstance(0);
         }
 
         private void SyncDateTime(String str)
         {
-            if (comPortName != null)
+            if (serialComm != null)
             {
-                comPortName.sendData(str, true);
+                serialComm.sendData(str, true);
             }
         }
 
@@ -946,7 +946,7 @@ namespace WpfMg2240
             builder.Append(string.Format("{0:X02}", mfileData.notchFlag[0]));
             builder.Append("55");
 
-            if (comPortName != null && builder.ToString().Equals("") == false)
+            if (serialComm != null && builder.ToString().Equals("") == false)
             {
                 String fileNameHex = null;
                 // The file name is sent as ASCII bytes in hex, so each character adds two hex
@@ -963,7 +963,7 @@ namespace WpfMg2240
                     , (builder.ToString().Length / 2 + 5 + fileName.Length)) +
                 string.Format("{0:X02}", index) +
                 string.Format("{0:X02}", fileName.Length) + fileNameHex + builder.ToString();
-                comPortName.sendData(str1, true);
+                serialComm.sendData(str1, true);
 
             }
         }
@@ -981,18 +981,18 @@ namespace WpfMg2240
         private void SaveToDevice_Click(object sender, RoutedEventArgs e)
         {
             StringBuilder builder = new StringBuilder();
-            if (comPortName != null)
+            if (serialComm != null)
             {
                 // This asks the device for its stored file list before the save dialog opens, so
                 // the dialog can pick a free position.
-                comPortName.sendData("9700050055", true);
+                serialComm.sendData("9700050055", true);
             }
 
             // The 3-second wait gives the device time to answer the list request before the dialog
             // reads it.
             WaitingBox.Show(() => { System.Threading.Thread.Sleep(3000); }, "There is a kind of happiness,called waiting...");
             //通过读取MCU中保存的文件列表决定显示文件应从内存第几个位置开始
-            WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref comPortName, ref  mfileData);
+            WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref serialComm, ref  mfileData);
         }
 
         private void SaveToDevice(string fileName, int index)
@@ -1022,7 +1022,7 @@ namespace WpfMg2240
 
                 // getSyncDataStringBuilder reads the clock each time it is called, so every call
                 // builds a fresh timestamp.
-                if (comPortName != null && getSyncDataStringBuilder().ToString().Equals("") == false)
+                if (serialComm != null && getSyncDataStringBuilder().ToString().Equals("") == false)
                 {
                     // Same frame shape as uploadFileToDevice: "97", a four-digit length, the slot
                     // index, the name length, the hex name, then the live-state payload.
@@ -1030,7 +1030,7 @@ namespace WpfMg2240
                         , (getSyncDataStringBuilder().ToString().Length / 2 + 5 + tempFilename.Length), index) +
                     string.Format("{0:X02}", tempFilename.Length) + builder.ToString()
                     + getSyncDataStringBuilder().ToString();
-                    comPortName.sendData(str1, true);
+                    serialComm.sendData(str1, true);
                     // The success message is shown once the frame has been handed to sendData.
                     CMessageBox.Show(CMessageBox.DialogStyle.OK, "File save successfully. ");
                 }

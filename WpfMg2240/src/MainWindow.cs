@@ -9,7 +9,7 @@ namespace WpfMg2240
     {
         private bool IsFirstLoaded;
         private CheckBox bt_setting;
-        private SerialComm comPortName;
+        private SerialComm serialComm;
         private bool serialOpen;
         private bool sliderDown = false;
         public static UpdateProgressBar progressBar;
@@ -108,7 +108,7 @@ namespace WpfMg2240
                 mfileData[index].lowPassFlag = new byte[4];
                 mfileData[index].notchFlag = new byte[1];
             }
-            comPortName = commPort;
+            serialComm = commPort;
             this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
             mSaveFileToDeviceStore = new SaveFileToDeviceStore();
             Controls.SyncTime.mUpdatetime += new Controls.SyncTime.UpdateTime(SyncDateTime);
@@ -263,15 +263,15 @@ namespace WpfMg2240
             }
 
             // With no port passed in, the window opens without a receive handler or data LEDs.
-            if (comPortName != null)
+            if (serialComm != null)
             {
                 // The receive handler is attached only if the port is already open at load time.
-                serialOpen = comPortName.getComm.IsOpen;
+                serialOpen = serialComm.getComm.IsOpen;
                 if (serialOpen)
                 {
                     // Removed first, so that a second Loaded leaves a single handler.
-                    comPortName.receiveString -= new SerialComm.receiveData(receiveData);
-                    comPortName.receiveString += new SerialComm.receiveData(receiveData);
+                    serialComm.receiveString -= new SerialComm.receiveData(receiveData);
+                    serialComm.receiveString += new SerialComm.receiveData(receiveData);
                     dataLedsOn();
                 }
             }

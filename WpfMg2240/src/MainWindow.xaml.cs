@@ -512,11 +512,11 @@ namespace WpfMg2240
                     case 0:
                         break;
                 }
-                if (Str != null && comPortName != null)
+                if (Str != null && serialComm != null)
                 {
                     // lastStr is kept so that releasing the mouse can send the final value again.
                     lastStr = Str;
-                    comPortName.sendData(Str, true);
+                    serialComm.sendData(Str, true);
                     Console.WriteLine("sd====================" + Str);
 
                 }
@@ -563,9 +563,9 @@ namespace WpfMg2240
         private void sliderMouseEventUp(object sender, MouseButtonEventArgs e)
         {
             sliderDown = false;
-            if (lastStr != null && comPortName != null)
+            if (lastStr != null && serialComm != null)
             {
-                comPortName.sendData(lastStr, true);       //多次发必须判断
+                serialComm.sendData(lastStr, true);       //多次发必须判断
                 // Sent once only, so that a later click that sends nothing cannot repeat it.
                 lastStr = null;
 
@@ -583,11 +583,11 @@ namespace WpfMg2240
             switch (args)
             {
                 case "2":
-                    if (comPortName != null)
+                    if (serialComm != null)
                     {
                         // This command is sent before the recall dialog opens. The fixed
                         // three-second wait gives the unit time before the dialog starts.
-                        comPortName.sendData("9700050055", true);
+                        serialComm.sendData("9700050055", true);
                     }
 
                     WaitingBox.Show(new Action(() =>
@@ -624,8 +624,8 @@ namespace WpfMg2240
                     break;
                 case "4":
                     // The same command as in recall is sent before the upload dialog opens.
-                    if (comPortName != null) { comPortName.sendData("9700050055", true); }
-                    WindowDialog.Show(new WindowDialog.SaveFile(mSaveFileToDeviceStore.SaveToDevice), ref comPortName, ref mfileData);
+                    if (serialComm != null) { serialComm.sendData("9700050055", true); }
+                    WindowDialog.Show(new WindowDialog.SaveFile(mSaveFileToDeviceStore.SaveToDevice), ref serialComm, ref mfileData);
                     break;
             }
         }
@@ -658,16 +658,16 @@ namespace WpfMg2240
                 string name = string2HexStr(str);
                 // Both frames are sent only when a port exists and the settings string is not
                 // empty.
-                if (comPortName != null && !getSyncDataStringBuilder().ToString().Equals(""))
+                if (serialComm != null && !getSyncDataStringBuilder().ToString().Equals(""))
                 {
                     // Name frame: "91", then the byte count as two hex digits (half the hex
                     // length), then the name bytes, then "55". Example: a 10-character hex name
                     // gives a count of "05".
-                    comPortName.sendData("91" + string.Format("{0:X02}",  name.Length/2) + name + "55", true);
+                    serialComm.sendData("91" + string.Format("{0:X02}",  name.Length/2) + name + "55", true);
                     // Settings frame: "97", then a four-hex-digit length equal to the settings
                     // bytes plus 5, then "0A00", then the settings. Example: 200 hex characters
                     // are 100 bytes, giving a length of "0069".
-                    comPortName.sendData("97" + string.Format("{0:X04}", (getSyncDataStringBuilder().ToString().Length / 2) + 5) + "0A00" + getSyncDataStringBuilder().ToString(), true);
+                    serialComm.sendData("97" + string.Format("{0:X04}", (getSyncDataStringBuilder().ToString().Length / 2) + 5) + "0A00" + getSyncDataStringBuilder().ToString(), true);
                     
                 }
             }
