@@ -319,7 +319,7 @@ namespace WpfMg2240
             // stay in that range.
             TextBox[] fqs = new TextBox[] { fq0, fq1, fq2, fq3, fq4, fq5, fq6, fq7, fq8, fq9, fq10, fq11, fq12, fq13, fq14, fq15, fq16, fq17 };
             // InputFc also accepts a lower-case "k", so both forms take the kHz path.
-            string Txt = fqs[index].Text.ToString().ToUpper();
+            string Txt = fqs[index].Text.ToUpper();
             if (Txt.IndexOf("K") > 0)
             {
                 // The kHz text is converted back to Hz before stepping. Example: "2.48K" becomes
@@ -415,18 +415,18 @@ namespace WpfMg2240
                 string result = "";
                 if (index > 9 && index % 2 == 0)
                 {
-                    result = getHLpass("9913" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text.ToString()), "00");
-                    SyncData.Hipass[_index / 2] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getHLpass("9913" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text), "00");
+                    SyncData.Hipass[_index / 2] = (ushort)FqConvert(fqs[index].Text);
                 }
                 else if (index > 9 && index % 2 == 1)
                 {
-                    result = getHLpass("9914" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text.ToString()), "00");
-                    SyncData.Lowpass[_index / 2] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getHLpass("9914" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text), "00");
+                    SyncData.Lowpass[_index / 2] = (ushort)FqConvert(fqs[index].Text);
                 }
                 else
                 {
-                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
-                    SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text);
+                    SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text);
                 }
                 if (serialComm != null)
                 {
@@ -441,7 +441,7 @@ namespace WpfMg2240
         private void subBt(int index, Slider slider)
         {
             TextBox[] fqs = new TextBox[] { fq0, fq1, fq2, fq3, fq4, fq5, fq6, fq7, fq8, fq9, fq10, fq11, fq12, fq13, fq14, fq15, fq16, fq17 };
-            string Txt = fqs[index].Text.ToString().ToUpper();
+            string Txt = fqs[index].Text.ToUpper();
             if (Txt.IndexOf("K") > 0)
             {
                 int old = (int)(Convert.ToDouble(Txt.Substring(0, Txt.IndexOf("K"))) * 1000);
@@ -537,18 +537,18 @@ namespace WpfMg2240
                 string result = "";
                 if (index > 9 && index % 2 == 0)//Hipass
                 {
-                    result = getHLpass("9913" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text.ToString()), "00");
-                    SyncData.Hipass[_index / 2] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getHLpass("9913" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text), "00");
+                    SyncData.Hipass[_index / 2] = (ushort)FqConvert(fqs[index].Text);
                 }
                 else if (index > 9 && index % 2 == 1)//Lowpass
                 {
-                    result = getHLpass("9914" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text.ToString()), "00");
-                    SyncData.Lowpass[_index / 2] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getHLpass("9914" + string.Format("{0:X02}", (_index / 2)), FqConvert(fqs[index].Text), "00");
+                    SyncData.Lowpass[_index / 2] = (ushort)FqConvert(fqs[index].Text);
                 }
                 else
                 {
-                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text.ToString());
-                    SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text.ToString());
+                    result = getEQData("9912" + string.Format("{0:X02}", _index), 24 + (int)slider.Value, fqs[index].Text);
+                    SyncData.MicAuxEqFq[_index] = (ushort)FqConvert(fqs[index].Text);
                 }
                 if (serialComm != null)
                 {
@@ -673,14 +673,14 @@ namespace WpfMg2240
                     addBt(10, null);
                     if (mic_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991300", FqConvert(fq10.Text.ToString()), "00");
+                        hipass = getHLpass("991300", FqConvert(fq10.Text), "00");
                     }
                     break;
                 case 11:
                     addBt(11, null);
                     if (mic_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991400", FqConvert(fq11.Text.ToString()), "00");
+                        hipass = getHLpass("991400", FqConvert(fq11.Text), "00");
                     }
                     break;
                 //以下为Aux输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -688,14 +688,14 @@ namespace WpfMg2240
                     addBt(12, null);
                     if (aux_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991301", FqConvert(fq12.Text.ToString()), "00");
+                        hipass = getHLpass("991301", FqConvert(fq12.Text), "00");
                     }
                     break;
                 case 13:
                     addBt(13, null);
                     if (aux_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991401", FqConvert(fq13.Text.ToString()), "00");
+                        hipass = getHLpass("991401", FqConvert(fq13.Text), "00");
                     }
                     break;
                 //以下为MaskingA输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -703,14 +703,14 @@ namespace WpfMg2240
                     addBt(14, null);
                     if (mskA_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991302", FqConvert(fq14.Text.ToString()), "00");
+                        hipass = getHLpass("991302", FqConvert(fq14.Text), "00");
                     }
                     break;
                 case 15:
                     addBt(15, null);
                     if (mskA_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991402", FqConvert(fq15.Text.ToString()), "00");
+                        hipass = getHLpass("991402", FqConvert(fq15.Text), "00");
                     }
                     break;
                 //以下为MaskingB输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -718,14 +718,14 @@ namespace WpfMg2240
                     addBt(16, null);
                     if (mskB_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991303", FqConvert(fq16.Text.ToString()), "00");
+                        hipass = getHLpass("991303", FqConvert(fq16.Text), "00");
                     }
                     break;
                 case 17:
                     addBt(17, null);
                     if (mskB_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991403", FqConvert(fq17.Text.ToString()), "00");
+                        hipass = getHLpass("991403", FqConvert(fq17.Text), "00");
                     }
                     break;
                 default:
@@ -780,14 +780,14 @@ namespace WpfMg2240
                     subBt(10, null);
                     if (mic_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991300", FqConvert(fq10.Text.ToString()), "00");
+                        hipass = getHLpass("991300", FqConvert(fq10.Text), "00");
                     }
                     break;
                 case 11:
                     subBt(11, null);
                     if (mic_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991400", FqConvert(fq11.Text.ToString()), "00");
+                        hipass = getHLpass("991400", FqConvert(fq11.Text), "00");
                     }
                     break;
                 //以下为Aux输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -795,14 +795,14 @@ namespace WpfMg2240
                     subBt(12, null);
                     if (aux_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991301", FqConvert(fq12.Text.ToString()), "00");
+                        hipass = getHLpass("991301", FqConvert(fq12.Text), "00");
                     }
                     break;
                 case 13:
                     subBt(13, null);
                     if (aux_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991401", FqConvert(fq13.Text.ToString()), "00");
+                        hipass = getHLpass("991401", FqConvert(fq13.Text), "00");
                     }
                     break;
                 //以下为MaskingA输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -810,14 +810,14 @@ namespace WpfMg2240
                     subBt(14, null);
                     if (mskA_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991302", FqConvert(fq14.Text.ToString()), "00");
+                        hipass = getHLpass("991302", FqConvert(fq14.Text), "00");
                     }
                     break;
                 case 15:
                     subBt(15, null);
                     if (mskA_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991402", FqConvert(fq15.Text.ToString()), "00");
+                        hipass = getHLpass("991402", FqConvert(fq15.Text), "00");
                     }
                     break;
                 //以下为MaskingB输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -825,14 +825,14 @@ namespace WpfMg2240
                     subBt(16, null);
                     if (mskB_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991303", FqConvert(fq16.Text.ToString()), "00");
+                        hipass = getHLpass("991303", FqConvert(fq16.Text), "00");
                     }
                     break;
                 case 17:
                     subBt(17, null);
                     if (mskB_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991403", FqConvert(fq17.Text.ToString()), "00");
+                        hipass = getHLpass("991403", FqConvert(fq17.Text), "00");
                     }
                     break;
                 default:
@@ -876,18 +876,18 @@ namespace WpfMg2240
             string data = null;
             // An unticked filter sends "01" and records flag 1; a ticked filter sends "00" and
             // records flag 0. The frequency is re-stored only when the filter is unticked.
-            if (isChecked == false)
+            if (!isChecked)
             {
                 switch (head)
                 {
                     case "99130":
-                        data = getHLpass("99130" + index, FqConvert(fc.Text.ToString()), "01");
-                        SyncData.Hipass[index] = (ushort)FqConvert(fc.Text.ToString());
+                        data = getHLpass("99130" + index, FqConvert(fc.Text), "01");
+                        SyncData.Hipass[index] = (ushort)FqConvert(fc.Text);
                         SyncData.HiPassFlag[index] = 1;
                         break;
                     case "99140":
-                        data = getHLpass("99140" + index, FqConvert(fc.Text.ToString()), "01");
-                        SyncData.Lowpass[index] = (ushort)FqConvert(fc.Text.ToString());
+                        data = getHLpass("99140" + index, FqConvert(fc.Text), "01");
+                        SyncData.Lowpass[index] = (ushort)FqConvert(fc.Text);
                         SyncData.LowPassFlag[index] = 1;
                         break;
                 }
@@ -896,11 +896,11 @@ namespace WpfMg2240
                 switch (head)
                 {
                     case "99130":
-                        data = getHLpass("99130" + index, FqConvert(fc.Text.ToString()), "00");
+                        data = getHLpass("99130" + index, FqConvert(fc.Text), "00");
                         SyncData.HiPassFlag[index] = 0;
                         break;
                     case "99140":
-                        data = getHLpass("99140" + index, FqConvert(fc.Text.ToString()), "00");
+                        data = getHLpass("99140" + index, FqConvert(fc.Text), "00");
                         SyncData.LowPassFlag[index] = 0;
                         break;
                 }

@@ -496,7 +496,7 @@ namespace WpfMg2240
             String str = null;
             // The index is a position in the parallel mutes and sliders arrays below, not the
             // checkbox Tag. Indexes 0-8 are volume channels and 9-10 are the privacy channels.
-            if (mutes[index].IsChecked.Value == true)
+            if (mutes[index].IsChecked.Value)
             {
                 if (index < 8)
                 {
@@ -516,14 +516,14 @@ namespace WpfMg2240
                     // The single line-output slider drives either slot 8 (Amp A) or slot 9 (Amp
                     // B), depending on the radio button. While muted, the slot not in use is
                     // stored as 0.
-                    if (line_out_ampA.IsChecked.Value == true)
+                    if (line_out_ampA.IsChecked.Value)
                     {
                         byte value = (byte)(0x80 | (40 + (int)sliders[index].Value) * 2);
                         SyncData.Volume[8] = value;
                         SyncData.Volume[9] = 0x00;
                         str = head + "08" + string.Format("{0:X02}", value) + "0055";
                     }
-                    else if (line_out_ampB.IsChecked.Value == true)
+                    else if (line_out_ampB.IsChecked.Value)
                     {
                         byte value = (byte)(0x80 | (40 + (int)sliders[index].Value) * 2);
                         SyncData.Volume[9] = value;
@@ -567,12 +567,12 @@ namespace WpfMg2240
                 }
                 else if (index == 8)
                 {
-                    if (line_out_ampA.IsChecked.Value == true)
+                    if (line_out_ampA.IsChecked.Value)
                     {
                         SyncData.Volume[8] = (byte)((value + 40) * 2);
                         str = head + "08" + string.Format("{0:X02}", (value + 40) * 2) + "0055";
                     }
-                    else if (line_out_ampB.IsChecked.Value == true)
+                    else if (line_out_ampB.IsChecked.Value)
                     {
                         SyncData.Volume[9] = (byte)((value + 40) * 2);
                         str = head + "09" + string.Format("{0:X02}", (value + 40) * 2) + "0055";
@@ -946,7 +946,7 @@ namespace WpfMg2240
             builder.Append(string.Format("{0:X02}", mfileData.notchFlag[0]));
             builder.Append("55");
 
-            if (serialComm != null && builder.ToString().Equals("") == false)
+            if (serialComm != null && !builder.ToString().Equals(""))
             {
                 String fileNameHex = null;
                 // The file name is sent as ASCII bytes in hex, so each character adds two hex
@@ -1022,7 +1022,7 @@ namespace WpfMg2240
 
                 // getSyncDataStringBuilder reads the clock each time it is called, so every call
                 // builds a fresh timestamp.
-                if (serialComm != null && getSyncDataStringBuilder().ToString().Equals("") == false)
+                if (serialComm != null && !getSyncDataStringBuilder().ToString().Equals(""))
                 {
                     // Same frame shape as uploadFileToDevice: "97", a four-digit length, the slot
                     // index, the name length, the hex name, then the live-state payload.

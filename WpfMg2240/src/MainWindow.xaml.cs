@@ -56,7 +56,7 @@ namespace WpfMg2240
             CheckBox[] checkBox = {mute0, mute1, mute2, mute3, mute4, mute5, mute6, 
                                       mute7, mute8, mute9, mute10};
 
-            if (sliderDown == true)
+            if (sliderDown)
             {
                 switch (Convert.ToInt32(((Slider)sender).Tag))//固定Vol 传值
                 {
@@ -256,23 +256,23 @@ namespace WpfMg2240
                     case 12:
                         // Mic and aux EQ gain is offset by 24, so -24 is stored as 0. The band's
                         // frequency text from the matching box is sent with the gain.
-                        Str = getEQData("991200", 24 + (int)((Slider)sender).Value, fq0.Text.ToString());
+                        Str = getEQData("991200", 24 + (int)((Slider)sender).Value, fq0.Text);
                         SyncData.MicAuxEqDb [0] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 13:
-                        Str = getEQData("991201", 24 + (int)((Slider)sender).Value, fq1.Text.ToString());
+                        Str = getEQData("991201", 24 + (int)((Slider)sender).Value, fq1.Text);
                         SyncData.MicAuxEqDb[1] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 14:
-                        Str = getEQData("991202", 24 + (int)((Slider)sender).Value, fq2.Text.ToString());
+                        Str = getEQData("991202", 24 + (int)((Slider)sender).Value, fq2.Text);
                         SyncData.MicAuxEqDb[2] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 15:
-                        Str = getEQData("991203", 24 + (int)((Slider)sender).Value, fq3.Text.ToString());
+                        Str = getEQData("991203", 24 + (int)((Slider)sender).Value, fq3.Text);
                         SyncData.MicAuxEqDb[3] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 16:
-                        Str = getEQData("991204", 24 + (int)((Slider)sender).Value, fq4.Text.ToString());
+                        Str = getEQData("991204", 24 + (int)((Slider)sender).Value, fq4.Text);
                         SyncData.MicAuxEqDb[4] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 17:
@@ -314,23 +314,23 @@ namespace WpfMg2240
                         break;
 
                     case 22:
-                        Str = getEQData("991205", 24 + (int)((Slider)sender).Value, fq5.Text.ToString());
+                        Str = getEQData("991205", 24 + (int)((Slider)sender).Value, fq5.Text);
                         SyncData.MicAuxEqDb[5] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 23:
-                        Str = getEQData("991206", 24 + (int)((Slider)sender).Value, fq6.Text.ToString());
+                        Str = getEQData("991206", 24 + (int)((Slider)sender).Value, fq6.Text);
                         SyncData.MicAuxEqDb[6] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 24:
-                        Str = getEQData("991207", 24 + (int)((Slider)sender).Value, fq7.Text.ToString());
+                        Str = getEQData("991207", 24 + (int)((Slider)sender).Value, fq7.Text);
                         SyncData.MicAuxEqDb[7] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 25:
-                        Str = getEQData("991208", 24 + (int)((Slider)sender).Value, fq8.Text.ToString());
+                        Str = getEQData("991208", 24 + (int)((Slider)sender).Value, fq8.Text);
                         SyncData.MicAuxEqDb[8] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 26:
-                        Str = getEQData("991209", 24 + (int)((Slider)sender).Value, fq9.Text.ToString());
+                        Str = getEQData("991209", 24 + (int)((Slider)sender).Value, fq9.Text);
                         SyncData.MicAuxEqDb[9] = (byte)(24 + (int)((Slider)sender).Value);
                         break;
                     case 27:

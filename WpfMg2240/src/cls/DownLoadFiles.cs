@@ -32,8 +32,7 @@ namespace WpfMg2240.cls
             // data is hex text, two characters per byte. Byte 3 is the index and byte 4 the name
             // length L, then L name bytes follow; every later offset shifts by 2L characters. A
             // too-short string throws from Substring, and a non-hex pair throws from Convert.
-            Byte index = Convert.ToByte(data.Substring(6, 2), 16);
-            mfileData.index = index;
+            mfileData.index = Convert.ToByte(data.Substring(6, 2), 16);
 
             Byte fileLen = Convert.ToByte(data.Substring(8, 2), 16);
             // Example: L = 5 puts the name at characters 10–19 and the volumes from 20.
@@ -103,8 +102,7 @@ namespace WpfMg2240.cls
         {
             var sb = new StringBuilder();
             for (int i = 0; i < value.Length;++i) {
-                var vl = value[i];
-                sb.Append(vl);
+                sb.Append(value[i]);
                 if (i < value.Length - 1)
                 {
                     sb.Append(',');
@@ -118,8 +116,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < privacy.Length; ++i)
             {
-                var vl = privacy[i];
-                sb.Append(vl);
+                sb.Append(privacy[i]);
                 if (i < privacy.Length - 1)
                 {
                     sb.Append(',');
@@ -133,8 +130,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < mixAuxEqDb.Length; ++i)
             {
-                var vl = mixAuxEqDb[i];
-                sb.Append(vl);
+                sb.Append(mixAuxEqDb[i]);
                 if (i < mixAuxEqDb.Length - 1)
                 {
                     sb.Append(',');
@@ -148,8 +144,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < mixAuxEqFq.Length; ++i)
             {
-                var vl = mixAuxEqFq[i];
-                sb.Append(vl);
+                sb.Append(mixAuxEqFq[i]);
                 if (i < mixAuxEqFq.Length - 1)
                 {
                     sb.Append(',');
@@ -163,8 +158,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < masterAEq.Length; ++i)
             {
-                var vl = masterAEq[i];
-                sb.Append(vl);
+                sb.Append(masterAEq[i]);
                 if (i < masterAEq.Length - 1)
                 {
                     sb.Append(',');
@@ -178,8 +172,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < hipass.Length; ++i)
             {
-                var vl = hipass[i];
-                sb.Append(vl);
+                sb.Append(hipass[i]);
                 if (i < hipass.Length - 1)
                 {
                     sb.Append(',');
@@ -193,8 +186,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < lowpass.Length; ++i)
             {
-                var vl = lowpass[i];
-                sb.Append(vl);
+                sb.Append(lowpass[i]);
                 if (i < lowpass.Length - 1)
                 {
                     sb.Append(',');
@@ -210,8 +202,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < controls.Length; ++i)
             {
-                var vl = controls[i];
-                sb.Append(vl);
+                sb.Append(controls[i]);
                 if (i < controls.Length - 1)
                 {
                     sb.Append(',');
@@ -225,8 +216,7 @@ namespace WpfMg2240.cls
             var sb = new StringBuilder();
             for (int i = 0; i < senslimit.Length; ++i)
             {
-                var vl = senslimit[i];
-                sb.Append(vl);
+                sb.Append(senslimit[i]);
                 if (i < senslimit.Length - 1)
                 {
                     sb.Append(',');
@@ -260,8 +250,7 @@ namespace WpfMg2240.cls
             {
                 for (int j = 0; j < 8; ++j)
                 {
-                    var vl = hours[i,j];
-                    sb.Append(vl);
+                    sb.Append(hours[i,j]);
                     if (j < 7)
                     {
                         sb.Append(',');
@@ -281,8 +270,7 @@ namespace WpfMg2240.cls
             {
                 for (int j = 0; j < 8; ++j)
                 {
-                    var vl = mins[i, j];
-                    sb.Append(vl);
+                    sb.Append(mins[i, j]);
                     if (j < 7)
                     {
                         sb.Append(',');
@@ -303,8 +291,7 @@ namespace WpfMg2240.cls
             {
                 for (int j = 0; j < 8; ++j)
                 {
-                    var vl = dbs[i, j];
-                    sb.Append(vl);
+                    sb.Append(dbs[i, j]);
                     if (j < 7)
                     {
                         sb.Append(',');
@@ -321,8 +308,7 @@ namespace WpfMg2240.cls
         private byte[] getVolume(String str) {
             var volumeArray = new byte[10];
             for (int i = 0; i < 10; ++i) {
-                Byte volume = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                volumeArray[i] = volume;
+                volumeArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
             return volumeArray;
         }
@@ -332,8 +318,7 @@ namespace WpfMg2240.cls
             var priveArray = new byte[2];
             for (int i = 0; i < 2; ++i)
             {
-                Byte prive = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                priveArray[i] = prive;
+                priveArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
             return priveArray;
         }
@@ -344,8 +329,7 @@ namespace WpfMg2240.cls
             for (int i = 0; i < 10; ++i)
             {
                 // A stride of 6 takes the first byte of each 3-byte entry.
-                Byte eqdb = Convert.ToByte(str.Substring(i * 6, 2), 16);
-                eqDbArray[i] = eqdb;
+                eqDbArray[i] = Convert.ToByte(str.Substring(i * 6, 2), 16);
             }
 
             return eqDbArray;
@@ -358,8 +342,7 @@ namespace WpfMg2240.cls
             {
                 // Skips the dB byte and reads the next four characters high byte first, so "01F4"
                 // is 500.
-                UInt16 eqfq = Convert.ToUInt16(str.Substring(i * 6 + 2, 4), 16);
-                eqFqArray[i] = eqfq;
+                eqFqArray[i] = Convert.ToUInt16(str.Substring(i * 6 + 2, 4), 16);
             }
 
             return eqFqArray;
@@ -370,8 +353,7 @@ namespace WpfMg2240.cls
             var EqArray = new byte[20];
             for (int i = 0; i < 20; ++i)
             {
-                Byte eqs = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                EqArray[i] = eqs;
+                EqArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
             return EqArray;
         }
@@ -382,8 +364,7 @@ namespace WpfMg2240.cls
             for (int i = 0; i < 4; ++i)
             {
                 // Four characters per value, high byte first.
-                UInt16 hipass = Convert.ToUInt16(str.Substring(i * 4, 4), 16);
-                hiPassArray[i] = hipass;
+                hiPassArray[i] = Convert.ToUInt16(str.Substring(i * 4, 4), 16);
             }
             return hiPassArray;
         }
@@ -393,8 +374,7 @@ namespace WpfMg2240.cls
             var lowPassArray = new UInt16[4];
             for (int i = 0; i < 4; ++i)
             {
-                UInt16 lowpass = Convert.ToUInt16(str.Substring(i * 4, 4), 16);
-                lowPassArray[i] = lowpass;
+                lowPassArray[i] = Convert.ToUInt16(str.Substring(i * 4, 4), 16);
             }
             return lowPassArray;
         }
@@ -404,8 +384,7 @@ namespace WpfMg2240.cls
             var controlArray = new Byte[10];
             for (int i = 0; i < 10; ++i)
             {
-                Byte control = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                controlArray[i] = control;
+                controlArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
             return controlArray;
         }
@@ -416,8 +395,7 @@ namespace WpfMg2240.cls
 
             for (int i = 0; i < 4; ++i)
             {
-                Byte sense = Convert.ToByte(str.Substring(i * 2, 2), 16);
-                senseArray[i] = sense;
+                senseArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
 
             return senseArray;
@@ -444,8 +422,7 @@ namespace WpfMg2240.cls
                 {
                     // A day spans 64 characters (8 slots × 8). For day 1, slot 2 starts at 64 + 16
                     // = 80, and the hour is at 82.
-                    Byte h = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 2, 2), 16);
-                    hours[i, j] = h;
+                    hours[i, j] = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 2, 2), 16);
                 }
             }
 
@@ -460,8 +437,7 @@ namespace WpfMg2240.cls
             {
                 for (int j = 0; j < 8; ++j)
                 {
-                    Byte m = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 4, 2), 16);
-                    mins[i, j] = m;
+                    mins[i, j] = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 4, 2), 16);
                 }
             }
 
@@ -476,8 +452,7 @@ namespace WpfMg2240.cls
             {
                 for (int j = 0; j < 8; ++j)
                 {
-                    Byte db = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 6, 2), 16);
-                    dbs[i, j] = db;
+                    dbs[i, j] = Convert.ToByte(str.Substring(i * (8 * 8) + j * 8 + 6, 2), 16);
                 }
             }
 

@@ -83,10 +83,9 @@ namespace WpfMg2240.cls
                     string[] arr = result.Split('|');
                     for (int k = 0; k < b.GetLength(1); k++) {
                         string[] strArr = arr[j].Split(',');
-                        Int16 num = 0;
                         // Parsed as Int16 first, so text outside -32768..32767 fails here. The
                         // byte conversion then rejects negatives and values above 255.
-                        num = Convert.ToInt16(strArr[k]);
+                        Int16 num = Convert.ToInt16(strArr[k]);
                         b[j, k] = Convert.ToByte(num);
                     }
                 }
@@ -174,8 +173,7 @@ namespace WpfMg2240.cls
                         string[] strArr = arr[j].Split(',');
                         // Unlike getIniSData, the value is parsed straight as a byte, so only
                         // 0..255 is accepted.
-                        Byte num1 = Convert.ToByte(strArr[k]);
-                        b[j, k] = num1;
+                        b[j, k] = Convert.ToByte(strArr[k]);
                     }
                 }
             }

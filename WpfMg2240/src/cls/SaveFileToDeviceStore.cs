@@ -34,8 +34,7 @@ namespace WpfMg2240.cls{
                     // One ASCII byte per character. Non-ASCII characters are encoded as '?'
                     // (0x3F).
                     Byte[] bytes = new ASCIIEncoding().GetBytes(name.Substring(i, 1));
-                    int num = bytes[0];
-                    sbTail.Append(string.Format("{0:X02}", num));
+                    sbTail.Append(string.Format("{0:X02}", bytes[0]));
                 }
                 // Layout is 97, a two-byte total frame length, an index byte, a name-length byte,
                 // the name, then the payload. The 5 counts the header, length, index and

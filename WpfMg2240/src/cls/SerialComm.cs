@@ -136,7 +136,7 @@ namespace WpfMg2240.cls
         /// <param name="str"></param>
         public void sendData(string str,bool hex)
         {
-            if (hex == true)
+            if (hex)
             {
                 // Picks up every pair of hex digits and ignores separators. "97 00 CF" gives three
                 // bytes, and an unpaired final digit is dropped.

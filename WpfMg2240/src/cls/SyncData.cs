@@ -280,8 +280,7 @@ namespace WpfMg2240.cls
                 string temp = str.Substring(i * 14, 14);
                 Hipass[i] = Convert.ToUInt16(temp.Substring(6, 4), 16);
                 Console.WriteLine("Flag================" + temp);
-                byte f = Convert.ToByte(temp.Substring(10, 2), 16);
-                hiPassFlag[i] = f;
+                hiPassFlag[i] = Convert.ToByte(temp.Substring(10, 2), 16);
             }
         }
 
@@ -291,8 +290,7 @@ namespace WpfMg2240.cls
             {
                 string temp = str.Substring(i * 14, 14);
                 Lowpass[i] = Convert.ToUInt16(temp.Substring(6, 4), 16);
-                byte f = Convert.ToByte(temp.Substring(10, 2), 16);
-                lowPassFlag[i] = f;
+                lowPassFlag[i] = Convert.ToByte(temp.Substring(10, 2), 16);
             }
         }
 

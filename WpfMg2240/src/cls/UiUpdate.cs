@@ -171,7 +171,7 @@ namespace WpfMg2240.cls
                         }
                         for (int i = 0; i < SyncData.Hipass.Length; i++)
                         {
-                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.HiPassFlag[i] == 0 ? true : false;
+                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.HiPassFlag[i] == 0;
                             ((TextBox)secondControl[i]).Text = fcIndexToFc(SyncData.Hipass[i]);
                         }
                     }
@@ -186,7 +186,7 @@ namespace WpfMg2240.cls
                         // hold four items.
                         for (int i = 0; i < SyncData.Hipass.Length; i++)
                         {
-                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.LowPassFlag[i] == 0 ? true : false;
+                            ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.LowPassFlag[i] == 0;
                             ((TextBox)secondControl[i]).Text = fcIndexToFc(SyncData.Lowpass[i]);
                         }
                     }
@@ -203,19 +203,19 @@ namespace WpfMg2240.cls
                         {
                             if (i < 8)
                             {
-                                ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.Control[i] == 0 ? false : true;
+                                ((CheckBox)userControl.m_sender[i]).IsChecked = SyncData.Control[i] != 0;
                             }
                             else if (i > 7)
                             {
                                 if (i == 8)
                                 {
-                                    ((RadioButton)userControl.m_sender[8]).IsChecked = SyncData.Control[i] == 0 ? true : false;
-                                    ((RadioButton)userControl.m_sender[9]).IsChecked = SyncData.Control[i] == 1 ? true : false;
+                                    ((RadioButton)userControl.m_sender[8]).IsChecked = SyncData.Control[i] == 0;
+                                    ((RadioButton)userControl.m_sender[9]).IsChecked = SyncData.Control[i] == 1;
                                 }
                                 else if (i == 9)
                                 {
-                                    ((RadioButton)userControl.m_sender[10]).IsChecked = SyncData.Control[i] == 0 ? true : false;
-                                    ((RadioButton)userControl.m_sender[11]).IsChecked = SyncData.Control[i] == 1 ? true : false;
+                                    ((RadioButton)userControl.m_sender[10]).IsChecked = SyncData.Control[i] == 0;
+                                    ((RadioButton)userControl.m_sender[11]).IsChecked = SyncData.Control[i] == 1;
                                 }
                             }
                         }
@@ -242,7 +242,7 @@ namespace WpfMg2240.cls
                         for (int i = 0; i < userControl.m_sender.Length; i++)
                         {
                             int cc = SyncData.Notch[i];
-                            ((CheckBox)userControl.mute[i]).IsChecked = SyncData.NotchFlag[0] == 0 ? true : false;
+                            ((CheckBox)userControl.mute[i]).IsChecked = SyncData.NotchFlag[0] == 0;
                             // Two piecewise scales, the inverse of the notch encoder. For example,
                             // index 120 gives (120 - 36) * 145 / 85 = 143, and index 121 gives 145.
                             if (cc < 121)
