@@ -16,13 +16,13 @@ namespace WpfMg2240{
   
   public partial class MainWindow : Window, DraletroLogin {
     
-    public static string v = "v4.05";
+    public static string softwareVersion = "v4.05";
     
     public static string date = "03/16/2019";
     
     public static string devVer = "";
     
-    public static string deviceFileName = "Factory Default File V1.2";
+    public static string deviceFileName = factoryFileName;
     /// <summary>
     /// Invoked with a value from 0 to 100; FileDialog re-enables its buttons only when it receives
     /// exactly 100.

@@ -29,7 +29,7 @@ namespace WpfMg2240
         TimeSync mTimeSync;
         public static event CloseInfoBox closeInfoBox; 
         private string currentHeaderStr = "";
-        private string softwarever = "ASP-MG2240 Software " + v;
+        private string softwarever = "ASP-MG2240 Software " + softwareVersion;
         private WpfMg2240.mode.ResetEQ resetEq = new WpfMg2240.mode.ResetEQ();
 
         public MainWindow(SerialComm commPort)

@@ -3,7 +3,7 @@ using System.IO;
 using WpfMg2240.cls;
 using Xunit;
 
-// SyncData is one static store shared by every job, so the tests run one at a time.
+// SyncData is one static store shared by every test class, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WpfMg2240.Tests

@@ -19,17 +19,17 @@ namespace WpfMg2240.Controls
         /// </summary>
         public WindowDialog.ButtonStyle button { get; set; }
 
-        SerialComm comName;
+        SerialComm serialComm;
         WpfMg2240.cls.fileData[] _mfileData;
         SaveFileToDeviceStore mSaveFileToDeviceStore;
         /// <summary>
         /// The array reference is kept so the device-store dialog can read the stored presets.
         /// </summary>
-        private Quit(SerialComm commName, ref WpfMg2240.cls.fileData[] mfileData)
+        private Quit(SerialComm serialComm, ref WpfMg2240.cls.fileData[] mfileData)
         {
             InitializeComponent();
             button = WindowDialog.ButtonStyle.OK;
-            this.comName = commName;
+            this.serialComm = serialComm;
             _mfileData = mfileData;
             mSaveFileToDeviceStore = new SaveFileToDeviceStore();
             Yes.Click += new RoutedEventHandler(Save);
@@ -45,9 +45,9 @@ namespace WpfMg2240.Controls
                 }
             };
         }
-        public static WindowDialog.ButtonStyle Show(SerialComm commName, ref WpfMg2240.cls.fileData[] mfileData)
+        public static WindowDialog.ButtonStyle Show(SerialComm serialComm, ref WpfMg2240.cls.fileData[] mfileData)
         {
-            Quit quit = new Quit(commName, ref mfileData);
+            Quit quit = new Quit(serialComm, ref mfileData);
             quit.Owner = ControlHandler.getTopWindow();
             quit.ShowDialog();
             return quit.button;
@@ -89,9 +89,9 @@ namespace WpfMg2240.Controls
                      path = "91" + String.Format("{0:X02}", path.Length / 2) + path + "55";
 
 
-                     if (comName != null)
+                     if (serialComm != null)
                      {
-                         comName.sendData(path, true);
+                         serialComm.sendData(path, true);
                      }
                      // The file is written even when there is no serial port, so saving to a file
                      // works offline.
@@ -110,16 +110,16 @@ namespace WpfMg2240.Controls
         /// </summary>
         private void DeviceStore(object sender, RoutedEventArgs e)
         {
-            if (comName != null)
+            if (serialComm != null)
             {
-                comName.sendData("9700050055", true); 
+                serialComm.sendData("9700050055", true); 
             }
             WaitingBox.Show(new Action(() =>
             {
                 System.Threading.Thread.Sleep(3000);
 
             }), "There is a kind of happiness, called waiting...");
-            if (WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref comName, ref _mfileData) == WindowDialog.ButtonStyle.CANCEL)
+            if (WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref serialComm, ref _mfileData) == WindowDialog.ButtonStyle.CANCEL)
             {
                 return;
             }

@@ -36,7 +36,7 @@ namespace WpfMg2240.Controls
                 // deviceDate is YYMMDD and is shown as MM/DD/20YY.
                 Release = "Release Date:" + Login.deviceDate.Substring(2, 2) + "/" + Login.deviceDate.Substring(4, 2) + "/20" + Login.deviceDate.Substring(0, 2);
             }
-            Software.Content = "Software:" + MainWindow.v;
+            Software.Content = "Software:" + MainWindow.softwareVersion;
             date.Content = "Release date:"+ MainWindow.date;
             this.Firmware.Content = fwVersion;
             this.FWdate.Content = Release;

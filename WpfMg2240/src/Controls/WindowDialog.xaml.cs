@@ -12,7 +12,7 @@ namespace WpfMg2240.Controls
     public partial class WindowDialog : Window
     {
         private fileData[] _mfileData;
-        private SerialComm _comName;
+        private SerialComm _serialComm;
 
         public delegate string SaveFile(string fileName, int index);
         public event SaveFile saveFile;
@@ -29,19 +29,19 @@ namespace WpfMg2240.Controls
         /// Lists the stored preset slots and lets the user pick one to save to. buttons records how
         /// the dialog closed.
         /// </summary>
-        private WindowDialog(SaveFile CallBack, ref SerialComm comName, ref fileData[] mfileData)
+        private WindowDialog(SaveFile CallBack, ref SerialComm serialComm, ref fileData[] mfileData)
         {
             _mfileData = mfileData;
-            _comName = comName;
+            _serialComm = serialComm;
             this.saveFile = CallBack;
             InitializeComponent();
             this.addItem();
         }
 
-        public static ButtonStyle Show(SaveFile CallBack, ref SerialComm comName, ref fileData[] mfileData)
+        public static ButtonStyle Show(SaveFile CallBack, ref SerialComm serialComm, ref fileData[] mfileData)
         {
             
-            WindowDialog winDialog = new WindowDialog(CallBack, ref comName, ref mfileData);
+            WindowDialog winDialog = new WindowDialog(CallBack, ref serialComm, ref mfileData);
             winDialog.Owner = ControlHandler.getTopWindow();
             winDialog.ShowDialog();
             return winDialog.buttons;
@@ -86,9 +86,9 @@ namespace WpfMg2240.Controls
             // link is present.
             string sendStr=saveFile(str,(int)((Label)this.file_name.SelectedItem).Tag);
            
-            if (_comName != null)
+            if (_serialComm != null)
             {
-                _comName.sendData(sendStr, true);
+                _serialComm.sendData(sendStr, true);
             }
             buttons = ButtonStyle.OK;
             System.Threading.Thread.Sleep(100);

@@ -20,7 +20,7 @@ namespace WpfMg2240.Controls
     {
         public delegate void SendData(String send);
         public event SendData scheduler;
-        private static SerialComm comName;
+        private static SerialComm serialComm;
         public WindowDialog.ButtonStyle button { get; set; }
         private static fileData[] _mfileData;
         private List<Db> db;
@@ -133,23 +133,23 @@ namespace WpfMg2240.Controls
         /// <summary>
         /// 显示schedulerDialog窗口
         /// </summary>
-        /// <param name="snedData">与主窗口关联的回调名</param>
+        /// <param name="sendData">与主窗口关联的回调名</param>
         /// <param name="windowName">窗口名称，请看代码中的说明</param>
-        public static WindowDialog.ButtonStyle Show(SendData snedData, String windowName, ref SerialComm com, ref fileData[] mfileData)
+        public static WindowDialog.ButtonStyle Show(SendData sendData, String windowName, ref SerialComm com, ref fileData[] mfileData)
         {
 
             WindowDialog.ButtonStyle bt = WindowDialog.ButtonStyle.CANCEL;
 
             // These are static, so every dialog instance shares the last connection and file list
             // passed in.
-            comName = com;
+            serialComm = com;
             _mfileData = mfileData;
 
             // Dispatcher.Invoke lets callers on any thread open the dialog. ShowDialog blocks
             // until it closes, so button is final when read.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                msche = new schedulerDialog(snedData, windowName);
+                msche = new schedulerDialog(sendData, windowName);
                 msche.Owner = ControlHandler.getTopWindow();
                 msche.ShowDialog();
                 bt = msche.button;
@@ -265,7 +265,7 @@ namespace WpfMg2240.Controls
             {
                 Thread.Sleep(1000);
             });
-            bool flag = SyncTime.Show(synTime);
+            bool flag = SyncTime.Show(syncTime);
             if (flag)
             {
                 // Checking the device's weekday raises Checked, which loads that day's slots.
@@ -884,14 +884,14 @@ namespace WpfMg2240.Controls
         private void save2DeviceData()
         {
             // Sends the store command and waits 3 s before showing the store dialog.
-            if (comName != null) comName.sendData("9700050055", true);
+            if (serialComm != null) serialComm.sendData("9700050055", true);
             WaitingBox.Show(() =>
             {
                 Thread.Sleep(3000);
             });
-            // comName is passed by ref, so a reassignment inside WindowDialog updates this static
+            // serialComm is passed by ref, so a reassignment inside WindowDialog updates this static
             // field, not the caller's variable.
-            WindowDialog.ButtonStyle tmp = WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref comName, ref _mfileData);
+            WindowDialog.ButtonStyle tmp = WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref serialComm, ref _mfileData);
             if (tmp == WindowDialog.ButtonStyle.OK)
             {
                 mChangeFileName(mSaveFileToDeviceStore.getName);
@@ -926,7 +926,7 @@ namespace WpfMg2240.Controls
             Close();
         }
 
-        private void scr_clic(object sender, RoutedEventArgs e)
+        private void scr_click(object sender, RoutedEventArgs e)
         {
             Scr.show(sendScr, windowName);
         }
@@ -934,7 +934,7 @@ namespace WpfMg2240.Controls
         private void sendScr(String str)
         {
             Console.WriteLine("Test发送数据======="+str);
-            if (comName != null && str!=null) comName.sendData(str, true);
+            if (serialComm != null && str!=null) serialComm.sendData(str, true);
         }
 
         private void clearText(object sender, RoutedEventArgs e)
@@ -1301,7 +1301,7 @@ namespace WpfMg2240.Controls
             }
         }
 
-        private void synTime(String str)
+        private void syncTime(String str)
         {
             System.Console.WriteLine("time============="+str);
             // Unlike backData, all three fields here are decimal: weekday, then hour, then minute.
