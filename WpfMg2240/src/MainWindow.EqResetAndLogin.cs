@@ -185,7 +185,7 @@ namespace WpfMg2240
                             Slider[] s = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5 };
                             resetEq.controlsSlider = s;
                             CheckBox[] checkBox = { mic_HPF, mic_LPF };
-                            resetEq.hlSwith = checkBox;
+                            resetEq.hlSwitch = checkBox;
                             ResetEq(resetEq);
                         }
                         break;
@@ -214,7 +214,7 @@ namespace WpfMg2240
                             Slider[] s = { aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
                             resetEq.controlsSlider = s;
                             CheckBox[] checkBox = { aux_HPF, aux_LPF };
-                            resetEq.hlSwith = checkBox;
+                            resetEq.hlSwitch = checkBox;
                             ResetEq(resetEq);
                         }
                         break;
@@ -237,7 +237,7 @@ namespace WpfMg2240
 
                             resetEq.controlsSlider = s;
                             CheckBox[] checkBox = { mskA_HPF, mskA_LPF };
-                            resetEq.hlSwith = checkBox;
+                            resetEq.hlSwitch = checkBox;
                             ResetEq(resetEq);
                         }
                         break;
@@ -258,7 +258,7 @@ namespace WpfMg2240
 
                             resetEq.controlsSlider = s;
                             CheckBox[] checkBox = { mskB_HPF, mskB_LPF };
-                            resetEq.hlSwith = checkBox;
+                            resetEq.hlSwitch = checkBox;
                             ResetEq(resetEq);
                         }
                         break;
@@ -290,7 +290,7 @@ namespace WpfMg2240
         /// <summary>
         /// The command is sent before the controls are reset. With no open port nothing is sent,
         /// but the UI and SyncData are still reset, so the device and the screen can disagree. hlpf
-        /// and hlSwith each need at least two entries.
+        /// and hlSwitch each need at least two entries.
         /// </summary>
         private void ResetEq(ResetEQ resetEq)
         {
@@ -319,8 +319,8 @@ namespace WpfMg2240
            
             // The filter checkboxes are set without going through the Dispatcher, so this method
             // must run on the UI thread.
-            resetEq.hlSwith[0].IsChecked = false;
-            resetEq.hlSwith[1].IsChecked = false;
+            resetEq.hlSwitch[0].IsChecked = false;
+            resetEq.hlSwitch[1].IsChecked = false;
         }
         private void s(object sender, System.Windows.Input.MouseEventArgs e)
         {

@@ -259,16 +259,16 @@ namespace WpfMg2240
                         CMessageBox.Show(CMessageBox.DialogStyle.OK, "Dont not connect device,Please connect device.");
                         break;
                     }
-                    ChangeUserName changUserName = new ChangeUserName();
+                    ChangeUserName changeUserName = new ChangeUserName();
                     // Sends the new user name as frame "8800" followed by the name and "55". The
                     // unit's reply arrives as a "96 88" frame.
-                    changUserName.setModifyUserName((user) =>
+                    changeUserName.setModifyUserName((user) =>
                     {
                         if (serialComm != null)
                             serialComm.sendData("8800" + Login.char2Ascii(user) + "55", true);
                     });
 
-                    changUserName.ShowDialog();
+                    changeUserName.ShowDialog();
 
                     break;
                 case "3":

@@ -27,6 +27,6 @@ namespace WpfMg2240.mode {
         
         public System.Windows.Controls.Slider[] controlsSlider { get; set; }
         
-        public System.Windows.Controls.CheckBox[] hlSwith { get; set; }
+        public System.Windows.Controls.CheckBox[] hlSwitch { get; set; }
     }
 }
