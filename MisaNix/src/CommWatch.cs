@@ -12,11 +12,11 @@ namespace MisaNix
     public class CommWatch
     {
         /// <summary>Device change event.</summary>
-        public const int WM_DEVICE_CHANGE = 0x219;
+        public const int WM_DEVICECHANGE = 0x219;
         /// <summary>Device arrived.</summary>
         public const int DBT_DEVICEARRIVAL = 0x8000;
         /// <summary>Device removed.</summary>
-        public const int DBT_DEVICE_REMOVE_COMPLETE = 0x8004;
+        public const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
         /// <summary>Comm port.</summary>
         public const uint DBT_DEVTYP_PORT = 0x00000003;
 
@@ -64,7 +64,7 @@ namespace MisaNix
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             // Windows Message.
-            if (msg == WM_DEVICE_CHANGE)
+            if (msg == WM_DEVICECHANGE)
             {
                 int wParam_int = wParam.ToInt32();
                 if (wParam_int == DBT_DEVICEARRIVAL)
@@ -81,7 +81,7 @@ namespace MisaNix
                         addNotify(portName);
                     }
                 }
-                else if (wParam_int == DBT_DEVICE_REMOVE_COMPLETE)
+                else if (wParam_int == DBT_DEVICEREMOVECOMPLETE)
                 {
                     DEV_BROADCAST_HDR dbhdr = (DEV_BROADCAST_HDR)Marshal.PtrToStructure(lParam, typeof(DEV_BROADCAST_HDR));
                     if (dbhdr.dbch_devicetype == DBT_DEVTYP_PORT)

@@ -331,7 +331,7 @@ namespace WpfMg2240
         /// Applies the typed value when a band box loses focus, using the same fq-to-slider mapping
         /// as the Enter handler.
         /// </summary>
-        private void Fc_sSlider_LostFocus(object sender, RoutedEventArgs e)
+        private void Fc_slider_LostFocus(object sender, RoutedEventArgs e)
         {
 
             Slider[] slider = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
@@ -410,8 +410,7 @@ namespace WpfMg2240
             Byte[] bytes = new Byte[hexStr.Length / 2];
             for (int i = 0; i < hexStr.Length / 2; i++)
             {
-                Byte value = Convert.ToByte(hexStr.Substring(i << 1, 2), 16);
-                bytes[i] = (byte)value;
+                bytes[i] = Convert.ToByte(hexStr.Substring(i << 1, 2), 16);
             }
             ASCIIEncoding asciiEncoding = new ASCIIEncoding();
             return asciiEncoding.GetString(bytes);

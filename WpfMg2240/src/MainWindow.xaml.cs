@@ -1131,7 +1131,7 @@ namespace WpfMg2240
             else
             {
                 textBox.KeyDown += Fc_slider_KeyDown;
-                textBox.LostFocus += Fc_sSlider_LostFocus;
+                textBox.LostFocus += Fc_slider_LostFocus;
             }
             panel.Children.Add(textBox);
             return textBox;
