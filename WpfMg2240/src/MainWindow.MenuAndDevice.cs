@@ -384,8 +384,7 @@ namespace WpfMg2240
         #region 窗口化菜单区 移动窗口
         private void window_move(object sender, MouseButtonEventArgs e)
         {
-            MouseButtonState b = e.LeftButton;
-            if (b == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed)
             {
                 this.DragMove();
             }

@@ -1014,8 +1014,8 @@ namespace WpfMg2240
                 }
                 for (int i = 0; i < tempFilename.Length; i++)
                 {
-                    ASCIIEncoding ascllEncoding = new ASCIIEncoding();
-                    int num = (int)ascllEncoding.GetBytes(
+                    ASCIIEncoding asciiEncoding = new ASCIIEncoding();
+                    int num = asciiEncoding.GetBytes(
                     tempFilename.Substring(i, 1))[0];
                     builder.Append(string.Format("{0:X02}", num));
                 }
@@ -1041,8 +1041,7 @@ namespace WpfMg2240
 
         private void Fc_KeyDown(object sender, KeyEventArgs e)
         {
-            Key enterKey = e.Key;
-            switch (enterKey)
+            switch (e.Key)
             {
                 // Enter applies the typed frequency at once.
                 case Key.Enter:

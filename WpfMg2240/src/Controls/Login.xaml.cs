@@ -214,7 +214,7 @@ namespace WpfMg2240.Controls
             {
                 if (str != null && i < str.Length)
                 {
-                    int asciiCode = (int)(asciiEncoding.GetBytes(str.Substring(i, 1))[0]);
+                    int asciiCode = asciiEncoding.GetBytes(str.Substring(i, 1))[0];
                     result.Append(String.Format("{0:X02}", asciiCode));
                 }
                 else

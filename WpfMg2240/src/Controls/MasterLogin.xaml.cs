@@ -107,8 +107,7 @@ namespace WpfMg2240.Controls
         private void login_Master(object sender,KeyEventArgs e)
         {
             // Enter behaves like the OK button. Every other key is left to the password box.
-            Key key = e.Key;
-            switch (key)
+            switch (e.Key)
             {
                 case(Key.Enter):
                      masterLogin(sender,e);

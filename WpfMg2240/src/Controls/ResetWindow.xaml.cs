@@ -31,8 +31,7 @@ namespace WpfMg2240.Controls
         /// </summary>
         public static ResetWindow Show(byte windowType, String msgStr="Are you sure reset?")
         {
-            ResetWindow resetWindow = new ResetWindow(windowType,msgStr);
-            return resetWindow;
+            return new ResetWindow(windowType,msgStr);
         }
         private void Yes_Click(object sender, RoutedEventArgs e)
         {

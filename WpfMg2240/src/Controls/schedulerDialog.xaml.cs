@@ -265,8 +265,7 @@ namespace WpfMg2240.Controls
             {
                 Thread.Sleep(1000);
             });
-            bool flag = SyncTime.Show(syncTime);
-            if (flag)
+            if (SyncTime.Show(syncTime))
             {
                 // Checking the device's weekday raises Checked, which loads that day's slots.
                 weekButtons[SyncData.DeviceTime[0]].IsChecked = true;
@@ -1001,8 +1000,7 @@ namespace WpfMg2240.Controls
                 tmp.Text = "--:--";
                 return;
             }
-            int ss = str1.Length;
-            switch (ss)
+            switch (str1.Length)
             {
                 // A single digit is minutes: "5" becomes 00:05.
                 case 1:
@@ -1318,8 +1316,7 @@ namespace WpfMg2240.Controls
         /// </summary>
         private void updateTime(Object ob)
         {
-            String cmd = "94000055";
-            scheduler(cmd);
+            scheduler("94000055");
         }
     }
 }
