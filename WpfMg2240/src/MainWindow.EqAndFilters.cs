@@ -35,33 +35,33 @@ namespace WpfMg2240
             // high-pass never goes below 100 Hz.
             string strHighBass = "fq14fq16";
             string strLowBass = "fq15fq17";
-            string strInptVal = txt.Text;
+            string strInputVal = txt.Text;
             string strResult = "";
-            float InptVal = 0;
+            float InputVal = 0;
             int Fcval = 0;
             // A "K" or "k" suffix means kHz, so "1.5K" becomes 1500 Hz. IndexOf > 0 also requires
             // at least one digit before the suffix.
-            if (strInptVal.IndexOf("K") > 0)
+            if (strInputVal.IndexOf("K") > 0)
             {
-                if (!float.TryParse(strInptVal.Substring(0, strInptVal.IndexOf("K")),out InptVal))
+                if (!float.TryParse(strInputVal.Substring(0, strInputVal.IndexOf("K")),out InputVal))
                 {
                     // A suffixed value that won't parse falls back to 50 and returns before
                     // anything is stored or sent.
                     txt.Text = "50";//写入默认值
                     return;
                 }
-                InptVal *= 1000;
+                InputVal *= 1000;
             }
-            else if (strInptVal.IndexOf("k") > 0)
+            else if (strInputVal.IndexOf("k") > 0)
             {
-                if (!float.TryParse(strInptVal.Substring(0, strInptVal.IndexOf("k")), out InptVal))
+                if (!float.TryParse(strInputVal.Substring(0, strInputVal.IndexOf("k")), out InputVal))
                 {
                     txt.Text = "50";//写入默认值
                     return;
                 }
-                InptVal *= 1000;
+                InputVal *= 1000;
             }
-            else if (!float.TryParse(strInptVal, out InptVal))
+            else if (!float.TryParse(strInputVal, out InputVal))
             {
                 float digit = 0;
                 if (!float.TryParse(txt.Name.Substring(2), out digit))
@@ -104,28 +104,28 @@ namespace WpfMg2240
             // 500 Hz gives 96, 2500 Hz gives 196 and 7000 Hz gives 286.
             if (str1.Contains(txt.Name))
             {
-                if (InptVal >= 100 && InptVal < 500)
+                if (InputVal >= 100 && InputVal < 500)
                 {
                     // Example: 300 Hz gives (300 - 20) / 5 = 56. Convert.ToInt32 rounds to the
                     // nearest step rather than truncating.
-                    Fcval = Convert.ToInt32((InptVal - 20) / 5);
+                    Fcval = Convert.ToInt32((InputVal - 20) / 5);
                 }
-                else if (InptVal > 499 && InptVal < 2500)
+                else if (InputVal > 499 && InputVal < 2500)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 500) / 20+96);
-                    if (InptVal >= 1000)
+                    Fcval = Convert.ToInt32((InputVal - 500) / 20+96);
+                    if (InputVal >= 1000)
                     {
                         // Values of 1000 Hz and above are rewritten in kHz form, for example
                         // "1.20K". The up/down buttons rely on this form to choose their step.
-                        txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                        txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                     }
                 }
-                else if (InptVal > 2499 && InptVal <= 7000)
+                else if (InputVal > 2499 && InputVal <= 7000)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 2500) / 50+196);
-                    txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                    Fcval = Convert.ToInt32((InputVal - 2500) / 50+196);
+                    txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                 }
-                else if (InptVal > 7000)
+                else if (InputVal > 7000)
                 {
                     // EQ bands are capped at 7 kHz (index 286) and raised to a floor of 100 Hz
                     // (index 16).
@@ -143,24 +143,24 @@ namespace WpfMg2240
             else if (str2.Contains(txt.Name))
             {
                 // High-pass cut-offs start at 50 Hz, which gives index (50 - 20) / 5 = 6.
-                if (InptVal >= 50 && InptVal < 500)
+                if (InputVal >= 50 && InputVal < 500)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 20) / 5);
+                    Fcval = Convert.ToInt32((InputVal - 20) / 5);
                 }
-                else if (InptVal > 499 && InptVal < 2500)
+                else if (InputVal > 499 && InputVal < 2500)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 500) / 20 + 96);
-                    if (InptVal >= 1000)
+                    Fcval = Convert.ToInt32((InputVal - 500) / 20 + 96);
+                    if (InputVal >= 1000)
                     {
-                        txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                        txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                     }
                 }
-                else if (InptVal > 2499 && InptVal <= 7000)
+                else if (InputVal > 2499 && InputVal <= 7000)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 2500) / 50 + 196);
-                    txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                    Fcval = Convert.ToInt32((InputVal - 2500) / 50 + 196);
+                    txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                 }
-                else if (InptVal > 7000)
+                else if (InputVal > 7000)
                 {
                     Fcval = 286;
                     txt.Text = "7.00K";
@@ -172,7 +172,7 @@ namespace WpfMg2240
                     txt.Text = "50";
                 }
                 // The masking high-pass filters override the shared 50 Hz floor with 100 Hz.
-                if (strHighBass.Contains(txt.Name) && InptVal<100)
+                if (strHighBass.Contains(txt.Name) && InputVal<100)
                 {
                     Fcval = 16;
                     txt.Text = "100";
@@ -182,29 +182,29 @@ namespace WpfMg2240
             {
                 // Low-pass cut-offs also cover the 7 kHz to 15 kHz band. Example: 10 kHz gives
                 // (10000 - 7000) / 100 + 286 = 316, and 15 kHz gives 366.
-                if (InptVal >= 100 && InptVal < 500)
+                if (InputVal >= 100 && InputVal < 500)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 20) / 5);
+                    Fcval = Convert.ToInt32((InputVal - 20) / 5);
                 }
-                else if (InptVal > 499 && InptVal < 2500)
+                else if (InputVal > 499 && InputVal < 2500)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 500) / 20 + 96);
-                    if (InptVal >= 1000)
+                    Fcval = Convert.ToInt32((InputVal - 500) / 20 + 96);
+                    if (InputVal >= 1000)
                     {
-                        txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                        txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                     }
                 }
-                else if (InptVal > 2499 && InptVal <= 7000)
+                else if (InputVal > 2499 && InputVal <= 7000)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 2500) / 50 + 196);
-                    txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                    Fcval = Convert.ToInt32((InputVal - 2500) / 50 + 196);
+                    txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                 }
-                else if (InptVal > 6999 && InptVal <= 15000)
+                else if (InputVal > 6999 && InputVal <= 15000)
                 {
-                    Fcval = Convert.ToInt32((InptVal - 7000) / 100 + 286);
-                    txt.Text = string.Format("{0:N02}", InptVal / 1000) + "K";
+                    Fcval = Convert.ToInt32((InputVal - 7000) / 100 + 286);
+                    txt.Text = string.Format("{0:N02}", InputVal / 1000) + "K";
                 }
-                else if (InptVal > 15000)
+                else if (InputVal > 15000)
                 {
                     Fcval = 366;
                     txt.Text = "15.00K";
@@ -214,7 +214,7 @@ namespace WpfMg2240
                     Fcval = 16;
                     txt.Text = "100";
                 }
-                if (strLowBass.Contains(txt.Name) && InptVal > 15000)
+                if (strLowBass.Contains(txt.Name) && InputVal > 15000)
                 {
                     Fcval = 366;
                     txt.Text = "15.00K";
