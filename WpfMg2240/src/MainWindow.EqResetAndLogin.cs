@@ -136,7 +136,7 @@ namespace WpfMg2240
             Controls.Version.Show();
         }
 
-        private void RestEqMicLine(object sender, RoutedEventArgs e)
+        private void ResetEqMicLine(object sender, RoutedEventArgs e)
         {
             ResetWindow rw1 = ResetWindow.Show(0, "Resets EQ to 0dB.\nAre you sure reset?");
             rw1.confirm += new ResetWindow.YesNO(resetEqWindow);
@@ -266,21 +266,21 @@ namespace WpfMg2240
             }
         }
 
-        private void RestAuxEq(object sender, RoutedEventArgs e)
+        private void ResetAuxEq(object sender, RoutedEventArgs e)
         {
             ResetWindow rw2 = ResetWindow.Show(1, "Resets EQ to 0dB.\nAre you sure reset?");
             rw2.confirm += new ResetWindow.YesNO(resetEqWindow);
             rw2.ShowDialog();
         }
 
-        private void RestMaskingAEQ(object sender, RoutedEventArgs e)
+        private void ResetMaskingAEQ(object sender, RoutedEventArgs e)
         {
             ResetWindow rw3 = ResetWindow.Show(2, "Resets EQ to 0dB.\nAre you sure reset?");
             rw3.confirm += new ResetWindow.YesNO(resetEqWindow);
             rw3.ShowDialog();
         }
 
-        private void RestMaskingBEQ(object sender, RoutedEventArgs e)
+        private void ResetMaskingBEQ(object sender, RoutedEventArgs e)
         {
             ResetWindow rw4 = ResetWindow.Show(3, "Resets EQ to 0dB.\nAre you sure reset?");
             rw4.confirm += new ResetWindow.YesNO(resetEqWindow);

@@ -863,7 +863,7 @@ namespace WpfMg2240
             mute11 = addCheckBox(micPanel, "mute11", Mute_Click, "Mute", 11);
             mute12 = addCheckBox(micPanel, "mute12", Mute_Click, "Mute", 12);
             mic_ByPassEQ = addCheckBox(micPanel, "mic_ByPassEQ", byPassEQ, "Bypass EQ");
-            addButton(micPanel, null, RestEqMicLine, "Reset EQ");
+            addButton(micPanel, null, ResetEqMicLine, "Reset EQ");
 
             // aux tab
             StackPanel auxPanel = addTab(new TabItem { Header = "Aux" });
@@ -909,7 +909,7 @@ namespace WpfMg2240
             mute13 = addCheckBox(auxPanel, "mute13", Mute_Click, "Mute", 13);
             mute14 = addCheckBox(auxPanel, "mute14", Mute_Click, "Mute", 14);
             aux_ByPassEQ = addCheckBox(auxPanel, "aux_ByPassEQ", byPassEQ, "Bypass EQ");
-            addButton(auxPanel, null, RestAuxEq, "Reset EQ");
+            addButton(auxPanel, null, ResetAuxEq, "Reset EQ");
 
             // masking A tab
             StackPanel maskingAPanel = addTab(new TabItem { Header = "Masking A" });
@@ -958,7 +958,7 @@ namespace WpfMg2240
             mute15 = addCheckBox(maskingAPanel, "mute15", Mute_Click, "Mute", 15);
             mskA_ByPassEQ = addCheckBox(maskingAPanel, "mskA_ByPassEQ", byPassEQ, "Bypass EQ");
             addButton(maskingAPanel, null, show_Scheduler, "Scheduler");
-            addButton(maskingAPanel, null, RestMaskingAEQ, "Reset EQ");
+            addButton(maskingAPanel, null, ResetMaskingAEQ, "Reset EQ");
 
             // masking B tab
             bs = new TabItem { Name = "bs", Header = "Masking B" };
@@ -1008,7 +1008,7 @@ namespace WpfMg2240
             mute16 = addCheckBox(maskingBPanel, "mute16", Mute_Click, "Mute", 16);
             mskB_ByPassEQ = addCheckBox(maskingBPanel, "mskB_ByPassEQ", byPassEQ, "Bypass EQ");
             addButton(maskingBPanel, null, show_Scheduler_ampB, "Scheduler");
-            addButton(maskingBPanel, null, RestMaskingBEQ, "Reset EQ");
+            addButton(maskingBPanel, null, ResetMaskingBEQ, "Reset EQ");
 
             // The settings toggle (settingCheckStyle raises setting_fun) and the title-bar buttons
             // (TitleButtons raises min_fun and close_fun) come from the application resources.

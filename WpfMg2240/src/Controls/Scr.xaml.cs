@@ -18,14 +18,14 @@ namespace WpfMg2240.Controls
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();
         #endregion
-        private esData mesData = null;
+        private SendData sendData = null;
         private int oldDay = -1;
         /// <summary>
         /// CTOR
         /// </summary>
-        private Scr(esData sData, String mtype)
+        private Scr(SendData sData, String mtype)
         {
-            mesData = sData;
+            sendData = sData;
             this.type = mtype;
             // Registered before the request below, so that a quick reply is not missed.
             MainWindow.setModifyUserInfo(this);
@@ -34,17 +34,17 @@ namespace WpfMg2240.Controls
             // selects channel 00 and any other type selects 01. The reply arrives in backData.
             if (type.Equals("ampA"))
             {
-                mesData.Invoke("860000000055");
+                sendData.Invoke("860000000055");
             }
             else
             {
-                mesData.Invoke("860001000055");
+                sendData.Invoke("860001000055");
             }
 
             InitializeComponent();
-            (days).KeyDown += new KeyEventHandler(keyDown);
-            (days).LostFocus += new RoutedEventHandler(lostFocus);
-            (days).GotFocus += new RoutedEventHandler(gotFocus);
+            days.KeyDown += new KeyEventHandler(keyDown);
+            days.LostFocus += new RoutedEventHandler(lostFocus);
+            days.GotFocus += new RoutedEventHandler(gotFocus);
             // Time frames reach backData through this event too; backData acts only on "86"
             // replies, which fill the switch and the day box.
             TimeSync.mTimeSync += backData;
@@ -55,7 +55,7 @@ namespace WpfMg2240.Controls
         /// <summary>
         /// 表示
         /// </summary>
-        public static Scr show(esData sData,String type)
+        public static Scr show(SendData sData,String type)
         {
             Scr scr = new Scr(sData, type);
             // The dialog is owned by whichever WPF window is in the foreground, or by the main
@@ -100,7 +100,7 @@ namespace WpfMg2240.Controls
         {
             int day = System.Convert.ToInt16((days.Template.FindName("days", days) as TextBox).Text);
             String sendStr = getSendStr(day);
-            mesData.Invoke(sendStr);
+            sendData.Invoke(sendStr);
 
         }
         /// <summary>
@@ -149,7 +149,7 @@ namespace WpfMg2240.Controls
                     UIElement uiElement = e.OriginalSource as UIElement;
                     e.Handled = true;
                     uiElement.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
-                    mesData.Invoke(sendStr);
+                    sendData.Invoke(sendStr);
                     break;
                 default: break;
             }

@@ -8,7 +8,7 @@ namespace WpfMg2240.Controls
 
     public delegate void getTime(string str);
 
-    public delegate void esData(string str);
+    public delegate void SendData(string str);
 
     public delegate void NoSave(bool s);
 
