@@ -15,7 +15,7 @@ using MisaNix;
 
 namespace WpfMg2240
 {
-    public partial class MainWindow : System.Windows.Window , cls.DraletroLogin
+    public partial class MainWindow : System.Windows.Window , cls.IMasterLogin
     {
         #region - v1.0.5.9 新增 -
         #region - 文本框事件 -

@@ -11,7 +11,7 @@ using WpfMg2240.Controls;
 
 namespace WpfMg2240
 {
-    public partial class MainWindow : Window, DraletroLogin
+    public partial class MainWindow : Window, IMasterLogin
     {
         /// <summary>
         /// Enter in a band frequency box applies the typed value. Boxes fq0 to fq9 map by index

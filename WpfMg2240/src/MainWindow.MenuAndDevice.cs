@@ -14,7 +14,7 @@ namespace WpfMg2240
     /// <summary>
     /// MainWindow.xaml 的互动逻辑
     /// </summary>
-    public partial class MainWindow : Window, DraletroLogin
+    public partial class MainWindow : Window, IMasterLogin
     {
         #region 导出配置文件或者模式使用模式文件， 发送配置文件到设备
         /// <summary>
@@ -340,7 +340,7 @@ namespace WpfMg2240
                         break;
                     }
                     MasterLogin masterLogin = new MasterLogin();
-                    // This window receives the login result through its DraletroLogin
+                    // This window receives the login result through its IMasterLogin
                     // implementation.
                     masterLogin.setMasterLogListener(this);
                     masterLogin.Owner = ControlHandler.getTopWindow();

@@ -14,7 +14,7 @@ namespace WpfMg2240{
   
   
   
-  public partial class MainWindow : Window, DraletroLogin {
+  public partial class MainWindow : Window, IMasterLogin {
     
     public static string softwareVersion = "v4.05";
     

@@ -22,7 +22,7 @@ namespace WpfMg2240
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
     /// 
-    public partial class MainWindow : Window,DraletroLogin
+    public partial class MainWindow : Window,IMasterLogin
     {
         /// <summary>
         /// Amp A功能
@@ -347,7 +347,7 @@ namespace WpfMg2240
 
         private void syncByNotch(ref userWidget widget, UiUpdate uiUpdate)
         {
-            Slider[] invork =
+            Slider[] invokeData =
                                 {
                                    mic_fc_slider2
                                 };
@@ -355,7 +355,7 @@ namespace WpfMg2240
                                 {
                                     feed_filter,
                                 };
-            widget.m_sender = invork;
+            widget.m_sender = invokeData;
             widget.mute = mutes;
             uiUpdate.updateValue(ref widget, null, ControlType.Notch);
         }

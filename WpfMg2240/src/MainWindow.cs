@@ -5,7 +5,7 @@ using WpfMg2240.cls;
 
 namespace WpfMg2240
 {
-    public partial class MainWindow : Window, DraletroLogin
+    public partial class MainWindow : Window, IMasterLogin
     {
         private bool IsFirstLoaded;
         private CheckBox bt_setting;

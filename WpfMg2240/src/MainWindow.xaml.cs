@@ -23,7 +23,7 @@ namespace WpfMg2240
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window, DraletroLogin
+    public partial class MainWindow : Window, IMasterLogin
     {
         #region slider change action
         /// <summary>

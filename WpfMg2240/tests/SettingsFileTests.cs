@@ -159,10 +159,10 @@ namespace WpfMg2240.Tests
                 control = new byte[10], sens_limit = new byte[4], ampa_hours = new byte[7, 8], ampa_mins = new byte[7, 8],
                 ampa_dbs = new byte[7, 8], ampb_hours = new byte[7, 8], ampb_mins = new byte[7, 8], ampb_dbs = new byte[7, 8],
             };
-            ReadIniData.getReadIniDataInstance().getPrilatecData(ref read, file);
-            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref read, file);
-            ReadIniData.getReadIniDataInstance().getPrilatecSwitch(ref read, file);
-            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getFileData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getFileSData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getFileSwitch(ref read, file);
+            ReadIniData.getReadIniDataInstance().getShortFileData(ref read, file);
 
             Assert.Equal(slot.volumes, read.volumes);
             Assert.Equal(slot.privacy, read.privacy);
@@ -197,7 +197,7 @@ namespace WpfMg2240.Tests
                 volumes = new byte[10], privacy = new byte[2], mic_aux_eq = new byte[10], masterA_eq = new byte[20],
                 masterB_eq = new byte[20], control = new byte[10], sens_limit = new byte[4],
             };
-            ReadIniData.getReadIniDataInstance().getPrilatecData(ref read, file);
+            ReadIniData.getReadIniDataInstance().getFileData(ref read, file);
 
             Assert.Equal(new byte[] { 1, 0, 1, 0, 1, 0, 1, 0, 1, 0 }, read.control);
             Assert.Equal(new byte[] { 0, 20, 60, 120 }, read.sens_limit);

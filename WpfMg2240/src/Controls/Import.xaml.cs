@@ -118,10 +118,10 @@ namespace WpfMg2240.Controls
 
             
             string str = Environment.CurrentDirectory + "\\files\\" + this.tempFileName[0] + ".ASPMG";
-            ReadIniData.getReadIniDataInstance().getPrilatecData(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getPrilatecSData(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getPrilatecSwitch(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getShortPrilatecData(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getFileData(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getFileSData(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getFileSwitch(ref _filedata[fileIndex[0] + startIndex], str);
+            ReadIniData.getReadIniDataInstance().getShortFileData(ref _filedata[fileIndex[0] + startIndex], str);
             uploadFile(fileIndex[0] + startIndex, ref _filedata[fileIndex[0] + startIndex], this.tempFileName[0]);
 
             fn[fileIndex[0]].FileName = tempFileName[0];

@@ -17,7 +17,7 @@ namespace WpfMg2240.Controls
         /// Set through setMasterLogListener; masterLogin calls loginMaster on it without a null
         /// check, so the listener must be set before OK or Enter is used.
         /// </summary>
-        private DraletroLogin mMasterLogin;
+        private IMasterLogin mMasterLogin;
         /// <summary>
         /// Registers this window with MainWindow as the receiver of device replies, which arrive
         /// through backData.
@@ -59,7 +59,7 @@ namespace WpfMg2240.Controls
         /// 设置用户登录接口监听
         /// </summary>
         /// <param name="masterLogin"></param>
-        public void setMasterLogListener(DraletroLogin masterLogin)
+        public void setMasterLogListener(IMasterLogin masterLogin)
         {
 
             // As soon as a listener is attached, the fixed request below is sent to it. The reply

@@ -780,15 +780,15 @@ namespace WpfMg2240.Controls
             {
                 case "ampA":
 
-                    ResetWindow tgr = ResetWindow.Show(4, "Reset 24Hr Time & dB to 0.\nAre you sure reset?");
-                    tgr.confirm += ResetAmpA;
-                    tgr.ShowDialog();
+                    ResetWindow rwA = ResetWindow.Show(4, "Reset 24Hr Time & dB to 0.\nAre you sure reset?");
+                    rwA.confirm += ResetAmpA;
+                    rwA.ShowDialog();
 
                     break;
                 case "ampB":
-                    ResetWindow tgr1 = ResetWindow.Show(4, "Reset 24Hr Time & dB to 0.\nAre you sure reset?");
-                    tgr1.confirm += ResetAmpB;
-                    tgr1.ShowDialog();
+                    ResetWindow rwB = ResetWindow.Show(4, "Reset 24Hr Time & dB to 0.\nAre you sure reset?");
+                    rwB.confirm += ResetAmpB;
+                    rwB.ShowDialog();
                     break;
             }
         }

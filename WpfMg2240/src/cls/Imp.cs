@@ -4,7 +4,7 @@ namespace WpfMg2240.cls
     /// Login steps against the device: getUserInfo checks a command reply, loginMaster sends a
     /// password.
     /// </summary>
-    public interface DraletroLogin
+    public interface IMasterLogin
     {
         bool getUserInfo(string cmd);
 

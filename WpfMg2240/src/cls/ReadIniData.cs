@@ -122,7 +122,7 @@ namespace WpfMg2240.cls
             }       
         
         }
-        public void getPrilatecData(ref fileData mfileData, string fileName) {
+        public void getFileData(ref fileData mfileData, string fileName) {
             //从固件中读出的数据
             byte[][] bytes ={
                                 mfileData.volumes, mfileData.privacy, mfileData.mic_aux_eq, 
@@ -151,7 +151,7 @@ namespace WpfMg2240.cls
         /// 从ini文件中读取AMP数据到全局变量中
         /// </summary>
         /// <param name="fileName"></param>
-        public void getPrilatecSData(ref fileData mfileData, string fileName) {
+        public void getFileSData(ref fileData mfileData, string fileName) {
             //Amp的数据
             byte[][,] AmpDatas = {
                                     mfileData.ampa_hours, mfileData.ampa_mins, mfileData.ampa_dbs,
@@ -178,7 +178,7 @@ namespace WpfMg2240.cls
                 }
             }
         }
-        public void getPrilatecSwitch(ref fileData mfileData, string fileName) {
+        public void getFileSwitch(ref fileData mfileData, string fileName) {
             mfileData.ampa_switch = Convert.ToByte(OperationIni.readIni("AmpaSwich", "data", fileName));
             mfileData.ampb_switch = Convert.ToByte(OperationIni.readIni("AmpbSwich", "data", fileName));
             // Here Notch is one 16-bit value, whereas getShortIniData reads it as a
@@ -186,7 +186,7 @@ namespace WpfMg2240.cls
             mfileData.notch = Convert.ToUInt16(OperationIni.readIni("Notch", "data", fileName));
         }
 
-        public void getShortPrilatecData(ref fileData mfileData, string fileName) {
+        public void getShortFileData(ref fileData mfileData, string fileName) {
             UInt16[][] shorts = {
                                         mfileData.mic_aux_eqfq, mfileData.hipass, mfileData.lowpass
                                       };
