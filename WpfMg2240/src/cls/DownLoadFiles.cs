@@ -24,7 +24,7 @@ namespace WpfMg2240.cls
         }
 
         /*
-         * dataData
+         * saveSystemFiles
          * データ取得
          */
         public void saveSystemFiles(String data, ref fileData mfileData)
@@ -125,13 +125,13 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        public StringBuilder getMicAuxEqDb(byte[] mixAuxEqDb)
+        public StringBuilder getMicAuxEqDb(byte[] micAuxEqDb)
         {
             var sb = new StringBuilder();
-            for (int i = 0; i < mixAuxEqDb.Length; ++i)
+            for (int i = 0; i < micAuxEqDb.Length; ++i)
             {
-                sb.Append(mixAuxEqDb[i]);
-                if (i < mixAuxEqDb.Length - 1)
+                sb.Append(micAuxEqDb[i]);
+                if (i < micAuxEqDb.Length - 1)
                 {
                     sb.Append(',');
                 }
@@ -139,13 +139,13 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        public StringBuilder getMicAuxEqFq(ushort[] mixAuxEqFq)
+        public StringBuilder getMicAuxEqFq(ushort[] micAuxEqFq)
         {
             var sb = new StringBuilder();
-            for (int i = 0; i < mixAuxEqFq.Length; ++i)
+            for (int i = 0; i < micAuxEqFq.Length; ++i)
             {
-                sb.Append(mixAuxEqFq[i]);
-                if (i < mixAuxEqFq.Length - 1)
+                sb.Append(micAuxEqFq[i]);
+                if (i < micAuxEqFq.Length - 1)
                 {
                     sb.Append(',');
                 }
@@ -153,13 +153,13 @@ namespace WpfMg2240.cls
             return sb;
         }
 
-        public StringBuilder getMasterEq(byte[] masterAEq)
+        public StringBuilder getMasterEq(byte[] masterEq)
         {
             var sb = new StringBuilder();
-            for (int i = 0; i < masterAEq.Length; ++i)
+            for (int i = 0; i < masterEq.Length; ++i)
             {
-                sb.Append(masterAEq[i]);
-                if (i < masterAEq.Length - 1)
+                sb.Append(masterEq[i]);
+                if (i < masterEq.Length - 1)
                 {
                     sb.Append(',');
                 }
@@ -315,12 +315,12 @@ namespace WpfMg2240.cls
 
         private byte[] getPrivacy(String str)
         {
-            var priveArray = new byte[2];
+            var privacyArray = new byte[2];
             for (int i = 0; i < 2; ++i)
             {
-                priveArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
+                privacyArray[i] = Convert.ToByte(str.Substring(i * 2, 2), 16);
             }
-            return priveArray;
+            return privacyArray;
         }
 
         private byte[] getMicAuxEqDb(String str)

@@ -85,8 +85,7 @@ namespace WpfMg2240.cls
                         string[] strArr = arr[j].Split(',');
                         // Parsed as Int16 first, so text outside -32768..32767 fails here. The
                         // byte conversion then rejects negatives and values above 255.
-                        Int16 num = Convert.ToInt16(strArr[k]);
-                        b[j, k] = Convert.ToByte(num);
+                        b[j, k] = Convert.ToByte(Convert.ToInt16(strArr[k]));
                     }
                 }
             }

@@ -241,19 +241,19 @@ namespace WpfMg2240.cls
                         }
                         for (int i = 0; i < userControl.m_sender.Length; i++)
                         {
-                            int cc = SyncData.Notch[i];
+                            int notchValue = SyncData.Notch[i];
                             ((CheckBox)userControl.mute[i]).IsChecked = SyncData.NotchFlag[0] == 0;
                             // Two piecewise scales, the inverse of the notch encoder. For example,
                             // index 120 gives (120 - 36) * 145 / 85 = 143, and index 121 gives 145.
-                            if (cc < 121)
+                            if (notchValue < 121)
                             {
-                                cc = (cc - 36) * 145 / 85;
+                                notchValue = (notchValue - 36) * 145 / 85;
                             }
                             else
                             {
-                                cc = cc + 24;
+                                notchValue = notchValue + 24;
                             }
-                            ((Slider)userControl.m_sender[i]).Value = cc;
+                            ((Slider)userControl.m_sender[i]).Value = notchValue;
                         }
                     }
                     break;
