@@ -22,7 +22,7 @@ namespace WpfMg2240.Controls
     {
         ObservableCollection<BaseFile> mfileNameList = new ObservableCollection<BaseFile>();
         ObservableCollection<FileNameData> fn = new ObservableCollection<FileNameData>();
-        string str = Environment.CurrentDirectory + "\\files\\";
+        string filesPath = Environment.CurrentDirectory + "\\files\\";
         fileData[] _filedata;
         fileData currentFileData;
         List<string> fname = new List<string>();
@@ -182,7 +182,7 @@ namespace WpfMg2240.Controls
         }
         private void loadLocalfile()
         {
-            DirectoryInfo dir = new DirectoryInfo(this.str);
+            DirectoryInfo dir = new DirectoryInfo(this.filesPath);
             this.mfileNameList.Clear();
             this.fname.Clear();
             foreach (FileInfo item in dir.GetFiles("*.ASPMG"))

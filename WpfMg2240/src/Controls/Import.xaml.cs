@@ -22,7 +22,7 @@ namespace WpfMg2240.Controls
         public UploadToDevice uploadFile;
         ObservableCollection<BaseFile> mfileNameList = new ObservableCollection<BaseFile>();
         ObservableCollection<FileNameData> fn = new ObservableCollection<FileNameData>();
-        string str = Environment.CurrentDirectory + "\\files\\";
+        string filesPath = Environment.CurrentDirectory + "\\files\\";
         fileData[] _filedata;
         List<string> tempFileName = new List<string>();
         List<int> fileIndex = new List<int>();
@@ -32,7 +32,7 @@ namespace WpfMg2240.Controls
         {
             InitializeComponent();
 
-            DirectoryInfo dir = new DirectoryInfo(this.str);
+            DirectoryInfo dir = new DirectoryInfo(this.filesPath);
             this.mfileNameList.Clear();
             foreach (FileInfo item in dir.GetFiles("*.ASPMG"))
             {
@@ -117,11 +117,11 @@ namespace WpfMg2240.Controls
             }
 
             
-            string str = Environment.CurrentDirectory + "\\files\\" + this.tempFileName[0] + ".ASPMG";
-            ReadIniData.getReadIniDataInstance().getFileData(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getFileSData(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getFileSwitch(ref _filedata[fileIndex[0] + startIndex], str);
-            ReadIniData.getReadIniDataInstance().getShortFileData(ref _filedata[fileIndex[0] + startIndex], str);
+            string filePath = Environment.CurrentDirectory + "\\files\\" + this.tempFileName[0] + ".ASPMG";
+            ReadIniData.getReadIniDataInstance().getFileData(ref _filedata[fileIndex[0] + startIndex], filePath);
+            ReadIniData.getReadIniDataInstance().getFileSData(ref _filedata[fileIndex[0] + startIndex], filePath);
+            ReadIniData.getReadIniDataInstance().getFileSwitch(ref _filedata[fileIndex[0] + startIndex], filePath);
+            ReadIniData.getReadIniDataInstance().getShortFileData(ref _filedata[fileIndex[0] + startIndex], filePath);
             uploadFile(fileIndex[0] + startIndex, ref _filedata[fileIndex[0] + startIndex], this.tempFileName[0]);
 
             fn[fileIndex[0]].FileName = tempFileName[0];
@@ -134,7 +134,7 @@ namespace WpfMg2240.Controls
         }
         private void loadLocalfile()
         {
-            DirectoryInfo dir = new DirectoryInfo(this.str);
+            DirectoryInfo dir = new DirectoryInfo(this.filesPath);
             this.mfileNameList.Clear();
             foreach (FileInfo item in dir.GetFiles("*.ASPMG"))
             {

@@ -180,13 +180,13 @@ namespace WpfMg2240.Controls
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < str.Length; i += 2)
             {
-                String aaa = str.Substring(i, 2);
-                if (aaa.Equals("00"))
+                String hexPair = str.Substring(i, 2);
+                if (hexPair.Equals("00"))
                 {
                     break;
                 }
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
-                int intAsciiCode = Convert.ToInt16(aaa, 16);
+                int intAsciiCode = Convert.ToInt16(hexPair, 16);
                 if (intAsciiCode >= 0 && intAsciiCode <= 255)
                 {
                     byte[] byteArray = new byte[] { (byte)intAsciiCode };

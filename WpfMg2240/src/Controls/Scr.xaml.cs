@@ -112,8 +112,8 @@ namespace WpfMg2240.Controls
             bool OnOff = false;
             // Reply layout: "86", then the on/off byte at 2–3 ("00" means off), then the day count
             // as hex at 4–5. Example: "86010E…" shows on with "14".
-            string ss = str.Substring(0, 2);
-            if (ss == "86")
+            string command = str.Substring(0, 2);
+            if (command == "86")
             {
                 //when getting command
                 if (str.Substring(2, 2) == "00")

@@ -141,10 +141,10 @@ namespace WpfMg2240.Controls
         {
             // Offline mode reads the default file from the files folder under the current working
             // directory.
-            string sFile2Path = System.Environment.CurrentDirectory + "\\" + "files" + "\\" +  "default_file_admin.ASPMG";
-            ReadIniData.getReadIniDataInstance().getIniData(sFile2Path);
-            ReadIniData.getReadIniDataInstance().getIniSData(sFile2Path);
-            ReadIniData.getReadIniDataInstance().getShortIniData(sFile2Path);
+            string defaultFilePath = System.Environment.CurrentDirectory + "\\" + "files" + "\\" +  "default_file_admin.ASPMG";
+            ReadIniData.getReadIniDataInstance().getIniData(defaultFilePath);
+            ReadIniData.getReadIniDataInstance().getIniSData(defaultFilePath);
+            ReadIniData.getReadIniDataInstance().getShortIniData(defaultFilePath);
             ConnectInfo cw = new ConnectInfo();
             cw.Show();
         }

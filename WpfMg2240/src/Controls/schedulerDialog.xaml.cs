@@ -637,16 +637,16 @@ namespace WpfMg2240.Controls
                         // Each slot is day/slot, hour, minute and dB as two hex digits each. An
                         // unset slot goes out as hour FF and minute FF.
                         str.Append(String.Format("{0:X02}{1:X02}{2:X02}",
-                            Convert.ToInt32(SyncData.AmpaHours[weekIndex, num]),
-                            Convert.ToInt32(SyncData.AmpaMins[weekIndex, num]),
-                            Convert.ToInt32(SyncData.AmpaDb[weekIndex, num])));
+                            SyncData.AmpaHours[weekIndex, num],
+                            SyncData.AmpaMins[weekIndex, num],
+                            SyncData.AmpaDb[weekIndex, num]));
                     }
                     else
                     {
                         str.Append(String.Format("{0:X02}{1:X02}{2:X02}",
-                            Convert.ToInt32(SyncData.AmpbHours[weekIndex, num]),
-                            Convert.ToInt32(SyncData.AmpbMins[weekIndex, num]),
-                            Convert.ToInt32(SyncData.AmpbDb[weekIndex, num])));
+                            SyncData.AmpbHours[weekIndex, num],
+                            SyncData.AmpbMins[weekIndex, num],
+                            SyncData.AmpbDb[weekIndex, num]));
                     }
                 }
             }
@@ -890,8 +890,7 @@ namespace WpfMg2240.Controls
             });
             // serialComm is passed by ref, so a reassignment inside WindowDialog updates this static
             // field, not the caller's variable.
-            WindowDialog.ButtonStyle tmp = WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref serialComm, ref _mfileData);
-            if (tmp == WindowDialog.ButtonStyle.OK)
+            if (WindowDialog.Show(mSaveFileToDeviceStore.SaveToDevice, ref serialComm, ref _mfileData) == WindowDialog.ButtonStyle.OK)
             {
                 mChangeFileName(mSaveFileToDeviceStore.getName);
                 save(mSaveFileToDeviceStore.getName);
