@@ -28,13 +28,13 @@ namespace WpfMg2240
             // Controls are matched by a substring search of their name in these lists: fq0 to fq9
             // are the EQ bands, even fq10 to fq16 are high-pass cut-offs and odd fq11 to fq17 are
             // low-pass cut-offs.
-            string str1 = "fq0fq1fq2fq3fq4fq5fq6fq7fq8fq9";
-            string str2 = "fq10fq12fq14fq16";
-            string str3 = "fq11fq13fq15fq17";
+            string eqBandNames = "fq0fq1fq2fq3fq4fq5fq6fq7fq8fq9";
+            string highPassNames = "fq10fq12fq14fq16";
+            string lowPassNames = "fq11fq13fq15fq17";
             // The masking A and B filters are clamped more tightly than mic and aux: their
             // high-pass never goes below 100 Hz.
-            string strHighBass = "fq14fq16";
-            string strLowBass = "fq15fq17";
+            string maskingHighPassNames = "fq14fq16";
+            string maskingLowPassNames = "fq15fq17";
             string strInputVal = txt.Text;
             string strResult = "";
             float InputVal = 0;
@@ -87,7 +87,7 @@ namespace WpfMg2240
                 }
                 else
                 {
-                    if (str2.Contains(txt.Name))
+                    if (highPassNames.Contains(txt.Name))
                     {
                         txt.Text = "50";
                         return;
@@ -102,7 +102,7 @@ namespace WpfMg2240
             // Fcval is the device's cut-off step index. The step is 5 Hz up to 500 Hz, 20 Hz up to
             // 2.5 kHz, 50 Hz up to 7 kHz and 100 Hz up to 15 kHz. Worked values: 100 Hz gives 16,
             // 500 Hz gives 96, 2500 Hz gives 196 and 7000 Hz gives 286.
-            if (str1.Contains(txt.Name))
+            if (eqBandNames.Contains(txt.Name))
             {
                 if (InputVal >= 100 && InputVal < 500)
                 {
@@ -140,7 +140,7 @@ namespace WpfMg2240
 
                 }
             }
-            else if (str2.Contains(txt.Name))
+            else if (highPassNames.Contains(txt.Name))
             {
                 // High-pass cut-offs start at 50 Hz, which gives index (50 - 20) / 5 = 6.
                 if (InputVal >= 50 && InputVal < 500)
@@ -172,13 +172,13 @@ namespace WpfMg2240
                     txt.Text = "50";
                 }
                 // The masking high-pass filters override the shared 50 Hz floor with 100 Hz.
-                if (strHighBass.Contains(txt.Name) && InputVal<100)
+                if (maskingHighPassNames.Contains(txt.Name) && InputVal<100)
                 {
                     Fcval = 16;
                     txt.Text = "100";
                 }
             }
-            else if (str3.Contains(txt.Name))
+            else if (lowPassNames.Contains(txt.Name))
             {
                 // Low-pass cut-offs also cover the 7 kHz to 15 kHz band. Example: 10 kHz gives
                 // (10000 - 7000) / 100 + 286 = 316, and 15 kHz gives 366.
@@ -214,7 +214,7 @@ namespace WpfMg2240
                     Fcval = 16;
                     txt.Text = "100";
                 }
-                if (strLowBass.Contains(txt.Name) && InputVal > 15000)
+                if (maskingLowPassNames.Contains(txt.Name) && InputVal > 15000)
                 {
                     Fcval = 366;
                     txt.Text = "15.00K";
@@ -634,9 +634,9 @@ namespace WpfMg2240
          */
         private void add(object sender, RoutedEventArgs e)
         {
-            int M = Convert.ToInt32(((Button)sender).Tag);
-            string hipass = null;
-            switch (M)
+            int tag = Convert.ToInt32(((Button)sender).Tag);
+            string filterData = null;
+            switch (tag)
             {
                 case 0:
                     addBt(0, mic_db_slider1);
@@ -673,14 +673,14 @@ namespace WpfMg2240
                     addBt(10, null);
                     if (mic_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991300", FqConvert(fq10.Text), "00");
+                        filterData = getHLpass("991300", FqConvert(fq10.Text), "00");
                     }
                     break;
                 case 11:
                     addBt(11, null);
                     if (mic_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991400", FqConvert(fq11.Text), "00");
+                        filterData = getHLpass("991400", FqConvert(fq11.Text), "00");
                     }
                     break;
                 //以下为Aux输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -688,14 +688,14 @@ namespace WpfMg2240
                     addBt(12, null);
                     if (aux_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991301", FqConvert(fq12.Text), "00");
+                        filterData = getHLpass("991301", FqConvert(fq12.Text), "00");
                     }
                     break;
                 case 13:
                     addBt(13, null);
                     if (aux_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991401", FqConvert(fq13.Text), "00");
+                        filterData = getHLpass("991401", FqConvert(fq13.Text), "00");
                     }
                     break;
                 //以下为MaskingA输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -703,14 +703,14 @@ namespace WpfMg2240
                     addBt(14, null);
                     if (mskA_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991302", FqConvert(fq14.Text), "00");
+                        filterData = getHLpass("991302", FqConvert(fq14.Text), "00");
                     }
                     break;
                 case 15:
                     addBt(15, null);
                     if (mskA_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991402", FqConvert(fq15.Text), "00");
+                        filterData = getHLpass("991402", FqConvert(fq15.Text), "00");
                     }
                     break;
                 //以下为MaskingB输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -718,22 +718,22 @@ namespace WpfMg2240
                     addBt(16, null);
                     if (mskB_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991303", FqConvert(fq16.Text), "00");
+                        filterData = getHLpass("991303", FqConvert(fq16.Text), "00");
                     }
                     break;
                 case 17:
                     addBt(17, null);
                     if (mskB_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991403", FqConvert(fq17.Text), "00");
+                        filterData = getHLpass("991403", FqConvert(fq17.Text), "00");
                     }
                     break;
                 default:
                     break;
             }
-            if (serialComm != null && hipass != null)
+            if (serialComm != null && filterData != null)
             {
-                serialComm.sendData(hipass, true);
+                serialComm.sendData(filterData, true);
             }
         }
         /**
@@ -741,9 +741,9 @@ namespace WpfMg2240
          */
         private void sub(object sender, RoutedEventArgs e)
         {
-            int M = Convert.ToInt32(((Button)sender).Tag);
-            string hipass = null;
-            switch (M)
+            int tag = Convert.ToInt32(((Button)sender).Tag);
+            string filterData = null;
+            switch (tag)
             {
                 case 0:
                     subBt(0, mic_db_slider1);
@@ -780,14 +780,14 @@ namespace WpfMg2240
                     subBt(10, null);
                     if (mic_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991300", FqConvert(fq10.Text), "00");
+                        filterData = getHLpass("991300", FqConvert(fq10.Text), "00");
                     }
                     break;
                 case 11:
                     subBt(11, null);
                     if (mic_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991400", FqConvert(fq11.Text), "00");
+                        filterData = getHLpass("991400", FqConvert(fq11.Text), "00");
                     }
                     break;
                 //以下为Aux输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -795,14 +795,14 @@ namespace WpfMg2240
                     subBt(12, null);
                     if (aux_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991301", FqConvert(fq12.Text), "00");
+                        filterData = getHLpass("991301", FqConvert(fq12.Text), "00");
                     }
                     break;
                 case 13:
                     subBt(13, null);
                     if (aux_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991401", FqConvert(fq13.Text), "00");
+                        filterData = getHLpass("991401", FqConvert(fq13.Text), "00");
                     }
                     break;
                 //以下为MaskingA输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -810,14 +810,14 @@ namespace WpfMg2240
                     subBt(14, null);
                     if (mskA_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991302", FqConvert(fq14.Text), "00");
+                        filterData = getHLpass("991302", FqConvert(fq14.Text), "00");
                     }
                     break;
                 case 15:
                     subBt(15, null);
                     if (mskA_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991402", FqConvert(fq15.Text), "00");
+                        filterData = getHLpass("991402", FqConvert(fq15.Text), "00");
                     }
                     break;
                 //以下为MaskingB输入Hipass/Lowpass增减按钮事件 v1.0.5.9新增 
@@ -825,22 +825,22 @@ namespace WpfMg2240
                     subBt(16, null);
                     if (mskB_HPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991303", FqConvert(fq16.Text), "00");
+                        filterData = getHLpass("991303", FqConvert(fq16.Text), "00");
                     }
                     break;
                 case 17:
                     subBt(17, null);
                     if (mskB_LPF.IsChecked.Value)
                     {
-                        hipass = getHLpass("991403", FqConvert(fq17.Text), "00");
+                        filterData = getHLpass("991403", FqConvert(fq17.Text), "00");
                     }
                     break;
                 default:
                     break;
             }
-            if (serialComm != null && hipass != null)
+            if (serialComm != null && filterData != null)
             {
-                serialComm.sendData(hipass, true);
+                serialComm.sendData(filterData, true);
             }
         }
         #endregion
@@ -1057,12 +1057,12 @@ namespace WpfMg2240
                     // "01" and NotchFlag 1. The index is stored in both cases.
                     if (((CheckBox)sender).IsChecked.Value)
                     {
-                        result = "991800" + string.Format("{0:X04}", Convert.ToInt32(_feedvalue)) + "0055";
+                        result = "991800" + string.Format("{0:X04}", _feedvalue) + "0055";
                         SyncData.NotchFlag[0] = 0;//5.8.8x
                     }
                     else
                     {
-                        result = "991800" + string.Format("{0:X04}", Convert.ToInt32(_feedvalue)) + "0155";
+                        result = "991800" + string.Format("{0:X04}", _feedvalue) + "0155";
                         SyncData.NotchFlag[0] = 1;//5.8.8x
                     }
                     SyncData.Notch[0] = (ushort)_feedvalue;

@@ -162,8 +162,8 @@ namespace WpfMg2240
                             resetEq.command = "92000055";
                             TextBox[] hlpf = { fq10, fq11 };
                             TextBox[] fqtxt = { fq0, fq1, fq2, fq3, fq4 };
-                            String[] sq = { "100", "315", "1.00K", "3.15K", "5.00K" };
-                            byte[] sq2 = { 16, 59, 121, 209, 246 };
+                            String[] fqTexts = { "100", "315", "1.00K", "3.15K", "5.00K" };
+                            byte[] fqIndexes = { 16, 59, 121, 209, 246 };
                             for (int i = 0; i < fqtxt.Length; i++)
                             {
                                 // The stored gain value is 24, while ResetEq sets the on-screen
@@ -172,13 +172,13 @@ namespace WpfMg2240
                                 SyncData.MicAuxEqDb[i] = 24;
                                 // Indexes 0 to 4 of MicAuxEqFq belong to the mic bands. The aux
                                 // case writes indexes 5 to 9. Each byte here pairs by position
-                                // with the label text in sq.
-                                SyncData.MicAuxEqFq[i] = sq2[i];
+                                // with the label text in fqTexts.
+                                SyncData.MicAuxEqFq[i] = fqIndexes[i];
                                 // Invoke is synchronous, so the delegate reads i before the loop
                                 // advances it.
                                 fqtxt[i].Dispatcher.Invoke(new Action(delegate
                                 {
-                                    fqtxt[i].Text = sq[i];
+                                    fqtxt[i].Text = fqTexts[i];
                                 }), null);
                             }
                             resetEq.hlpf = hlpf;
@@ -197,17 +197,17 @@ namespace WpfMg2240
                             resetEq.command = "92010055";
                             TextBox[] hlpf = { fq12, fq13 };
                             TextBox[] fqtxt = { fq5, fq6, fq7, fq8, fq9 };
-                            String[] sq = { "250", "500", "1.00K", "2.50K", "5.00K" };
-                            byte[] sq2 = { 46, 96, 121, 196, 246 };
+                            String[] fqTexts = { "250", "500", "1.00K", "2.50K", "5.00K" };
+                            byte[] fqIndexes = { 46, 96, 121, 196, 246 };
                             for (int i = 0; i < fqtxt.Length; i++)
                             {
                                 // The aux bands occupy the upper half of the shared ten-entry
                                 // MicAuxEq arrays, which is the reason for the +5 offset.
                                 SyncData.MicAuxEqDb[i + 5] = 24;
-                                SyncData.MicAuxEqFq[i + 5] = sq2[i];
+                                SyncData.MicAuxEqFq[i + 5] = fqIndexes[i];
                                 fqtxt[i].Dispatcher.Invoke(new Action(delegate
                                 {
-                                    fqtxt[i].Text = sq[i];
+                                    fqtxt[i].Text = fqTexts[i];
                                 }), null);
                             }
                             resetEq.hlpf = hlpf;

@@ -88,8 +88,8 @@ namespace WpfMg2240
                                 // The length field is four hex digits: the byte count of the sync
                                 // payload, that is hex characters divided by 2, plus 5. For
                                 // example, 200 hex characters give 100 + 5 = 105, written "0069".
-                                string ss = "97" + string.Format("{0:X04}", getSyncDataStringBuilder().ToString().Length / 2 + 5) + "0A00" + getSyncDataStringBuilder().ToString();
-                                serialComm.sendData(ss, true);
+                                string setStr = "97" + string.Format("{0:X04}", getSyncDataStringBuilder().ToString().Length / 2 + 5) + "0A00" + getSyncDataStringBuilder().ToString();
+                                serialComm.sendData(setStr, true);
                             }
 
                         }
@@ -353,14 +353,13 @@ namespace WpfMg2240
 
         void resetDefault_applySet()
         {
-            String deviceFileData = null;
-            deviceFileData = System.Environment.CurrentDirectory + @"\files\" + "default_file_admin.ASPMG";
-            if (deviceFileData != null)
+            String defaultFilePath = System.Environment.CurrentDirectory + @"\files\" + "default_file_admin.ASPMG";
+            if (defaultFilePath != null)
             {
-                ReadIniData.getReadIniDataInstance().getIniData(deviceFileData);
-                ReadIniData.getReadIniDataInstance().getIniSData(deviceFileData);
-                ReadIniData.getReadIniDataInstance().getShortIniData(deviceFileData);
-                ReadIniData.getReadIniDataInstance().getSwitch(deviceFileData);
+                ReadIniData.getReadIniDataInstance().getIniData(defaultFilePath);
+                ReadIniData.getReadIniDataInstance().getIniSData(defaultFilePath);
+                ReadIniData.getReadIniDataInstance().getShortIniData(defaultFilePath);
+                ReadIniData.getReadIniDataInstance().getSwitch(defaultFilePath);
 
                 syncAll();
                 if (serialComm != null)

@@ -34,38 +34,38 @@ namespace WpfMg2240
             String data = null;
             // Same level encoding as muteSend: (slider + 40) * 2, so a slider at -40 gives 0 and a
             // slider at 0 gives 0x50.
-            int ampaLevel = (40 + (int)mix_line_level_output_slider.Value) * 2;
+            int lineLevel = (40 + (int)mix_line_level_output_slider.Value) * 2;
             if(((RadioButton)sender).Name.Equals("line_out_ampA"))
             {
                 if (mute10.IsChecked == true)
                 {
                     // Bit 0x80 flags the output as muted in the level byte.
-                    ampaLevel = 0x80 | ampaLevel;
+                    lineLevel = 0x80 | lineLevel;
                 }
                 else
                 {
-                    ampaLevel = 0xFF & ampaLevel;
+                    lineLevel = 0xFF & lineLevel;
                 }
                 // Choosing Amp A writes slot 8 and clears slot 9, so only one line-out destination
                 // holds a level in SyncData.
-                data = getValueData("991008", ampaLevel, 0);
-                SyncData.Volume[8] = (byte)ampaLevel;
+                data = getValueData("991008", lineLevel, 0);
+                SyncData.Volume[8] = (byte)lineLevel;
                 SyncData.Volume[9] = 0;
             }
             else 
             {
                  if (mute10.IsChecked == true)
                 {
-                    ampaLevel = 0x80 | ampaLevel;
+                    lineLevel = 0x80 | lineLevel;
                 }
                 else 
                 {
-                    ampaLevel = 0xFF & ampaLevel;
+                    lineLevel = 0xFF & lineLevel;
                 }
                 // Choosing Amp B is the mirror case: slot 9 holds the level and slot 8 is cleared.
-                SyncData.Volume[9] = (byte)ampaLevel;
+                SyncData.Volume[9] = (byte)lineLevel;
                 SyncData.Volume[8] = 0;
-                data = getValueData("991009", ampaLevel, 0);
+                data = getValueData("991009", lineLevel, 0);
             }
             if (serialComm != null)
                 serialComm.sendData(data, true);
@@ -241,12 +241,12 @@ namespace WpfMg2240
         private void syncMicAuxEq(ref userWidget widget, UiUpdate uiUpdate)
         {
             //同步16-25频率系数调节滚动条
-            Slider[] texts =
+            Slider[] invokeData =
                                         {
                                             mic_db_slider1,mic_db_slider2,mic_db_slider3,mic_db_slider4,mic_db_slider5,
                                             aux_db_slider1,aux_db_slider2,aux_db_slider3,aux_db_slider4,aux_db_slider5
                                         };
-            widget.m_sender = texts;
+            widget.m_sender = invokeData;
             uiUpdate.updateValue(ref widget, null, ControlType.MicAuxEq);
         }
 
@@ -337,11 +337,11 @@ namespace WpfMg2240
 
         private void syncBySensLimit(ref userWidget widget, UiUpdate uiUpdate)
         {
-            Slider[] mutes =
+            Slider[] invokeData =
             {
                         mic_vox_slider, mic_limiter_slider, aux_auxSensitivity_slider, aux_limiter_slider
             };
-            widget.m_sender = mutes;
+            widget.m_sender = invokeData;
             uiUpdate.updateValue(ref widget, null, ControlType.SensLimit);
         }
 
@@ -388,7 +388,7 @@ namespace WpfMg2240
                         if (childofchildren != null)
                         {
 
-                            list.AddRange((IEnumerable<T>)childofchildren);
+                            list.AddRange(childofchildren);
                         }
                     }
 
@@ -825,13 +825,13 @@ namespace WpfMg2240
             serialOpen = false;
             // The only difference between disconnectDevice and closeDevice is the argument passed
             // to CloseDevice.getInstance.
-            rd = CloseDevice.getInstance(1);
+            closeDeviceWindow = CloseDevice.getInstance(1);
         }
         private void closeDevice()
         {
             serialComm = null;
             serialOpen = false;
-            rd = CloseDevice.getInstance(0);
+            closeDeviceWindow = CloseDevice.getInstance(0);
         }
 
         private void SyncDateTime(String str)
@@ -980,7 +980,6 @@ namespace WpfMg2240
 
         private void SaveToDevice_Click(object sender, RoutedEventArgs e)
         {
-            StringBuilder builder = new StringBuilder();
             if (serialComm != null)
             {
                 // This asks the device for its stored file list before the save dialog opens, so

@@ -22,7 +22,7 @@ namespace WpfMg2240
         private byte syncFlag;
         fileData[] mfileData = new fileData[10];
         System.Timers.Timer tm;
-        WpfMg2240.Controls.CloseDevice rd;
+        WpfMg2240.Controls.CloseDevice closeDeviceWindow;
         const string factoryFileName = "Factory Default File V1.2";
         private System.Timers.Timer longClickTimer;
         static IModifyUserInfo mModifyUserInfo;
@@ -150,16 +150,16 @@ namespace WpfMg2240
             // The button Tag is used as an index: tags 0 to 9 map onto the ten mic and aux EQ
             // sliders, and any tag of 10 or more falls back to the first slider but still passes
             // its own value to addBt.
-            int tem = Convert.ToInt32(((Button)sender).Tag);
-            Slider bt = null;
-            if (tem < 10)
+            int tag = Convert.ToInt32(((Button)sender).Tag);
+            Slider eqSlider = null;
+            if (tag < 10)
             {
-                bt = slider[tem];
+                eqSlider = slider[tag];
             }
-            else { bt = slider[0]; }
+            else { eqSlider = slider[0]; }
             // Releasing the button always applies one more step, on top of whatever steps the
             // repeating timer has already applied.
-            addBt(tem, bt);
+            addBt(tag, eqSlider);
             // Stopping the timer here ends the auto-repeat; if release arrives while a BeginInvoke
             // is still queued, that one extra step still runs.
             longClickTimer.Dispose();
@@ -180,17 +180,17 @@ namespace WpfMg2240
             this.Dispatcher.BeginInvoke(new Action(delegate
             {
                 Slider[] slider = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
-                int tem = Convert.ToInt32(bt.Tag);
-                Slider tbt = null;
-                if (tem < 10)
+                int tag = Convert.ToInt32(bt.Tag);
+                Slider eqSlider = null;
+                if (tag < 10)
                 {
-                    tbt = slider[tem];
+                    eqSlider = slider[tag];
                 }
                 else
                 {
-                    tbt = slider[0];
+                    eqSlider = slider[0];
                 }
-                addBt(tem, tbt);
+                addBt(tag, eqSlider);
             }));
 
         }
@@ -209,14 +209,14 @@ namespace WpfMg2240
         private void subLeftUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             Slider[] slider = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
-            int tem = Convert.ToInt32(((Button)sender).Tag);
-            Slider bt = null;
-            if (tem < 10)
+            int tag = Convert.ToInt32(((Button)sender).Tag);
+            Slider eqSlider = null;
+            if (tag < 10)
             {
-                bt = slider[tem];
+                eqSlider = slider[tag];
             }
-            else { bt = slider[0]; }
-            subBt(tem, bt);
+            else { eqSlider = slider[0]; }
+            subBt(tag, eqSlider);
             longClickTimer.Dispose();
         }
 
@@ -230,17 +230,17 @@ namespace WpfMg2240
             this.Dispatcher.BeginInvoke(new Action(delegate
             {
                 Slider[] slider = { mic_db_slider1, mic_db_slider2, mic_db_slider3, mic_db_slider4, mic_db_slider5, aux_db_slider1, aux_db_slider2, aux_db_slider3, aux_db_slider4, aux_db_slider5 };
-                int tem = Convert.ToInt32(bt.Tag);
-                Slider tbt = null;
-                if (tem < 10)
+                int tag = Convert.ToInt32(bt.Tag);
+                Slider eqSlider = null;
+                if (tag < 10)
                 {
-                    tbt = slider[tem];
+                    eqSlider = slider[tag];
                 }
                 else
                 {
-                    tbt = slider[0];
+                    eqSlider = slider[0];
                 }
-                subBt(tem, tbt);
+                subBt(tag, eqSlider);
             }));
 
         }
