@@ -720,8 +720,7 @@ namespace WpfMg2240
             string hour = string.Format("{0:X02}", currentTime.Hour);
             string minute = string.Format("{0:X02}", currentTime.Minute);
             string second = string.Format("{0:X02}", currentTime.Second);
-            string str = year + month + day + hour + minute + second;
-            builder.Append(str);
+            builder.Append(year + month + day + hour + minute + second);
 
             for (int i = 0; i < SyncData.HiPassFlag.Length; i++)
             {
@@ -931,8 +930,7 @@ namespace WpfMg2240
             string hour = string.Format("{0:X02}", currentTime.Hour);
             string minute = string.Format("{0:X02}", currentTime.Minute);
             string second = string.Format("{0:X02}", currentTime.Second);
-            string str = year + month + day + hour + minute + second;
-            builder.Append(str);
+            builder.Append(year + month + day + hour + minute + second);
             #endregion
             for (int i = 0; i < mfileData.hiPassFlag.Length; i++)
             {
@@ -959,11 +957,11 @@ namespace WpfMg2240
                 // Length field in four hex digits: payload bytes (hex length / 2) + 5 + name
                 // length. For example, a 200-byte payload with the 6-character name "Office" gives
                 // 211 = "00D3". The slot index and name length follow as one byte each.
-                string str1 = "97" + string.Format("{0:X04}"
+                string frame = "97" + string.Format("{0:X04}"
                     , (builder.ToString().Length / 2 + 5 + fileName.Length)) +
                 string.Format("{0:X02}", index) +
                 string.Format("{0:X02}", fileName.Length) + fileNameHex + builder.ToString();
-                serialComm.sendData(str1, true);
+                serialComm.sendData(frame, true);
 
             }
         }
@@ -996,7 +994,7 @@ namespace WpfMg2240
 
         private void SaveToDevice(string fileName, int index)
         {
-            string tempFilename = "";
+            string bareName = "";
             StringBuilder builder = new StringBuilder();
 
             if (fileName != null)
@@ -1005,17 +1003,17 @@ namespace WpfMg2240
                 // device. For example, "Office.ASPMG" becomes "Office".
                 if (fileName.EndsWith(".ASPMG"))
                 {
-                    tempFilename = fileName.Substring(0, fileName.LastIndexOf("."));
+                    bareName = fileName.Substring(0, fileName.LastIndexOf("."));
                 }
                 else
                 {
-                    tempFilename = fileName;
+                    bareName = fileName;
                 }
-                for (int i = 0; i < tempFilename.Length; i++)
+                for (int i = 0; i < bareName.Length; i++)
                 {
                     ASCIIEncoding asciiEncoding = new ASCIIEncoding();
                     int num = asciiEncoding.GetBytes(
-                    tempFilename.Substring(i, 1))[0];
+                    bareName.Substring(i, 1))[0];
                     builder.Append(string.Format("{0:X02}", num));
                 }
 
@@ -1025,11 +1023,11 @@ namespace WpfMg2240
                 {
                     // Same frame shape as uploadFileToDevice: "97", a four-digit length, the slot
                     // index, the name length, the hex name, then the live-state payload.
-                    string str1 = "97" + string.Format("{0:X04}{1:X02}"
-                        , (getSyncDataStringBuilder().ToString().Length / 2 + 5 + tempFilename.Length), index) +
-                    string.Format("{0:X02}", tempFilename.Length) + builder.ToString()
+                    string frame = "97" + string.Format("{0:X04}{1:X02}"
+                        , (getSyncDataStringBuilder().ToString().Length / 2 + 5 + bareName.Length), index) +
+                    string.Format("{0:X02}", bareName.Length) + builder.ToString()
                     + getSyncDataStringBuilder().ToString();
-                    serialComm.sendData(str1, true);
+                    serialComm.sendData(frame, true);
                     // The success message is shown once the frame has been handed to sendData.
                     CMessageBox.Show(CMessageBox.DialogStyle.OK, "File save successfully. ");
                 }

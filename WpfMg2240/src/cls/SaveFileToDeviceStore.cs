@@ -128,8 +128,7 @@ namespace WpfMg2240.cls{
             string hh = string.Format("{0:X02}", dt.Hour);
             string mm = string.Format("{0:X02}", dt.Minute);
             string ss = string.Format("{0:X02}", dt.Second);
-            string strTime = year + month + day + hh + mm + ss;
-            sb.Append(strTime);
+            sb.Append(year + month + day + hh + mm + ss);
 
             for (int i = 0; i < SyncData.HiPassFlag.Length; i++) {
                 sb.Append(string.Format("{0:X02}", SyncData.HiPassFlag[i]));
