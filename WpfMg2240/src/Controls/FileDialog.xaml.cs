@@ -90,8 +90,8 @@ namespace WpfMg2240.Controls{
           break;
         case 1:
           OpenFileDialog openFileDialog = new OpenFileDialog();
-          string fileName = Environment.CurrentDirectory + "\\files";
-          openFileDialog.InitialDirectory = fileName;
+          string filesPath = Environment.CurrentDirectory + "\\files";
+          openFileDialog.InitialDirectory = filesPath;
           openFileDialog.Filter = "INI文件|*.ini|TXT文档|*.txt";
           if(openFileDialog.ShowDialog() == true) {
           }
@@ -101,7 +101,7 @@ namespace WpfMg2240.Controls{
     #endregion
 
     #region 进度条
-    private void prog(int prog) {
+    private void showProgress(int prog) {
       // Value is clamped to Maximum 100, so this test always passes; out-of-range input is clamped
       // by the ProgressBar.
       if((this.progress.Value <= 100)) {
@@ -119,7 +119,7 @@ namespace WpfMg2240.Controls{
     private void updateProgressbar(int val) {
       // Progress can be reported from a non-UI thread, so the update is queued onto the progress
       // bar's Dispatcher.
-      this.progress.Dispatcher.BeginInvoke(new updateProgress(prog), new object[] {
+      this.progress.Dispatcher.BeginInvoke(new updateProgress(showProgress), new object[] {
                 val});
     }
     #endregion

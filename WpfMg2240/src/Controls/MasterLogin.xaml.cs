@@ -189,9 +189,7 @@ namespace WpfMg2240.Controls
                 int intAsciiCode = Convert.ToInt16(hexPair, 16);
                 if (intAsciiCode >= 0 && intAsciiCode <= 255)
                 {
-                    byte[] byteArray = new byte[] { (byte)intAsciiCode };
-                    String strCharacter = asciiEncoding.GetString(byteArray);
-                    sb.Append(strCharacter);
+                    sb.Append(asciiEncoding.GetString(new byte[] { (byte)intAsciiCode }));
                 }
             }
             return sb.ToString();

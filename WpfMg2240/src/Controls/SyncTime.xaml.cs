@@ -52,8 +52,7 @@ namespace WpfMg2240.Controls
 		
 		private void update(object sender, RoutedEventArgs e)
 		{
-			string h = time.Text;
-			if (!h.Contains(":"))
+			if (!time.Text.Contains(":"))
 			{
 				// Text without a colon is normalized first, so "945" becomes "09:45" before the
 				// split.

@@ -14,7 +14,7 @@ namespace WpfMg2240.Controls
             InitializeComponent();
             String fwVersion = "F/W ver.0.0";
             DateTime dt = DateTime.Now;
-            String Release = "Release Date:"+String.Format("{0:D02}/{1:D02}/{2:D02}", dt.Month, dt.Day, dt.Year);
+            String releaseDate = "Release Date:"+String.Format("{0:D02}/{1:D02}/{2:D02}", dt.Month, dt.Day, dt.Year);
 
             // deviceDate is read whenever deviceVer is set. Otherwise the firmware date falls back
             // to today's date.
@@ -34,12 +34,12 @@ namespace WpfMg2240.Controls
                 }
                 fwVersion = "F/W ver."+System.Convert.ToInt32(Login.deviceVer.Substring(0, 2), 16)+"."+dec;
                 // deviceDate is YYMMDD and is shown as MM/DD/20YY.
-                Release = "Release Date:" + Login.deviceDate.Substring(2, 2) + "/" + Login.deviceDate.Substring(4, 2) + "/20" + Login.deviceDate.Substring(0, 2);
+                releaseDate = "Release Date:" + Login.deviceDate.Substring(2, 2) + "/" + Login.deviceDate.Substring(4, 2) + "/20" + Login.deviceDate.Substring(0, 2);
             }
             Software.Content = "Software:" + MainWindow.softwareVersion;
             date.Content = "Release date:"+ MainWindow.date;
             this.Firmware.Content = fwVersion;
-            this.FWdate.Content = Release;
+            this.FWdate.Content = releaseDate;
         }
 
         public static void Show()
